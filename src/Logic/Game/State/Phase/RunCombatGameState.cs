@@ -1,0 +1,29 @@
+using Evsalor.Game.State;
+using Evsalor.Logic.Game;
+using Logic.Game.State.Phase;
+using Logic.Player.Helper;
+using ZalroTia.App;
+using ZalroTia.HereBeDragons.Data.Game.Campaign;
+using ZalroTia.HereBeDragons.Data.Kind;
+using ZalroTia.HereBeDragons.Data.Player;
+using ZalroTia.HereBeDragons.Logic;
+using ZalroTia.HereBeDragons.Logic.Player;
+using ZalroTia.HereBeDragons.Logic.Player.AI;
+using ZalroTia.HereBeDragons.Logic.Player.Human;
+using ZalroTia.HereBeDragons.Logic.Player.Request.Response;
+using UnityEngine;
+
+namespace Logic.Game.State.Phase
+{
+    public class RunCombatGameState : GameState
+    {
+        public RunCombatGameState(Evsalor.Fsm.FsmDispatcher newFsmDispatcher) : base(newFsmDispatcher)
+        {
+        }
+
+        public override void Execute()
+        {
+            _fsmDispatcher.BackToPreviousState();
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using ZalroTia.HereBeDragons.Data.Interface;
+
+namespace ZalroTia.HereBeDragons.Data.Action.ActionModifier
+{
+    public class HiveMemberModifier : BaseModifier
+    {
+        public HiveMemberModifier() : base(10000)
+        {
+
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace ZalroTia.HereBeDragons.Data.Action.Activity.DiceActivation.DiceActivatorRequiment
+{
+	public class AnyDiceActivatorRequirement : BaseDiceActivatorRequirement
+	{
+        public AnyDiceActivatorRequirement() : base(0)
+        {
+        }
+    }
+}

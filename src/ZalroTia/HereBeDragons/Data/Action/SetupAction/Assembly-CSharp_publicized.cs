@@ -1,0 +1,254 @@
+namespace ZalroTia.HereBeDragons.Data.Action.SetupAction
+{
+	public class LifeLink : global::ZalroTia.HereBeDragons.Data.Action.CombatActionData
+	{
+		public LifeLink(string newName) : base(newName, global::ZalroTia.HereBeDragons.Data.Action.ActionSetupType.LifeLink, null)
+		{
+		}
+	}
+	public class ParticipateByAction : global::ZalroTia.HereBeDragons.Data.Action.CombatActionData
+	{
+		public ParticipateByAction(string newName) : base(newName, global::ZalroTia.HereBeDragons.Data.Action.ActionSetupType.HiveSetup, null)
+		{
+		}
+	}
+	public class Swarm : global::ZalroTia.HereBeDragons.Data.Action.CombatActionData
+	{
+		public Swarm(string newName) : base(newName, global::ZalroTia.HereBeDragons.Data.Action.ActionSetupType.Swarm, null)
+		{
+		}
+	}
+}
+namespace ZalroTia.HereBeDragons.Data.AI
+{
+	public class SalvoInteractionGroupData
+	{
+		private int _damages;
+		private global::System.Collections.Generic.List<global::ZalroTia.HereBeDragons.Data.Combat.InteractionCoordinate> _interactions = new global::System.Collections.Generic.List<global::ZalroTia.HereBeDragons.Data.Combat.InteractionCoordinate>();
+		public SalvoInteractionGroupData(global::System.Collections.Generic.List<global::ZalroTia.HereBeDragons.Data.Combat.InteractionCoordinate> newInteractions, int newDamages)
+		{
+			_interactions.AddRange(newInteractions);
+			_damages = newDamages;
+		}
+		public global::System.Collections.Generic.List<global::ZalroTia.HereBeDragons.Data.Combat.InteractionCoordinate> Interactions
+		{
+			get { return _interactions; }
+		}
+		public int Damages
+		{
+			get { return _damages; }
+		}
+	}
+}
+namespace ZalroTia.HereBeDragons.Data.Animation
+{
+	[System.Serializable]
+	public class AnimationDescriptionData
+	{
+		public string Name;
+		public int TrackID;
+		public bool IsLoop;
+		public global::ZalroTia.HereBeDragons.Data.Animation.AnimationType Type = global::ZalroTia.HereBeDragons.Data.Animation.AnimationType.Idle;
+		public float TimeScale = 1f;
+		public AnimationDescriptionData()
+		{
+		}
+	}
+	public class HBDAnimationEntry
+	{
+		private int _id;
+		private global::System.Action<int> _onCompleted;
+		private global::System.Action<int, global::Spine.Event> _onEvent;
+		private global::System.Collections.Generic.List<global::Spine.TrackEntry> _trackList = new global::System.Collections.Generic.List<global::Spine.TrackEntry>();
+		public HBDAnimationEntry(int newId, global::System.Action<int> newOnCompleted = null, global::System.Action<int, global::Spine.Event> newOnEvent = null)
+		{
+			_id = newId;
+			_onCompleted = newOnCompleted;
+			_onEvent = newOnEvent;
+		}
+		public int Id
+		{
+			get { return _id; }
+		}
+		public global::System.Collections.Generic.List<global::Spine.TrackEntry> TrackList
+		{
+			get { return _trackList; }
+		}
+		public global::System.Action<int> OnCompleted
+		{
+			get { return _onCompleted; }
+		}
+		public global::System.Action<int, global::Spine.Event> OnEvent
+		{
+			get { return _onEvent; }
+		}
+	}
+}
+namespace ZalroTia.HereBeDragons.Data.Booty
+{
+	public class BaseBootyPrize : global::Evsalor.Serialize.IDataSerializable
+	{
+		protected int _prizeValue;
+		public BaseBootyPrize(int newPrizeValue)
+		{
+			_prizeValue = newPrizeValue;
+		}
+		public BaseBootyPrize()
+		{
+		}
+		public int PrizeValue
+		{
+			get { return _prizeValue; }
+		}
+		public virtual void SaveData(global::System.IO.Stream stream, global::System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bformatter)
+		{
+			bformatter.Serialize(stream, _prizeValue);
+		}
+		public virtual void LoadData(global::System.IO.Stream stream, global::System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bformatter)
+		{
+			_prizeValue = (int)bformatter.Deserialize(stream);
+		}
+	}
+	public class BootyPrizeList
+	{
+		private global::ZalroTia.HereBeDragons.Data.Kind.KindID _kindID;
+		private int _targetEntityIndex;
+		private global::System.Collections.Generic.List<global::ZalroTia.HereBeDragons.Data.Booty.BaseBootyPrize> _baseBootyPrizes = new global::System.Collections.Generic.List<global::ZalroTia.HereBeDragons.Data.Booty.BaseBootyPrize>();
+		private int _choosenBootyPrizeIndex = -1;
+		public BootyPrizeList(global::System.Collections.Generic.List<global::ZalroTia.HereBeDragons.Data.Booty.BaseBootyPrize> newBootyPrizes)
+		{
+			_baseBootyPrizes = newBootyPrizes;
+		}
+		public global::ZalroTia.HereBeDragons.Data.Booty.BaseBootyPrize ChoosenBootyPrize
+		{
+			get
+			{
+				if (_choosenBootyPrizeIndex < 0)
+				{
+					return null;
+				}
+				return _baseBootyPrizes[_choosenBootyPrizeIndex];
+			}
+		}
+		public int TargetEntityIndex
+		{
+			get { return _targetEntityIndex; }
+			set { _targetEntityIndex = value; }
+		}
+		public global::ZalroTia.HereBeDragons.Data.Kind.KindID KindId
+		{
+			get { return _kindID; }
+			set { _kindID = value; }
+		}
+		public global::System.Collections.Generic.List<global::ZalroTia.HereBeDragons.Data.Booty.BaseBootyPrize> BaseBootyPrizes
+		{
+			get { return _baseBootyPrizes; }
+		}
+		public int ChoosenBootyPrizeIndex
+		{
+			get { return _choosenBootyPrizeIndex; }
+			set { _choosenBootyPrizeIndex = value; }
+		}
+	}
+	public class EntityBootyPrize : global::Evsalor.Serialize.IDataSerializable
+	{
+		private global::ZalroTia.HereBeDragons.Data.Booty.BaseBootyPrize _bootyPrize;
+		private global::ZalroTia.HereBeDragons.Data.Kind.KindID _kindId;
+		private int _entityIndex;
+		public EntityBootyPrize()
+		{
+			_bootyPrize = new global::ZalroTia.HereBeDragons.Data.Booty.BaseBootyPrize();
+		}
+		public int EntityIndex
+		{
+			get { return _entityIndex; }
+			set { _entityIndex = value; }
+		}
+		public global::ZalroTia.HereBeDragons.Data.Kind.KindID KindId
+		{
+			get { return _kindId; }
+			set { _kindId = value; }
+		}
+		public global::ZalroTia.HereBeDragons.Data.Booty.BaseBootyPrize BootyPrize
+		{
+			get { return _bootyPrize; }
+			set { _bootyPrize = value; }
+		}
+		public void SaveData(global::System.IO.Stream stream, global::System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bformatter)
+		{
+			bformatter.Serialize(stream, _kindId);
+			bformatter.Serialize(stream, _entityIndex);
+			bformatter.Serialize(stream, _bootyPrize.GetType());
+			_bootyPrize.SaveData(stream, bformatter);
+		}
+		public void LoadData(global::System.IO.Stream stream, global::System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bformatter)
+		{
+			_kindId = (global::ZalroTia.HereBeDragons.Data.Kind.KindID)bformatter.Deserialize(stream);
+			_entityIndex = (int)bformatter.Deserialize(stream);
+			global::System.Type prizeType = (global::System.Type)bformatter.Deserialize(stream);
+			if (prizeType == typeof(global::ZalroTia.HereBeDragons.Data.Booty.StatsBootyPrize))
+			{
+				_bootyPrize = new global::ZalroTia.HereBeDragons.Data.Booty.StatsBootyPrize();
+			}
+			else if (prizeType == typeof(global::ZalroTia.HereBeDragons.Data.Booty.HPBootyPrize))
+			{
+				_bootyPrize = new global::ZalroTia.HereBeDragons.Data.Booty.HPBootyPrize();
+			}
+			_bootyPrize.LoadData(stream, bformatter);
+		}
+	}
+	public class HPBootyPrize : global::ZalroTia.HereBeDragons.Data.Booty.BaseBootyPrize
+	{
+		public HPBootyPrize(int prizeValue) : base(prizeValue)
+		{
+		}
+		public HPBootyPrize()
+		{
+		}
+	}
+	public class MaxHealthBootyPrize : global::ZalroTia.HereBeDragons.Data.Booty.BaseBootyPrize
+	{
+		private int _minPrizeValue;
+		private int _maxPrizeValue;
+		public MaxHealthBootyPrize(int mixnPrizeValue, int maxPrizeValue) : base(maxPrizeValue)
+		{
+			_minPrizeValue = mixnPrizeValue;
+			_maxPrizeValue = maxPrizeValue;
+			int randomValue = global::UnityEngine.Random.Range(mixnPrizeValue, maxPrizeValue);
+			_prizeValue = randomValue;
+		}
+		public int MinPrizeValue
+		{
+			get { return _minPrizeValue; }
+		}
+		public int MaxPrizeValue
+		{
+			get { return _maxPrizeValue; }
+		}
+	}
+	public class StatsBootyPrize : global::ZalroTia.HereBeDragons.Data.Booty.BaseBootyPrize
+	{
+		private bool _isAttack;
+		public StatsBootyPrize(int newPrizeValue, bool newIsAttack) : base(newPrizeValue)
+		{
+			_isAttack = newIsAttack;
+		}
+		public StatsBootyPrize()
+		{
+		}
+		public bool IsAttack
+		{
+			get { return _isAttack; }
+		}
+		public override void SaveData(global::System.IO.Stream stream, global::System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bformatter)
+		{
+			base.SaveData(stream, bformatter);
+			bformatter.Serialize(stream, _isAttack);
+		}
+		public override void LoadData(global::System.IO.Stream stream, global::System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bformatter)
+		{
+			base.LoadData(stream, bformatter);
+			_isAttack = (bool)bformatter.Deserialize(stream);
+		}
+	}
+}

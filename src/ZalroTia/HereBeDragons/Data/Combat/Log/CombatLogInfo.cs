@@ -1,0 +1,13 @@
+namespace ZalroTia.HereBeDragons.Data.Combat.Log
+{
+    /// <summary>
+    /// Base Combat Log Information
+    /// </summary>
+    public class CombatLogInfo
+    {
+        // Constructor
+        public CombatLogInfo()
+        {
+        }
+    }
+}

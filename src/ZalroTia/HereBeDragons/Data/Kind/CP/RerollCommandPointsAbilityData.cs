@@ -1,0 +1,16 @@
+using Evsalor.Serialize;
+using Google2u;
+using ZalroTia.Import;
+using UnityEngine;
+using Zenject;
+using System.Runtime.Serialization.Formatters.Binary;
+
+namespace ZalroTia.HereBeDragons.Data.Kind.CP
+{
+    public class RerollCommandPointsAbilityData : CommandPointsAbilityData
+    {
+        public RerollCommandPointsAbilityData(int newActivateCost, string newName, CommandPointsAbilityType newCommandPointsAbilityType, string newRawId) : base(newActivateCost, newName, newCommandPointsAbilityType, newRawId)
+        {
+        }
+    }
+}

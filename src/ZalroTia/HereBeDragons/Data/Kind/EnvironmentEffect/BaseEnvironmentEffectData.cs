@@ -1,0 +1,13 @@
+using Evsalor.Serialize;
+using Google2u;
+using ZalroTia.Import;
+using ZalroTia.HereBeDragons.Data.Kind;
+using UnityEngine;
+using Zenject;
+
+namespace ZalroTia.HereBeDragons.Data.Kind.EnvironmentEffect
+{
+    public class BaseEnvironmentEffectData
+    {
+    }
+}

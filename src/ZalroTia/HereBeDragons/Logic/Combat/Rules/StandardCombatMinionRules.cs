@@ -1,0 +1,10 @@
+namespace ZalroTia.HereBeDragons.Logic.Combat.Rules
+{
+    public class StandardCombatMinionRules : ICombatMinionRules
+    {
+        public StandardCombatMinionRules()
+        {
+            
+        }
+    }
+}

@@ -1,0 +1,26 @@
+using System.Security.Cryptography;
+using DoozyUI;
+using ZalroTia.HereBeDragons.Data.Action;
+using ZalroTia.HereBeDragons.Data.Attack;
+using ZalroTia.HereBeDragons.Data.CombatEntity;
+using ZalroTia.HereBeDragons.Data.Kind;
+using ZalroTia.HereBeDragons.System.Event;
+using ZalroTia.HereBeDragons.System.Sound;
+using ZalroTia.HereBeDragons.View.Animation;
+using ZalroTia.HereBeDragons.View.Character;
+using ZalroTia.HereBeDragons.View.Combat.CombatActivation;
+using Spine;
+using ZalroTia.HereBeDragons.Data.Animation;
+using ZalroTia.HereBeDragons.Data.Combat;
+using ZalroTia.HereBeDragons.View.Combat.DiceSystem;
+
+namespace ZalroTia.HereBeDragons.View.Combat
+{
+	public class UI_MonsterkindCombatManager : UI_KindCombatManager
+	{
+		/// <summary>
+		/// This is null when the assigned kind data is not MonsterKindData.
+		/// </summary>
+		public MonsterKindData MonsterKindData => _kindData as MonsterKindData;
+	}
+}
