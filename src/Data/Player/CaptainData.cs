@@ -1,10 +1,7 @@
 using System.Collections.Generic;
 using ZalroTia.HereBeDragons.Data.Action;
 using ZalroTia.HereBeDragons.Data.Character;
-using ZalroTia.HereBeDragons.Data.Dice;
 using Data.Character;
-using ZalroTia.HereBeDragons.Globals.Randomizer;
-using ZalroTia.HereBeDragons.Utils;
 using ZalroTia.Import;
 using Google2u;
 using Zenject;

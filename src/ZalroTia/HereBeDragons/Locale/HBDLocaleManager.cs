@@ -1,8 +1,5 @@
 using Evsalor.Command;
 using Evsalor.Fsm;
-using ZalroTia.App.EntryPoint;
-using ZalroTia.App.Service;
-using ZalroTia.HereBeDragons.EntryPoint;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Zenject;

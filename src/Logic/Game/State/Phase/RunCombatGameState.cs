@@ -1,7 +1,4 @@
-using Evsalor.Game.State;
-using Evsalor.Logic.Game;
 using Logic.Game.State.Phase;
-using Logic.Player.Helper;
 using ZalroTia.App;
 using ZalroTia.HereBeDragons.Data.Game.Campaign;
 using ZalroTia.HereBeDragons.Data.Kind;
@@ -10,7 +7,6 @@ using ZalroTia.HereBeDragons.Logic;
 using ZalroTia.HereBeDragons.Logic.Player;
 using ZalroTia.HereBeDragons.Logic.Player.AI;
 using ZalroTia.HereBeDragons.Logic.Player.Human;
-using ZalroTia.HereBeDragons.Logic.Player.Request.Response;
 using UnityEngine;
 
 namespace Logic.Game.State.Phase

@@ -1,4 +1,3 @@
-using Evsalor.Logic.Game;
 using Logic.Game.State.Phase;
 using ZalroTia.HereBeDragons.Data.Game.Campaign;
 using ZalroTia.HereBeDragons.Data.Game.Campaign.ScenarioFlow;
@@ -6,7 +5,6 @@ using ZalroTia.HereBeDragons.Data.Kind.CP;
 using ZalroTia.HereBeDragons.Data.Player;
 using ZalroTia.HereBeDragons.Logic.Player;
 using ZalroTia.HereBeDragons.Logic.Player.Human;
-using ZalroTia.HereBeDragons.Logic.Player.Request.Response;
 using ZalroTia.HereBeDragons.View.Map;
 using ZalroTia.HereBeDragons.View.World;
 using UnityEngine;

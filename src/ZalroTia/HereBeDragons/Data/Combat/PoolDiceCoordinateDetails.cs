@@ -46,13 +46,13 @@ namespace ZalroTia.HereBeDragons.Data.Combat
             return -1;
         }
         
-        public override void SaveData(System.IO.Stream stream, BinaryFormatter bformatter)
+        public override void SaveData(global::System.IO.Stream stream, BinaryFormatter bformatter)
         {
             base.SaveData(stream, bformatter);
             bformatter.Serialize(stream, _diceIndex);
         }
 
-        public override void LoadData(System.IO.Stream stream, BinaryFormatter bformatter)
+        public override void LoadData(global::System.IO.Stream stream, BinaryFormatter bformatter)
         {
             base.LoadData(stream, bformatter);
             _diceIndex = (int) bformatter.Deserialize(stream);

@@ -232,7 +232,7 @@ namespace ZalroTia.HereBeDragons.Data.CombatEntity
             return val;
         }
         
-        public void SaveData(System.IO.Stream stream, System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bformatter)
+        public void SaveData(global::System.IO.Stream stream, global::System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bformatter)
         {
             bformatter.Serialize(stream, _actions.Count);
             for (int i = 0; i < _actions.Count; i++)
@@ -268,12 +268,12 @@ namespace ZalroTia.HereBeDragons.Data.CombatEntity
             _health.SaveData(stream, bformatter);
         }
 
-        public void LoadData(System.IO.Stream stream, System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bformatter)
+        public void LoadData(global::System.IO.Stream stream, global::System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bformatter)
         {
                         
         }
 
-        public void LoadData(System.IO.Stream stream, System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bformatter, string version)
+        public void LoadData(global::System.IO.Stream stream, global::System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bformatter, string version)
         {
             int count = (int) bformatter.Deserialize(stream);
             for (int i = 0; i < count; i++)

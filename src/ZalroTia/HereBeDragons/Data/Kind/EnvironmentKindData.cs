@@ -5,7 +5,6 @@ using UnityEngine;
 using Zenject;
 using ZalroTia.HereBeDragons.Data.DiceSystem;
 using ZalroTia.HereBeDragons.Data.Action;
-using ZalroTia.HereBeDragons.Data.CombatEntity.AI;
 using ZalroTia.HereBeDragons.Data.Kind.EnvironmentEffect;
 
 namespace ZalroTia.HereBeDragons.Data.Kind

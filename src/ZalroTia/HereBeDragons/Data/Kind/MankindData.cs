@@ -12,7 +12,7 @@ using UnityEngine;
 
 namespace ZalroTia.HereBeDragons.Data.Kind
 {
-    [System.Serializable]
+    [global::System.Serializable]
     public class MankindData : KindData
     {
         [Header("Resources")]

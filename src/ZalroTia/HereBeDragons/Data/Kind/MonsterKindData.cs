@@ -9,7 +9,7 @@ using System.Runtime.Serialization.Formatters.Binary;
 
 namespace ZalroTia.HereBeDragons.Data.Kind
 {
-    [System.Serializable]
+    [global::System.Serializable]
     public class MonsterKindData : KindData
     {
         public MonsterKindData(KindID newKindID, string newName, KindSubType newSubType, PlayerProfileData newPlayerProfile) : base(newKindID, newName, newSubType, newPlayerProfile)

@@ -52,7 +52,7 @@ namespace ZalroTia.HereBeDragons.Data.Menu
 
         protected override CreditsData CreateConcreteData(string id, CreditsRaw rawData)
         {
-            CreditsPositionType positionType = (CreditsPositionType)System.Enum.Parse(typeof(CreditsPositionType), rawData.Type);
+            CreditsPositionType positionType = (CreditsPositionType)global::System.Enum.Parse(typeof(CreditsPositionType), rawData.Type);
             return new CreditsData(positionType, rawData.Name, rawData.Content);
         }
     }

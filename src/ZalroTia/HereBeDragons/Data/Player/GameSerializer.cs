@@ -5,8 +5,6 @@ using ZalroTia.HereBeDragons.Data.Kind;
 using ZalroTia.HereBeDragons.Data.Kind.CP;
 using ZalroTia.HereBeDragons.Globals;
 using ZalroTia.HereBeDragons.Logic.Menu;
-using ZalroTia.HereBeDragons.Utils.Serializer;
-using ZalroTia.HereBeDragons.View.Kind;
 using System.IO;
 using Zenject;
 

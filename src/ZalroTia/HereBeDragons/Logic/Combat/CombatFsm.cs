@@ -1,8 +1,8 @@
 namespace ZalroTia.HereBeDragons.Logic.Combat
 {
-    using System;
-    using System.Collections.Generic;
-    using System.Linq;
+    using global::System;
+    using global::System.Collections.Generic;
+    using global::System.Linq;
     using Evsalor.Fsm;
     using Evsalor.Fsm.Player;
     using Evsalor.Fsm.Request;

@@ -24,18 +24,18 @@ using ZalroTia.HereBeDragons.View.Combat.Initiative;
 using ZalroTia.HereBeDragons.View.Combat.Cinematics;
 using ZalroTia.HereBeDragons.View.Combat.SectionInfo;
 using ZalroTia.HereBeDragons.View.Combat.SpecialEffects;
-using ZalroTia.HereBeDragons.View.DiceSystem.DiceUtils;
 using ZalroTia.HereBeDragons.View.Map;
 using ZalroTia.HereBeDragons.View.ScenarioConversation;
 using ZalroTia.HereBeDragons.View.World;
 using UnityEngine;
 using Zenject;
+using ZalroTia.HereBeDragons.View.Combat.UI;
 
 namespace ZalroTia.HereBeDragons.Main.Combat
 {
     public class CombatInstaller : MonoInstaller
     {
-        [System.Serializable]
+        [global::System.Serializable]
         public class CombatSettings 
         {
             public CombatConfiguration CombatConfiguration;

@@ -1,4 +1,3 @@
-using Newtonsoft.Json;
 using ZalroTia.HereBeDragons.Data.Animation;
 using Spine;
 using Spine.Unity;

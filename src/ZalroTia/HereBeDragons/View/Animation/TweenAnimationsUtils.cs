@@ -23,14 +23,14 @@ namespace ZalroTia.HereBeDragons.View.Animation
         public float DicePlungerFlashingTime = 1;
         public float DicePlungerFlashingRange = 0.4f;
 
-        public void AnimateGrow(GameObject animatedObject, float animationTime, System.Action<GameObject> onAnimationCompleted, bool willBeResetExternally)
+        public void AnimateGrow(GameObject animatedObject, float animationTime, global::System.Action<GameObject> onAnimationCompleted, bool willBeResetExternally)
         {
             TweenAnimationParams animationParams =
                 SetAnimationParams(animatedObject, animationTime, willBeResetExternally, onAnimationCompleted);
             PlayGrowAnimation(animationParams);
         }
 
-        public void AnimateShake(GameObject animatedObject, float animationTime, System.Action<GameObject> onAnimationCompleted, bool willBeResetExternally)
+        public void AnimateShake(GameObject animatedObject, float animationTime, global::System.Action<GameObject> onAnimationCompleted, bool willBeResetExternally)
         {
             TweenAnimationParams animationParams =
                 SetAnimationParams(animatedObject, animationTime, willBeResetExternally, onAnimationCompleted);
@@ -40,7 +40,7 @@ namespace ZalroTia.HereBeDragons.View.Animation
         /// <summary>
         /// Throws if the object has no recorded SCALE tween, because Find then returns null.
         /// </summary>
-        public void ResetGrowAnimation(GameObject animatedObject, float animationTime, System.Action<GameObject> onAnimationCompleted)
+        public void ResetGrowAnimation(GameObject animatedObject, float animationTime, global::System.Action<GameObject> onAnimationCompleted)
         {
             TweenAnimationParams animationParams =
                 _animationParams.Find(x => x.AnimatedObject == animatedObject && x.ContainsTweenActionType(TweenAction.SCALE));
@@ -54,7 +54,7 @@ namespace ZalroTia.HereBeDragons.View.Animation
         /// Runs grow and shake, then on completion scales and rotates back. The caller's callback
         /// is passed as the reset callback, so it fires once for each reset tween.
         /// </summary>
-        public void AnimateShakingAndGrowThanReset(GameObject animatedObject, float animationTime, System.Action<GameObject> onAnimationCompleted)
+        public void AnimateShakingAndGrowThanReset(GameObject animatedObject, float animationTime, global::System.Action<GameObject> onAnimationCompleted)
         {
             TweenAnimationParams animationParams =
                 SetAnimationParams(animatedObject, animationTime, true, ResetShakingAndGrowAnimation, onAnimationCompleted);
@@ -62,7 +62,7 @@ namespace ZalroTia.HereBeDragons.View.Animation
             PlayGrowAnimation(animationParams);
         }
 
-        public void AnimateShakingAndGrow(GameObject animatedObject, System.Action<GameObject> onAnimationCompleted, float animationTime, bool willBeResetExternally)
+        public void AnimateShakingAndGrow(GameObject animatedObject, global::System.Action<GameObject> onAnimationCompleted, float animationTime, bool willBeResetExternally)
         {
             TweenAnimationParams animationParams =
                 SetAnimationParams(animatedObject, animationTime, willBeResetExternally, onAnimationCompleted);
@@ -70,7 +70,7 @@ namespace ZalroTia.HereBeDragons.View.Animation
             PlayGrowAnimation(animationParams);
         }
 
-        public void ThrowObjectOutOfTheScene(GameObject animatedObject, System.Action<GameObject> onAnimationCompleted)
+        public void ThrowObjectOutOfTheScene(GameObject animatedObject, global::System.Action<GameObject> onAnimationCompleted)
         {
             bool willBeResetExternally = false;
             TweenAnimationParams animationParams =
@@ -82,7 +82,7 @@ namespace ZalroTia.HereBeDragons.View.Animation
             tween.setOnComplete(OnAnimationCompleted, leanTweenProperties);
         }
 
-        public void ThrowToDestination(GameObject animatedObject, Vector3 destination, System.Action<GameObject> onAnimationCompleted)
+        public void ThrowToDestination(GameObject animatedObject, Vector3 destination, global::System.Action<GameObject> onAnimationCompleted)
         {
             bool willBeResetExternally = false;
             TweenAnimationParams animationParams =
@@ -131,7 +131,7 @@ namespace ZalroTia.HereBeDragons.View.Animation
         /// Takes a fresh snapshot of the transform and places it in the first free slot, or adds it
         /// to the list.
         /// </summary>
-        private TweenAnimationParams SetAnimationParams(GameObject animatedObject, float animationTime, bool willBeResetExternally, System.Action<GameObject> onAnimationCompleted = null, System.Action<GameObject> onResetAnimationCompleted = null)
+        private TweenAnimationParams SetAnimationParams(GameObject animatedObject, float animationTime, bool willBeResetExternally, global::System.Action<GameObject> onAnimationCompleted = null, global::System.Action<GameObject> onResetAnimationCompleted = null)
         {
             TweenAnimationParams animationParams = new TweenAnimationParams();
             // The constructor leaves AnimationTime at 0 and StartScale at zero; Reset sets them to

@@ -18,6 +18,7 @@ using ZalroTia.Utils;
 using Zenject;
 using ZalroTia.HereBeDragons.Data.CombatEntity;
 using ZalroTia.HereBeDragons.Data.Kind;
+using ZalroTia.HereBeDragons.View.Combat.UI;
 
 namespace ZalroTia.HereBeDragons.View.Combat
 {
@@ -30,7 +31,7 @@ namespace ZalroTia.HereBeDragons.View.Combat
     {
         [Inject] private HBDResourceManager _hbdResourceManager;
         [Inject] private HBDLocaleManager _hbdLocaleManager;
-        [Inject] private DiceSystem.UI_CombatAction1ActivityViewFactory _uiCombatAction1ActivityViewFactory;
+        [Inject] private UI_CombatAction1ActivityViewFactory _uiCombatAction1ActivityViewFactory;
         [Inject] private CombatActionDataFactory _combatActionDataFactory;
         [Inject] private CombatEntityDataFactory _combatEntityDataFactory;
         [Inject] private CombatFsm _combatFsm;

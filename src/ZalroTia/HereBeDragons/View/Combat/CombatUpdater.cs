@@ -53,6 +53,7 @@ namespace ZalroTia.HereBeDragons.View.Combat
     using Zenject;
     using SectionInfo;
     using Initiative;
+    using ZalroTia.HereBeDragons.View.Combat.UI;
 
     /// <summary>
     /// Presents each step of the combat state machine. The rules run in _combatFsm, and this

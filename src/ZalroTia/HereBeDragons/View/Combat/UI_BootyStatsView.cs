@@ -7,7 +7,6 @@ using ZalroTia.HereBeDragons.Data.Kind;
 using ZalroTia.HereBeDragons.Locale;
 using ZalroTia.HereBeDragons.Logic.Combat;
 using ZalroTia.HereBeDragons.System.Audio;
-using ZalroTia.HereBeDragons.System.Version;
 using ZalroTia.HereBeDragons.View.Animation;
 using ZalroTia.HereBeDragons.View.Utils;
 using TMPro;

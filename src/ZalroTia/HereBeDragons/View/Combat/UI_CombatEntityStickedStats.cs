@@ -7,6 +7,7 @@ using ZalroTia.HereBeDragons.View.Combat.DiceSystem;
 using ZalroTia.HereBeDragons.View.EntityView;
 using UnityEngine;
 using Zenject;
+using ZalroTia.HereBeDragons.View.Combat.UI;
 
 namespace ZalroTia.HereBeDragons.View.Combat
 {

@@ -1,16 +1,11 @@
 using System;
 using System.Linq;
-using DG.Tweening;
-using ZalroTia.HereBeDragons.Model;
-using ZalroTia.HereBeDragons.Utilities;
 using UnityEngine;
 using UnityEngine.UI;
 using ZalroTia.HereBeDragons.Data.Combat;
 using UnityEngine.SceneManagement;
-using ZalroTia.HereBeDragons.Data.SkillSubCard;
 using ZalroTia.HereBeDragons.Data;
 using ZalroTia.HereBeDragons.Data.CombatEntity;
-using ZalroTia.HereBeDragons.Data.RaceSubCard;
 using ZalroTia.HereBeDragons.Data.Combat.Log;
 using ZalroTia.HereBeDragons.Data.Kind;
 

@@ -1,28 +1,17 @@
 using System.Collections.Generic;
 using System.Linq;
 using ZalroTia.HereBeDragons.Data.Action;
-using ZalroTia.HereBeDragons.Data.Attack;
 using ZalroTia.HereBeDragons.Data.Character;
 using ZalroTia.HereBeDragons.Data.CombatEntity;
 using ZalroTia.HereBeDragons.Data.Kind;
-using ZalroTia.HereBeDragons.System.Event;
-using ZalroTia.HereBeDragons.System.Sound;
 using ZalroTia.HereBeDragons.View.Animation;
-using ZalroTia.HereBeDragons.View.Audio;
-using ZalroTia.HereBeDragons.View.FX;
 using Spine.Unity;
 using ZalroTia.HereBeDragons.Data.Combat;
 using UnityEngine;
 using Zenject;
-using ColorUtility = ZalroTia.HereBeDragons.System.Utils.ColorUtility;
-using RZColor = ZalroTia.HereBeDragons.Data.Utils.Color;
-using ZalroTia.HereBeDragons.Data.Utils;
-using ZalroTia.HereBeDragons.System.Extensions;
-using ZalroTia.HereBeDragons.View.Anim;
 using ZalroTia.HereBeDragons.View.Character;
 using ZalroTia.HereBeDragons.View.Combat.DiceSystem;
 using ZalroTia.HereBeDragons.View.Utils;
-using AnimationState = ZalroTia.HereBeDragons.View.Animation.AnimationState;
 
 namespace ZalroTia.HereBeDragons.View.Combat
 {

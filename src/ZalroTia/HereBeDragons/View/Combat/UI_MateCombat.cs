@@ -1,22 +1,17 @@
 using ZalroTia.HereBeDragons.Data.Action;
 using ZalroTia.HereBeDragons.Data.Animation;
-using ZalroTia.HereBeDragons.Data.Attack;
 using ZalroTia.HereBeDragons.Data.Character;
 using ZalroTia.HereBeDragons.Data.Combat;
 using ZalroTia.HereBeDragons.Data.CombatEntity;
 using ZalroTia.HereBeDragons.Data.Kind;
 using ZalroTia.HereBeDragons.System.Audio;
-using ZalroTia.HereBeDragons.System.Extensions;
-using ZalroTia.HereBeDragons.System.Sound;
-using ZalroTia.HereBeDragons.View.Anim;
 using ZalroTia.HereBeDragons.View.Animation;
-using ZalroTia.HereBeDragons.View.Audio;
 using ZalroTia.HereBeDragons.View.Character;
-using ZalroTia.HereBeDragons.View.Combat.AttackSystem;
 using ZalroTia.HereBeDragons.View.Combat.DiceSystem;
 using ZalroTia.HereBeDragons.View.Utils;
 using Spine.Unity;
 using UnityEngine;
+using ZalroTia.HereBeDragons.View.Combat.UI;
 using Event = Spine.Event;
 
 namespace ZalroTia.HereBeDragons.View.Combat

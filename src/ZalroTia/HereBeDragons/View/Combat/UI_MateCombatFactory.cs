@@ -1,4 +1,3 @@
-using ZalroTia.HereBeDragons.System.Event;
 using UnityEngine;
 using Zenject;
 

@@ -3,7 +3,6 @@ using UnityEngine;
 using ZalroTia.HereBeDragons.Data.CombatEntity;
 using UnityEngine.UI;
 using ZalroTia.HereBeDragons.Data.Kind;
-using ZalroTia.HereBeDragons.System.Utils;
 using ZalroTia.HereBeDragons.Locale;
 using ZalroTia.HereBeDragons.View.Utils;
 using ZalroTia.HereBeDragons.Data.Game.Campaign.ScenarioFlow;

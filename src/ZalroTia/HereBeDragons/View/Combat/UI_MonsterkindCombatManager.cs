@@ -1,14 +1,9 @@
 using System.Security.Cryptography;
-using DoozyUI;
 using ZalroTia.HereBeDragons.Data.Action;
-using ZalroTia.HereBeDragons.Data.Attack;
 using ZalroTia.HereBeDragons.Data.CombatEntity;
 using ZalroTia.HereBeDragons.Data.Kind;
-using ZalroTia.HereBeDragons.System.Event;
-using ZalroTia.HereBeDragons.System.Sound;
 using ZalroTia.HereBeDragons.View.Animation;
 using ZalroTia.HereBeDragons.View.Character;
-using ZalroTia.HereBeDragons.View.Combat.CombatActivation;
 using Spine;
 using ZalroTia.HereBeDragons.Data.Animation;
 using ZalroTia.HereBeDragons.Data.Combat;

@@ -6,6 +6,7 @@ using ZalroTia.HereBeDragons.View.EntityView;
 using ZalroTia.HereBeDragons.View.Utils;
 using TMPro;
 using UnityEngine;
+using ZalroTia.HereBeDragons.View.Combat.DiceSystem;
 
 namespace ZalroTia.HereBeDragons.View.Combat {
     /// <summary>

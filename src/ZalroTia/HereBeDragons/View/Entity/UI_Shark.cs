@@ -1,7 +1,4 @@
-using ZalroTia.HereBeDragons.Data.Entity;
 using ZalroTia.HereBeDragons.System.Audio;
-using ZalroTia.HereBeDragons.System.Event;
-using ZalroTia.HereBeDragons.System.Sound;
 using ZalroTia.HereBeDragons.View.Combat;
 using ZalroTia.HereBeDragons.Data.Animation;
 using ZalroTia.HereBeDragons.Data.Combat;

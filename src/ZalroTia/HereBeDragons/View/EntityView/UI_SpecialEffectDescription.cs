@@ -31,7 +31,7 @@ namespace ZalroTia.HereBeDragons.View.EntityView
                 {
                     // An empty separator array splits on whitespace, and RemoveEmptyEntries drops
                     // runs of spaces.
-                    string[] words = newLines[j].Split(new char[0], System.StringSplitOptions.RemoveEmptyEntries);
+                    string[] words = newLines[j].Split(new char[0], global::System.StringSplitOptions.RemoveEmptyEntries);
                     int totalLineSum = 0;
                     for (int i = 0; i < words.Length; i++)
                     {

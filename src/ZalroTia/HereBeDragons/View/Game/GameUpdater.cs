@@ -20,9 +20,7 @@ using Logic.Game.State;
 using Logic.Game.State.Phase;
 using Evsalor.Fsm.State;
 using Evsalor.Fsm.Request;
-using ZalroTia.HereBeDragons.Loading;
 using ZalroTia.HereBeDragons.System.Audio;
-using ZalroTia.HereBeDragons.View.Game.SingleEuropePlace;
 
 namespace ZalroTia.HereBeDragons.View.Game
 {

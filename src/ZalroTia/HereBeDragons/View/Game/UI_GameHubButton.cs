@@ -1,7 +1,6 @@
 using System.Collections;
 using ZalroTia.HereBeDragons.Data.Animation;
 using ZalroTia.HereBeDragons.Data.Game.Campaign;
-using ZalroTia.HereBeDragons.Memento.Misc;
 using ZalroTia.HereBeDragons.System.Audio;
 using UnityEngine;
 using UnityEngine.EventSystems;

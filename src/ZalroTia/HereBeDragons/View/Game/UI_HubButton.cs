@@ -1,4 +1,3 @@
-using ZalroTia.HereBeDragons.View.EnemyDetails;
 using ZalroTia.HereBeDragons.View.Utils;
 using UnityEngine;
 

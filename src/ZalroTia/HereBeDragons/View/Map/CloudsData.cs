@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ZalroTia.HereBeDragons.Logic.Combat.Map;
 using Random = UnityEngine.Random;
 
 namespace ZalroTia.HereBeDragons.View.Map

@@ -1,11 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
-using ZalroTia.HereBeDragons.Logic.Combat.Map;
 using ZalroTia.HereBeDragons.View.Combat;
 using Spine;
 using Spine.Unity;
 using UnityEngine;
-using Object = System.Object;
+using Object = global::System.Object;
 using Random = UnityEngine.Random;
 
 namespace ZalroTia.HereBeDragons.View.Map
@@ -87,7 +86,7 @@ namespace ZalroTia.HereBeDragons.View.Map
 
                 // The array is resized to the type count; a type outside the four known ones
                 // leaves its slot null.
-                System.Array.Resize(ref _animationNames, cloudsData.CloudTypes.Count);
+                global::System.Array.Resize(ref _animationNames, cloudsData.CloudTypes.Count);
 
                 for (int i = 0; i < cloudsData.CloudTypes.Count; i++)
                 {

@@ -1,13 +1,9 @@
 using System;
 using System.Collections;
-using Data.Barrack;
 using Data.Character;
-using ZalroTia.HereBeDragons.Constants;
 using ZalroTia.HereBeDragons.Data.Animation;
 using ZalroTia.HereBeDragons.Data.Character;
-using ZalroTia.HereBeDragons.Data.Game.Campaign.Reward;
 using ZalroTia.HereBeDragons.Data.Game.Campaign.ScenarioFlow;
-using ZalroTia.HereBeDragons.Data.Spine;
 using ZalroTia.HereBeDragons.Locale;
 using ZalroTia.HereBeDragons.System.Audio;
 using ZalroTia.HereBeDragons.View.Animation;

@@ -1,4 +1,3 @@
-using ZalroTia.HereBeDragons.Data.Spine;
 using ZalroTia.HereBeDragons.View.Animation;
 using TMPro;
 using UnityEngine;

@@ -1,13 +1,7 @@
 using Com.LuisPedroFonseca.ProCamera2D;
-using Data.Battle;
-using GridHero;
-using I2.Loc;
-using ZalroTia.HereBeDragons.Constants;
-using ZalroTia.HereBeDragons.View.Combat.Cluster;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Zenject;
-using ZalroTia.HereBeDragons.Data.Game.Campaign.Scenario;
 
 namespace ZalroTia.HereBeDragons.View.StartApp
 {

@@ -1,17 +1,12 @@
 using Com.LuisPedroFonseca.ProCamera2D;
-using ZalroTia.HereBeDragons.Data.Trailer;
 using ZalroTia.HereBeDragons.View.ScenarioConversation;
 using UnityEngine;
-using ZalroTia.HereBeDragons.View.Audio;
 using Spine;
 using Spine.Unity;
 using TMPro;
 using UnityEngine.UI;
-using ZalroTia.HereBeDragons.Constants;
 using Zenject;
 using Data.Character;
-using Data.Scenario;
-using ZalroTia.HereBeDragons.Data.Game.Campaign.Scenario;
 
 namespace ZalroTia.HereBeDragons.View.Trailer
 {

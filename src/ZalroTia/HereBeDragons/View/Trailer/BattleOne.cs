@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using ZalroTia.HereBeDragons.Data.Action.ActionEffect;
 using ZalroTia.HereBeDragons.View.Combat;
 using ZalroTia.HereBeDragons.View.Entity;
-using ZalroTia.HereBeDragons.View.MessageBox;
 using Spine;
 using UnityEngine;
 using Event = Spine.Event;

@@ -1,7 +1,6 @@
 using ZalroTia.HereBeDragons.Data.Action.ActionEffect;
 using ZalroTia.HereBeDragons.View.Combat;
 using ZalroTia.HereBeDragons.View.Entity;
-using ZalroTia.HereBeDragons.View.MessageBox;
 using Spine.Unity;
 using UnityEngine;
 using Event = Spine.Event;

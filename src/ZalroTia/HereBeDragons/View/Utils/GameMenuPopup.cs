@@ -12,6 +12,8 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Zenject;
+using ZalroTia.App;
+using ZalroTia.HereBeDragons.Logic.Menu;
 
 namespace ZalroTia.HereBeDragons.View.Utils
 {

@@ -55,7 +55,7 @@ namespace ZalroTia.HereBeDragons.View.World
 
         private void ResolveLoading()
         {
-            if (System.IO.File.Exists(CurrentFilePath()) == false)
+            if (global::System.IO.File.Exists(CurrentFilePath()) == false)
             {
                 IniatializeDataInLoacalStorage();
             }
@@ -85,12 +85,12 @@ namespace ZalroTia.HereBeDragons.View.World
 
         public event DataLoadedEvent OnDataLoaded;
 
-        protected override void SaveData(System.IO.Stream stream, System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bformatter)
+        protected override void SaveData(global::System.IO.Stream stream, global::System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bformatter)
         {
             bformatter.Serialize(stream, _data);
         }
 
-        protected override void LoadData(System.IO.Stream stream, System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bformatter)
+        protected override void LoadData(global::System.IO.Stream stream, global::System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bformatter)
         {
             _data = (CombatMapData)bformatter.Deserialize(stream);
             SendLoadEvent();

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System; using System.Collections.Generic; using System.Linq; using System.Reflection;
 using Zenject;
-using ZalroTia.HereBeDragons.Components.Animations;
 using ZalroTia.Utils;
 
 namespace ZalroTia.HereBeDragons.View.World {

@@ -1,4 +1,3 @@
-using ZalroTia.HereBeDragons.Data.Interface;
 
 namespace ZalroTia.HereBeDragons.Data.Action.ActionModifier
 {

@@ -3,7 +3,6 @@ using ZalroTia.HereBeDragons.Data.Action.Activity.DiceActivation;
 using System.Collections.Generic;
 using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
-using Evsalor.Helper;
 using Evsalor.Serialize;
 
 namespace ZalroTia.HereBeDragons.Data.Action.Activity

@@ -42,7 +42,7 @@ namespace ZalroTia.HereBeDragons.Data.AI
 }
 namespace ZalroTia.HereBeDragons.Data.Animation
 {
-	[System.Serializable]
+	[global::System.Serializable]
 	public class AnimationDescriptionData
 	{
 		public string Name;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Assets._Game.Scripts.Components.World;
 using Assets._Game.Scripts.Data.Config;
-using ZalroTia.HereBeDragons.GlobalData.DataTypes;
 using UnityEngine;
 
 namespace ZalroTia.HereBeDragons.Data.Combat.Board
@@ -10,7 +9,7 @@ namespace ZalroTia.HereBeDragons.Data.Combat.Board
     /// Serializable layout of one combat board: grid size, area placement, ship start points and
     /// initial unit placements.
     /// </summary>
-    [System.Serializable]
+    [global::System.Serializable]
     public class CombatMapData
     {
         public string CombatBoardName;
@@ -43,7 +42,7 @@ namespace ZalroTia.HereBeDragons.Data.Combat.Board
     }
 
 
-    [System.Serializable]
+    [global::System.Serializable]
     public class WorldMapData
     {
         public string WorldCombatName;
@@ -61,7 +60,7 @@ namespace ZalroTia.HereBeDragons.Data.Combat.Board
     }
 
 
-    [System.Serializable]
+    [global::System.Serializable]
     public class EntityInitalData
     {
         public EntityName EntityName;
@@ -101,7 +100,7 @@ namespace ZalroTia.HereBeDragons.Data.Combat.Board
     }
 
 
-    [System.Serializable]
+    [global::System.Serializable]
     public class MapTransform
     {
         public MapCoordinates Origin;

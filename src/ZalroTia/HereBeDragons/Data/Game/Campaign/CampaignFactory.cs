@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System;
 using ZalroTia.Import;
 using ZalroTia.HereBeDragons.View.Game;
-using ZalroTia.HereBeDragons.Data.Monsters;
 using Google2u;
 using Zenject;
 

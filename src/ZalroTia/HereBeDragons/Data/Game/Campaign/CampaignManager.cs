@@ -7,7 +7,6 @@ using ZalroTia.HereBeDragons.Data.Game.Campaign.ScenarioFlow;
 using Evsalor.Serialize;
 using UnityEngine;
 using Zenject;
-using ZalroTia.HereBeDragons.Presenter.MonsterGuide;
 using ZalroTia.HereBeDragons.View.Game;
 
 namespace ZalroTia.HereBeDragons.Data.Game.Campaign

@@ -2,14 +2,12 @@ using System;
 using System.Collections.Generic;
 using Data.Player;
 using Google2u;
-using Logic.Core.Persister;
 using ZalroTia.HereBeDragons.Data.Booty;
 using ZalroTia.HereBeDragons.Data.Game.Campaign.ScenarioFlow;
 using ZalroTia.HereBeDragons.Data.Kind;
 using ZalroTia.HereBeDragons.Data.Map;
 using ZalroTia.HereBeDragons.View.Map;
 using ZalroTia.Import;
-using ZalroTia.Singleton;
 using UnityEngine;
 using Zenject;
 

@@ -1,14 +1,10 @@
 using Evsalor.Fsm;
 using UnityEngine;
 using ZalroTia.HereBeDragons.Data.Action.ActionEffect;
-using ZalroTia.HereBeDragons.Data.Action.ActionClip;
 using ZalroTia.HereBeDragons.Data.Action.ActionModifier;
-using ZalroTia.HereBeDragons.Data.Card.Condition;
-using ZalroTia.HereBeDragons.Data.Card.CardPower;
 using ZalroTia.HereBeDragons.Data.Combat;
 using ZalroTia.HereBeDragons.Logic.Combat.Phase;
 using ZalroTia.HereBeDragons.Logic.Combat.Phase.Action;
-using ZalroTia.HereBeDragons.Logic.Players.Phase;
 using ZalroTia.HereBeDragons.Logic.Combat.State;
 using ZalroTia.HereBeDragons.Logic.Combat.State.Phase;
 using ZalroTia.HereBeDragons.Logic.Combat.State.Phase.Action;

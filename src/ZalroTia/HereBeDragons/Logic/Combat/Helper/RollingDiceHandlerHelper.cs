@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using Evsalor.Fsm;
-using ZalroTia.App.Service;
 using ZalroTia.HereBeDragons.Data.Combat;
-using ZalroTia.HereBeDragons.Data.Types;
 using ZalroTia.HereBeDragons.Locale;
 using ZalroTia.HereBeDragons.Logic.Combat.State;
 using ZalroTia.HereBeDragons.View.Combat;
@@ -39,7 +37,7 @@ namespace ZalroTia.HereBeDragons.Logic.Combat.Helper
 
         private List<int>                _specialDiceConfigValues;
 
-        private System.Action<List<int>,List<UI_DiceController>>  _resultCallback;
+        private global::System.Action<List<int>,List<UI_DiceController>>  _resultCallback;
 
         private bool                     _isAuto;
 
@@ -48,7 +46,7 @@ namespace ZalroTia.HereBeDragons.Logic.Combat.Helper
         /// the _isAuto value stored here.
         /// </summary>
         public void Activate(bool newIsAuto, int newCountDiceToRoll, List<int> newSpecialDiceConfigValues,
-                             System.Action<List<int>,List<UI_DiceController>> newResultCallback)
+                             global::System.Action<List<int>,List<UI_DiceController>> newResultCallback)
         {
             _isAuto                   = newIsAuto;
             _countDiceToRoll          = newCountDiceToRoll;

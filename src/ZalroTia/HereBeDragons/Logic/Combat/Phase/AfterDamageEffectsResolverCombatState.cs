@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using ZalroTia.HereBeDragons.Data.Action.ActionEffect;
 using ZalroTia.HereBeDragons.Data.Action.ActionModifier;
 using ZalroTia.HereBeDragons.Data.Combat;
-using Logic.Game.Manager;
 using ZalroTia.HereBeDragons.Logic.Combat.State;
 using Evsalor.Fsm.Player;
 using Evsalor.Fsm;

@@ -1,5 +1,4 @@
 using Evsalor.Fsm;
-using Logic.Game.Manager;
 using ZalroTia.HereBeDragons.Data.Combat;
 using ZalroTia.HereBeDragons.Data.Kind;
 using ZalroTia.HereBeDragons.Logic.Combat.Phase.CommandPoints;

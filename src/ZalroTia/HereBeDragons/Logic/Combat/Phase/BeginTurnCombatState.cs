@@ -1,5 +1,4 @@
 using Evsalor.Fsm;
-using Logic.Game.Manager;
 using Logic.Game.State.Phase;
 using ZalroTia.HereBeDragons.Data.Game.Campaign;
 using ZalroTia.HereBeDragons.Logic.Combat.Phase.CommandPoints;

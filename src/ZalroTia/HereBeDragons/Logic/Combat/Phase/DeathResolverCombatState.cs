@@ -1,7 +1,6 @@
 using Evsalor.Fsm;
 using ZalroTia.HereBeDragons.Data.Combat;
 using ZalroTia.HereBeDragons.Logic.Combat.Phase.CommandPoints;
-using ZalroTia.HereBeDragons.Logic.Game.Action;
 using System.Collections.Generic;
 
 namespace ZalroTia.HereBeDragons.Logic.Combat.Phase

@@ -7,7 +7,6 @@ using ZalroTia.HereBeDragons.Data.Kind;
 using ZalroTia.HereBeDragons.Logic.Combat.Request;
 using ZalroTia.HereBeDragons.Logic.Combat.State;
 using ZalroTia.HereBeDragons.Logic.Combat.State.Phase.Action;
-using ZalroTia.HereBeDragons.RandomGenerator;
 using _Game.Scripts.Logic.Combat.State.Phase;
 
 namespace ZalroTia.HereBeDragons.Logic.Combat.Phase

@@ -1,7 +1,6 @@
 using ZalroTia.HereBeDragons.Data.Combat;
 using ZalroTia.HereBeDragons.Data.Game.Campaign;
 using ZalroTia.HereBeDragons.Data.Kind;
-using ZalroTia.HereBeDragons.Data.Network;
 using ZalroTia.HereBeDragons.Logic.Combat.Phase.CommandPoints;
 using System.Collections.Generic;
 

@@ -1,8 +1,6 @@
 using ZalroTia.HereBeDragons.Data.Game.Campaign;
 using ZalroTia.HereBeDragons.Data.Kind;
-using ZalroTia.HereBeDragons.Data.Network;
 using ZalroTia.HereBeDragons.Logic.Combat.State;
-using ZalroTia.HereBeDragons.Logic.Game.FSM;
 using ZalroTia.HereBeDragons.Logic.Game.Rules;
 using UnityEngine;
 

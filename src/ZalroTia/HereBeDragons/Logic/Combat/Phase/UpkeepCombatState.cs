@@ -2,7 +2,6 @@ using ZalroTia.HereBeDragons.Data.Game.Campaign;
 using ZalroTia.HereBeDragons.Data.Kind;
 using ZalroTia.HereBeDragons.Logic.Combat.Phase.Environment;
 using ZalroTia.HereBeDragons.Logic.Combat.State;
-using ZalroTia.HereBeDragons.Logic.Game.FSM;
 
 namespace ZalroTia.HereBeDragons.Logic.Combat.Phase
 {

@@ -67,9 +67,9 @@ namespace ZalroTia.HereBeDragons.Logic.Combat.Player
 
         [SerializeField] private ActivateSpeedUpOptions _activateSpeedUpOptions;
 
-        private System.Action _onProcessScenarioFlowCompleted;
-        private System.Action _externalNextScenarioFlowCallback;
-        private System.Action _automaticAcceptTargetCallback;
+        private global::System.Action _onProcessScenarioFlowCompleted;
+        private global::System.Action _externalNextScenarioFlowCallback;
+        private global::System.Action _automaticAcceptTargetCallback;
 
         private void ApplyInteractionBlockers(List<InteractionBlocker> interactionBlockers)
         {
@@ -112,7 +112,7 @@ namespace ZalroTia.HereBeDragons.Logic.Combat.Player
             }
         }
 
-        public void ProcessScenarioFlow(System.Action onCompleted)
+        public void ProcessScenarioFlow(global::System.Action onCompleted)
         {
             _onProcessScenarioFlowCompleted = onCompleted;
             ScenarioFlowData scenarioFlow =
@@ -452,7 +452,7 @@ namespace ZalroTia.HereBeDragons.Logic.Combat.Player
             NextScenarioFlowFromExternalHandler();
         }
 
-        public void OnHandlerChooseTarget(System.Action automaticAcceptTargetCallback)
+        public void OnHandlerChooseTarget(global::System.Action automaticAcceptTargetCallback)
         {
             _automaticAcceptTargetCallback = automaticAcceptTargetCallback;
             if (_externalNextScenarioFlowCallback != null)

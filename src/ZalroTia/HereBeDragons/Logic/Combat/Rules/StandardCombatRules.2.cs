@@ -1,30 +1,15 @@
 using Data.Combat;
-using ZalroTia.HereBeDragons.AudioSystem;
 using ZalroTia.HereBeDragons.Data.Action;
 using ZalroTia.HereBeDragons.Data.Action.Activity;
 using ZalroTia.HereBeDragons.Data.Action.Activity.DiceActivation;
 using ZalroTia.HereBeDragons.Data.Combat;
 using ZalroTia.HereBeDragons.Data.CombatEntity;
-using ZalroTia.HereBeDragons.Data.Common;
 using ZalroTia.HereBeDragons.Data.DiceSystem;
-using ZalroTia.HereBeDragons.Data.DiceSystem.Pools;
 using ZalroTia.HereBeDragons.Data.Kind;
 using ZalroTia.HereBeDragons.Data.Kind.EnvironmentEffect;
-using ZalroTia.HereBeDragons.Logic.AI;
-using ZalroTia.HereBeDragons.Logic.Combat.Chest;
-using ZalroTia.HereBeDragons.Logic.Combat.Turn;
-using ZalroTia.HereBeDragons.View.Combat.Effects;
-using ZalroTia.HereBeDragons.View.Combat.HitDicePanel;
 using System;
 using System.Collections.Generic;
-using ZalroTia.HereBeDragons.View.Combat.ActivePowers;
-using ZalroTia.HereBeDragons.View.Combat.ActionsPanel;
-using ZalroTia.HereBeDragons.View.Combat.ActionsPanel.AbilityButtonTransparency;
 using ZalroTia.HereBeDragons.View.Combat.DiceSystem;
-using Sirenix.Utilities;
-using ZalroTia.HereBeDragons.View.Combat.StatsPanel;
-using ZalroTia.HereBeDragons.Data.Kind.Mankind.Appraisal;
-using ZalroTia.HereBeDragons.Logic.Combat.AbilitySystem;
 
 namespace ZalroTia.HereBeDragons.Logic.Combat.Rules {
     public partial class StandardCombatRules : ICombatRules {

@@ -1,13 +1,11 @@
 using ZalroTia.HereBeDragons.Data.Action;
 using ZalroTia.HereBeDragons.Data.Action.ActionCondition;
 using ZalroTia.HereBeDragons.Data.Combat;
-using ZalroTia.HereBeDragons.Data.Combat.CemeteryModifier;
 using ZalroTia.HereBeDragons.Data.Combat.Board;
 using ZalroTia.HereBeDragons.Data.CombatEntity;
 using ZalroTia.HereBeDragons.Data.DiceSystem;
 using ZalroTia.HereBeDragons.Data.Game.Campaign;
 using ZalroTia.HereBeDragons.Data.Kind;
-using ZalroTia.HereBeDragons.Utils;
 using System;
 using System.Collections.Generic;
 using System.Linq;

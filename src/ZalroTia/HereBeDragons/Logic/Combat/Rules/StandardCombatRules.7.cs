@@ -7,21 +7,14 @@ using ZalroTia.HereBeDragons.Data.Action.ActionCondition;
 using ZalroTia.HereBeDragons.Data.Action.ActionEffect;
 using ZalroTia.HereBeDragons.Data.Action.ActionModifier;
 using ZalroTia.HereBeDragons.Data.Combat;
-using ZalroTia.HereBeDragons.Data.Combat.Incantations;
 using ZalroTia.HereBeDragons.Data.Combat.Log;
 using ZalroTia.HereBeDragons.Data.CombatEntity;
-using ZalroTia.HereBeDragons.Data.DataPoolSystem;
 using ZalroTia.HereBeDragons.Data.DiceSystem;
 using ZalroTia.HereBeDragons.Data.Game.Campaign;
 using ZalroTia.HereBeDragons.Data.Kind;
 using ZalroTia.HereBeDragons.Data.Kind.CP;
 using ZalroTia.HereBeDragons.Data.Kind.EnvironmentEffect;
-using ZalroTia.HereBeDragons.Data.Kind.EnvironmentEffect.ConcentrationDice.PsastronOfEndLand;
-using ZalroTia.HereBeDragons.Data.Requirements;
-using ZalroTia.HereBeDragons.Logic.Action;
-using ZalroTia.HereBeDragons.Logic.Constants;
 using ZalroTia.HereBeDragons.View.Combat.DiceSystem;
-using StandardCampaign = ZalroTia.HereBeDragons.Data.Game.Campaign.Standard.StandardCampaign;
 
 namespace ZalroTia.HereBeDragons.Logic.Combat.Rules
 {

@@ -1,7 +1,7 @@
 namespace ZalroTia.HereBeDragons.Logic.Combat.Rules
 {
-    using System;
-    using System.Collections.Generic;
+    using global::System;
+    using global::System.Collections.Generic;
     using ZalroTia.HereBeDragons.Data.Action;
     using ZalroTia.HereBeDragons.Data.Action.ActionModifier;
     using ZalroTia.HereBeDragons.Data.Action.Activity;

@@ -1,8 +1,8 @@
 namespace ZalroTia.HereBeDragons.Logic.Combat.Rules
 {
-	using System;
-	using System.Collections.Generic;
-	using System.Linq;
+	using global::System;
+	using global::System.Collections.Generic;
+	using global::System.Linq;
 	using ZalroTia.HereBeDragons.Data.Action;
 	using ZalroTia.HereBeDragons.Data.Action.ActionEffect;
 	using ZalroTia.HereBeDragons.Data.Action.ActionModifier;
@@ -13,7 +13,6 @@ namespace ZalroTia.HereBeDragons.Logic.Combat.Rules
 	using ZalroTia.HereBeDragons.Data.Game.Campaign;
 	using ZalroTia.HereBeDragons.Data.Kind;
 	using ZalroTia.HereBeDragons.Data.Kind.EnvironmentEffect;
-	using ZalroTia.HereBeDragons.Logic.Combat.DiceSystem.Resolver;
 
 	public partial class StandardCombatRules : ICombatRules
 	{

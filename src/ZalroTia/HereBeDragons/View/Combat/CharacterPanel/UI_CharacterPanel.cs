@@ -1,12 +1,7 @@
-using ZalroTia.Debugger;
-using DG.Tweening;
 using Data.Player;
 using ZalroTia.HereBeDragons.Data;
 using ZalroTia.HereBeDragons.Data.Animation;
 using ZalroTia.HereBeDragons.Data.Character;
-using ZalroTia.HereBeDragons.Logic.Character;
-using ZalroTia.HereBeDragons.View.Combat.Utils;
-using ZalroTia.Loggp;
 using ZalroTia.UI;
 using ZalroTia.UI.Button;
 using ZalroTia.Utils;
@@ -20,7 +15,6 @@ using Spine.Unity;
 using UnityEngine;
 using Zenject;
 using Random = UnityEngine.Random;
-using Sequence = DG.Tweening.Sequence;
 
 namespace ZalroTia.HereBeDragons.View.Combat.CharacterPanel {
     public class UI_CharacterPanel : MonoBehaviour {

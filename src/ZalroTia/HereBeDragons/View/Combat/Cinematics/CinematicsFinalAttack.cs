@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Com.LuisPedroFonseca.ProCamera2D;
-using DG.Tweening;
-using ZalroTia.HereBeDragons.Data.Combat.CombatKind;
 using ZalroTia.HereBeDragons.Data.CombatEntity;
 using ZalroTia.HereBeDragons.Data.Combat.Board;
 using UnityEngine;

@@ -5,10 +5,10 @@ using ZalroTia.HereBeDragons.Data.Combat;
 using ZalroTia.HereBeDragons.Data.CombatEntity;
 using ZalroTia.HereBeDragons.Data.DiceSystem;
 using ZalroTia.HereBeDragons.Data.Kind;
-using ZalroTia.HereBeDragons.Data.Patron;
 using Data.Combat;
 using UnityEngine;
 using Zenject;
+using ZalroTia.HereBeDragons.View.Combat.UI;
 
 namespace ZalroTia.HereBeDragons.View.Combat.DiceSystem
 {

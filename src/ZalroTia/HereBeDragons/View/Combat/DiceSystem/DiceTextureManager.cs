@@ -1,6 +1,5 @@
 using Evsalor.Utils;
 using ZalroTia.HereBeDragons.Data.Action.ActionEffect;
-using ZalroTia.HereBeDragons.View.Combat.EntitySystem;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;

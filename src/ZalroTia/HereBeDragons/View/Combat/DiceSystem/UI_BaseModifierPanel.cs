@@ -1,9 +1,5 @@
-using DG.Tweening;
-using ZalroTia.HereBeDragons.Biz.AI;
 using ZalroTia.HereBeDragons.Data.Action;
 using ZalroTia.HereBeDragons.Data.Action.ActionModifier;
-using ZalroTia.HereBeDragons.Data.Common.Sprites;
-using ZalroTia.HereBeDragons.View.Combat.Entity;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;

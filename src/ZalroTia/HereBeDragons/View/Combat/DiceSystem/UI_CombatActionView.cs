@@ -5,6 +5,7 @@ using ZalroTia.HereBeDragons.View.EntityView;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using ZalroTia.HereBeDragons.View.Combat.UI;
 
 namespace ZalroTia.HereBeDragons.View.Combat.DiceSystem
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using ZalroTia.HereBeDragons.Data.Combat;
 using ZalroTia.HereBeDragons.Data.CombatEntity;
 using ZalroTia.HereBeDragons.Data.Action.Activity.DiceActivation;
-using ZalroTia.HereBeDragons.Data.Combat.DiceActivation;
 using ZalroTia.HereBeDragons.Locale;
 using Zenject;
 using TMPro;

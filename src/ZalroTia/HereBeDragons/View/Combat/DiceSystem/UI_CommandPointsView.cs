@@ -13,6 +13,7 @@ using ZalroTia.HereBeDragons.View.EntityView;
 using TMPro;
 using UnityEngine;
 using Zenject;
+using ZalroTia.HereBeDragons.View.Combat.UI;
 
 namespace ZalroTia.HereBeDragons.View.Combat.DiceSystem
 {

@@ -1,6 +1,5 @@
 using ZalroTia.HereBeDragons.Data.DiceSystem;
 using ZalroTia.HereBeDragons.Data.Kind.CP;
-using ZalroTia.HereBeDragons.Logic.Combat.CP;
 
 namespace ZalroTia.HereBeDragons.View.Combat.DiceSystem
 {

@@ -4,7 +4,6 @@ using DiceMaster;
 using ZalroTia.HereBeDragons.Data.Action.ActionEffect;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.Experimental.UIElements;
 using UnityEngine.UI;
 
 namespace ZalroTia.HereBeDragons.View.Combat.DiceSystem

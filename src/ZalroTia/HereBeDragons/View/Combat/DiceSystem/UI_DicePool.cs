@@ -4,7 +4,6 @@ using UnityEngine;
 using Zenject;
 using PathologicalGames;
 
-using ZalroTia.HereBeDragons.Utils;
 using ZalroTia.HereBeDragons.System.Audio;
 using ZalroTia.HereBeDragons.Data.DiceSystem;
 using ZalroTia.HereBeDragons.Logic.Combat;

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 
-using ZalroTia.Utils.UI;
 using ZalroTia.HereBeDragons.View.Animation;
 
 namespace ZalroTia.HereBeDragons.View.Combat.DiceSystem

@@ -1,11 +1,9 @@
 using PathologicalGames;
-using ZalroTia.HereBeDragons.Data.Scene;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;
 
 using ZalroTia.Utils;
-using ZalroTia.HereBeDragons.Utils;
 
 namespace ZalroTia.HereBeDragons.View.Combat.DiceSystem
 {

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using Zenject;
 
 using ZalroTia.Utils;
-using ZalroTia.Utils.UI;
 
 namespace ZalroTia.HereBeDragons.View.Combat.DiceSystem
 {

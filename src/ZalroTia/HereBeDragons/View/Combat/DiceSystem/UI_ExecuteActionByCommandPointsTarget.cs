@@ -4,6 +4,7 @@ using ZalroTia.HereBeDragons.Data.Combat;
 using ZalroTia.HereBeDragons.Data.CombatEntity;
 using ZalroTia.HereBeDragons.Logic.Combat;
 using Zenject;
+using ZalroTia.HereBeDragons.View.Combat.UI;
 
 namespace ZalroTia.HereBeDragons.View.Combat.DiceSystem {
     /// <summary>

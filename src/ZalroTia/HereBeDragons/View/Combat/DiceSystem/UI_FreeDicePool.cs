@@ -1,7 +1,6 @@
 using System;
 using ZalroTia.HereBeDragons.Data.DiceSystem;
 using ZalroTia.HereBeDragons.View.Animation;
-using ZalroTia.HereBeDragons.View.Combat.Dice;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using ZalroTia.HereBeDragons.Locale;
 using ZalroTia.HereBeDragons.View.Animation;
-using ZalroTia.HereBeDragons.View.Combat.Dice;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,5 @@
 using Zenject;
+using ZalroTia.HereBeDragons.View.Combat.DiceSystem;
 
 namespace ZalroTia.HereBeDragons.View.Combat.UI
 {

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 using Zenject;
+using ZalroTia.HereBeDragons.View.Combat.DiceSystem;
 
 namespace ZalroTia.HereBeDragons.View.Combat.UI
 {

@@ -1,5 +1,6 @@
 using UnityEngine;
 using Zenject;
+using ZalroTia.HereBeDragons.View.Combat.DiceSystem;
 
 namespace ZalroTia.HereBeDragons.View.Combat.UI
 {

@@ -1,3 +1,5 @@
+using ZalroTia.HereBeDragons.View.Combat.DiceSystem;
+
 namespace ZalroTia.HereBeDragons.View.Combat.UI
 {
     /// <summary>

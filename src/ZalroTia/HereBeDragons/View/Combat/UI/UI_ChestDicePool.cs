@@ -4,6 +4,7 @@ using ZalroTia.HereBeDragons.Locale;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;
+using ZalroTia.HereBeDragons.View.Combat.DiceSystem;
 
 namespace ZalroTia.HereBeDragons.View.Combat.UI
 {

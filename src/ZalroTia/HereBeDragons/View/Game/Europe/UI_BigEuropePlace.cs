@@ -1,7 +1,4 @@
 using System;
-using ZalroTia.HereBeDragons.Data.Analytic;
-using ZalroTia.HereBeDragons.Data.Europe;
-using ZalroTia.HereBeDragons.Data.Localization;
 using ZalroTia.HereBeDragons.System.Audio;
 using TMPro;
 using UnityEngine;

@@ -1,7 +1,5 @@
 using System;
 using ZalroTia.HereBeDragons.Data.Animation;
-using ZalroTia.HereBeDragons.Data.Europe;
-using ZalroTia.HereBeDragons.Data.Localization;
 using ZalroTia.HereBeDragons.System.Audio;
 using ZalroTia.HereBeDragons.View.Animation;
 using Spine;

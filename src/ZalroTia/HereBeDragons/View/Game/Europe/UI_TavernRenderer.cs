@@ -1,6 +1,4 @@
-using ZalroTia.HereBeDragons.Controllers;
 using ZalroTia.HereBeDragons.Data;
-using ZalroTia.HereBeDragons.Utils;
 using ZalroTia.HereBeDragons.View.Animation;
 using ZalroTia.HereBeDragons.View.Character;
 using ZalroTia.HereBeDragons.Data.Animation;
@@ -47,7 +45,7 @@ namespace ZalroTia.HereBeDragons.View.Game.Europe
         };
 
         private ISkeletonAnimation _skeletonAnimation;
-        private System.Random _random;
+        private global::System.Random _random;
         private bool _isInitialize;
 
         private void Initialize()
@@ -55,7 +53,7 @@ namespace ZalroTia.HereBeDragons.View.Game.Europe
             _isInitialize = true;
             // Seeded from the current millisecond, so two runs started in the same millisecond get
             // the same crowd.
-            _random = new System.Random(DateTime.Now.Millisecond);
+            _random = new global::System.Random(DateTime.Now.Millisecond);
             
             _skeletonAnimation = GetComponent<ISkeletonAnimation>();
         }

@@ -1,12 +1,7 @@
 using System;
 using Google2u;
-using Logic.Core.Persister;
-using Logic.Game.Mission;
-using ZalroTia.HereBeDragons.Logic.Core;
 using ZalroTia.HereBeDragons.View;
-using ZalroTia.HereBeDragons.View.Effect;
 using ZalroTia.Import;
-using ZalroTia.Singleton;
 using UnityEngine;
 using Zenject;
 

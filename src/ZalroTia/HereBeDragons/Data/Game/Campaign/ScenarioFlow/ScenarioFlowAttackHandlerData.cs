@@ -14,7 +14,7 @@ namespace ZalroTia.HereBeDragons.Data.Game.Campaign.ScenarioFlow
             : base(newIsHandlerToAdd, newHandlerType, newSourceKindName)
         {
             _targetEntityIndex = newTargetEntityIndex;
-            System.Reflection.Assembly assembly = typeof(Kind.KindData).Assembly; //Some class in that assembly...
+            global::System.Reflection.Assembly assembly = typeof(Kind.KindData).Assembly; //Some class in that assembly...
             // Builds the name "<name>Data" in the Kind namespace of the KindData assembly. GetType
             // returns null when no such type exists, so a misspelled kind name gives a null
             // TargetKindType instead of an error.

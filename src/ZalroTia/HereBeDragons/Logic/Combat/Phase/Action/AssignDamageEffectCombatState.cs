@@ -4,7 +4,6 @@ using Evsalor.Fsm.Request;
 using Evsalor.Fsm.State;
 using ZalroTia.HereBeDragons.Data.Action.ActionEffect;
 using ZalroTia.HereBeDragons.Data.Combat;
-using ZalroTia.HereBeDragons.Data.Effect;
 using ZalroTia.HereBeDragons.Data.Kind;
 using ZalroTia.HereBeDragons.Logic.Combat.Request;
 using ZalroTia.HereBeDragons.Logic.Combat.Rules;

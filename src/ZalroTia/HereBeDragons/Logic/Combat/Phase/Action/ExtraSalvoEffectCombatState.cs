@@ -6,7 +6,6 @@ using ZalroTia.HereBeDragons.Data.Combat.Log;
 using ZalroTia.HereBeDragons.Data.CombatEntity;
 using ZalroTia.HereBeDragons.Data.Kind;
 using ZalroTia.HereBeDragons.Logic.Combat.Phase.Salvo;
-using ZalroTia.HereBeDragons.Logic.Rules.FunctionalRule.BaseRule.Combat;
 
 namespace ZalroTia.HereBeDragons.Logic.Combat.Phase.Action
 {

@@ -1,21 +1,13 @@
 using Evsalor.Fsm.Player;
 using Evsalor.Fsm;
-using Logic.Game.Manager;
 using ZalroTia.HereBeDragons.Logic.Combat.State;
-using ZalroTia.HereBeDragons.Logic.View.Combat;
 using ZalroTia.HereBeDragons.Data.Combat;
 using Evsalor.Fsm.Request;
 using System.Collections.Generic;
 using UnityEngine;
 using ZalroTia.HereBeDragons.Data.Kind;
-using ZalroTia.HereBeDragons.Data.Game.Action; 
 using ZalroTia.HereBeDragons.Logic.Combat.Phase.CommandPoints;
 using ZalroTia.HereBeDragons.Logic.Combat.Request;
-using ZalroTia.HereBeDragons.Logic.View;
-using UnityEngine.Timeline;
-using PrimeTween;
-using Cinemachine;
-using ZalroTia.HereBeDragons.Data.Game.Campaign.ScenarioListMap;
 using Logic.Combat.State.Phase.Booty;
 
 namespace ZalroTia.HereBeDragons.Logic.Combat.Phase.Booty

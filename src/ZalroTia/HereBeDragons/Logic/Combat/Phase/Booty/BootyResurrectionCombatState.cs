@@ -1,20 +1,14 @@
 using Evsalor.Fsm.Player;
 using Evsalor.Fsm;
-using Logic.Game.Manager;
 using ZalroTia.HereBeDragons.Logic.Combat.State;
-using ZalroTia.HereBeDragons.Logic.View.Combat;
 using ZalroTia.HereBeDragons.Data.Combat;
 using Evsalor.Fsm.Request;
 using System.Collections.Generic;
 using UnityEngine;
 using ZalroTia.HereBeDragons.Data.Kind;
 using ZalroTia.HereBeDragons.Logic.Combat.Request;
-using ZalroTia.HereBeDragons.Logic.View;
 using System;
 using System.Linq;
-using UnityEngine.Timeline;
-using PrimeTween;
-using Cinemachine;
 using ZalroTia.HereBeDragons.Data.Action.ActionEffect;
 
 namespace ZalroTia.HereBeDragons.Logic.Combat.Phase.Booty

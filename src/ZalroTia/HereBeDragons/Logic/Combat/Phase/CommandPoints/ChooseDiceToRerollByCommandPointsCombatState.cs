@@ -1,13 +1,11 @@
 using Evsalor.Fsm.Player;
 using Evsalor.Fsm;
-using Logic.Game.Manager;
 using ZalroTia.HereBeDragons.Logic.Combat.State;
 using ZalroTia.HereBeDragons.Data.Combat;
 using Evsalor.Fsm.Request;
 using UnityEngine;
 using ZalroTia.HereBeDragons.Data.Kind; 
 using ZalroTia.HereBeDragons.Logic.Combat.Request;
-using ZalroTia.HereBeDragons.Logic.View;
 
 namespace ZalroTia.HereBeDragons.Logic.Combat.Phase.CommandPoints
 {

@@ -1,6 +1,5 @@
 using Evsalor.Fsm.Player;
 using Evsalor.Fsm;
-using Logic.Game.Manager;
 using ZalroTia.HereBeDragons.Logic.Combat.State;
 using ZalroTia.HereBeDragons.Data.Combat;
 using Evsalor.Fsm.Request;

@@ -1,6 +1,5 @@
 using Evsalor.Fsm;
 using ZalroTia.HereBeDragons.Data.Action.ActionModifier;
-using ZalroTia.HereBeDragons.Data.Action.ActionSkill;
 using ZalroTia.HereBeDragons.Data.Combat;
 using ZalroTia.HereBeDragons.Data.CombatEntity;
 using ZalroTia.HereBeDragons.Data.Game.Campaign;

@@ -3,7 +3,6 @@ using ZalroTia.HereBeDragons.Data.CombatEntity;
 using ZalroTia.HereBeDragons.Logic.Combat.Phase.Booty;
 using ZalroTia.HereBeDragons.Logic.Combat.Request;
 using ZalroTia.HereBeDragons.View.Combat;
-using ZalroTia.HereBeDragons.View.Combat.CombatEntity;
 using ZalroTia.HereBeDragons.View.Combat.DiceSystem;
 using Evsalor.Fsm.Request;
 using UnityEngine;

@@ -75,7 +75,7 @@ namespace ZalroTia.HereBeDragons.Logic.Combat.Player.Human.Handler.Kind.Mankind
             StartCoroutine(AssignDice(ShowResultByTime, diceResults, diceControllers));
         }
 
-        private System.Collections.IEnumerator AssignDice(float delay, List<int> diceResults, List<UI_DiceController> diceControllers)
+        private global::System.Collections.IEnumerator AssignDice(float delay, List<int> diceResults, List<UI_DiceController> diceControllers)
         {
             yield return new WaitForSeconds(delay);
 
