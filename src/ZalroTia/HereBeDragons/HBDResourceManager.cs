@@ -995,7 +995,7 @@ namespace ZalroTia.HereBeDragons
         {
             switch (floatingTextID)
             {
-                case HBDFloatingTextID.Dagger:
+                case HBDFloatingTextID.Attack:
                     // Each floating-text id uses an adjacent pair of sprites: the fill at an even
                     // index and its outline at the next odd index, for example HP at 4 and 5.
                     return FloatingTextSprites[0];
@@ -1014,7 +1014,7 @@ namespace ZalroTia.HereBeDragons
         {
             switch (floatingTextID)
             {
-                case HBDFloatingTextID.Dagger:
+                case HBDFloatingTextID.Attack:
                     return FloatingTextSprites[1];
                 case HBDFloatingTextID.Defence:
                     return FloatingTextSprites[3];

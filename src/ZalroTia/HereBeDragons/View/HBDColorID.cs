@@ -25,6 +25,9 @@ namespace ZalroTia.HereBeDragons.View
         StatsModifier,
         StatsInactive,
         CurrentPhase,
-        CurrentScenario
+        CurrentScenario,
+        Ignored,
+        InitiativeSideActive,
+        InitiativeSideInactive
     }
 }

@@ -1,7 +1,7 @@
 namespace ZalroTia.HereBeDragons.View
 {
     /// <summary>
-    /// Explicit numbers keep each sprite's value fixed regardless of declaration order. 1 and 2 are
+    /// Explicit numbers keep each sprite's value fixed regardless of declaration order. 2 is
     /// unassigned and the highest is 44, so a new sprite needs a number not already used.
     /// </summary>
     public enum HBDSpriteID
@@ -11,6 +11,7 @@ namespace ZalroTia.HereBeDragons.View
         /// </summary>
         None = -1,
         ValueDiceActivatorRequirement = 0,
+        AnyDice = 1,
         AnyDiceActivatorRequirement = 3,
         DestinationUnvisited = 4,
         CP_Reroll = 5,

@@ -1,6 +1,5 @@
 using ZalroTia.HereBeDragons.Data;
 using ZalroTia.HereBeDragons.Data.CombatEntity;
-using ZalroTia.HereBeDragons.Logic.Combat.Entity;
 using UnityEngine;
 
 namespace ZalroTia.HereBeDragons.System.Audio

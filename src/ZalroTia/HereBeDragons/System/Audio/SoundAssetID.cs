@@ -81,6 +81,10 @@ namespace ZalroTia.HereBeDragons.System.Audio
         CombatAmbient5,
         ShipEmerged,
         GameAmbient,
-        CutsceneShipMoor
+        CutsceneShipMoor,
+        CombatEndWin,
+        CombatEndLose,
+        DefenceSuccessful,
+        DefenceFailed
     }
 }

@@ -11,7 +11,7 @@ namespace ZalroTia.HereBeDragons.View.Animation
 		[Header("Show")]
 		public bool IsShow;
 
-		public virtual void Show(bool isAnimated)
+		public virtual void Show(bool isAnimated = true)
 		{
 			if (IsShow)
             {
@@ -21,7 +21,7 @@ namespace ZalroTia.HereBeDragons.View.Animation
 			IsShow = true;
 		}
 		
-		public virtual void Hide(bool isAnimated)
+		public virtual void Hide(bool isAnimated = true)
 		{
 			if (!IsShow)
             {

@@ -23,7 +23,7 @@ namespace ZalroTia.HereBeDragons.View.Animation
         public float DicePlungerFlashingTime = 1;
         public float DicePlungerFlashingRange = 0.4f;
 
-        public void AnimateGrow(GameObject animatedObject, float animationTime, global::System.Action<GameObject> onAnimationCompleted, bool willBeResetExternally)
+        public void AnimateGrow(GameObject animatedObject, float animationTime, global::System.Action<GameObject> onAnimationCompleted, bool willBeResetExternally = false)
         {
             TweenAnimationParams animationParams =
                 SetAnimationParams(animatedObject, animationTime, willBeResetExternally, onAnimationCompleted);

@@ -13,7 +13,7 @@ namespace ZalroTia.HereBeDragons.View.Animation
         /// Visibility is toggled instantly with SetActive, whatever isAnimated is. PlayAnimation is
         /// not called here.
         /// </summary>
-        public override void Show(bool isAnimated)
+        public override void Show(bool isAnimated = true)
         {
             if (IsShow)
             {
@@ -25,7 +25,7 @@ namespace ZalroTia.HereBeDragons.View.Animation
             gameObject.SetActive(true);
         }
 
-        public override void Hide(bool isAnimated)
+        public override void Hide(bool isAnimated = true)
         {
             if (!IsShow)
             {

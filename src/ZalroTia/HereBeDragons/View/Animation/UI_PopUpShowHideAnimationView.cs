@@ -26,7 +26,7 @@ namespace ZalroTia.HereBeDragons.View.Animation
             _hidePositionLocalVector = HidePosition != null ? HidePosition.anchoredPosition : _rectTransform.anchoredPosition;
         }
 
-        public override void Show(bool isAnimated)
+        public override void Show(bool isAnimated = true)
         {
             if (IsShow)
             {
@@ -59,7 +59,7 @@ namespace ZalroTia.HereBeDragons.View.Animation
             }
         }
 
-        public override void Hide(bool isAnimated)
+        public override void Hide(bool isAnimated = true)
         {
             if (!IsShow)
             {

@@ -104,7 +104,7 @@ namespace ZalroTia.HereBeDragons.View.Combat
             }
             else if (diceActivatorRequirement is SumDiceActivatorRequirement sumDiceActivatorRequirement)
             {
-                if (sumDiceActivatorRequirement.DiceSourceTimeType == DiceSourceTimeType.RealTime)
+                if (sumDiceActivatorRequirement.DiceSourceTimeType == SumDiceSourceTimeType.RealTime)
                 {
                     res = string.Concat(sumDiceActivatorRequirement.CurrentSumValue, "/", sumDiceActivatorRequirement.Value);
                 }

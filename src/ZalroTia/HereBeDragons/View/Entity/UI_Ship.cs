@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using ZalroTia.HereBeDragons.Data.Action;
+using ActionEffect = ZalroTia.HereBeDragons.Data.Action.ActionEffect;
 using ZalroTia.HereBeDragons.Data.Animation;
 using ZalroTia.HereBeDragons.System.Audio;
 using ZalroTia.HereBeDragons.View.Combat;

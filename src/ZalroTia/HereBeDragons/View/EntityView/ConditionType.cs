@@ -7,6 +7,8 @@ namespace ZalroTia.HereBeDragons.View.EntityView
     {
         Normal,
         Bonus,
-        Special
+        Special,
+        Malus,
+        Requirement
     }
 }

@@ -12,7 +12,7 @@ namespace ZalroTia.HereBeDragons.View.Game
         {
             switch (gameBoardEntitiesType)
             {
-                case GameBoardType.Europe:
+                case GameBoardType.BigEurope:
                     // Array order must match this mapping: element 0 is Europe through element 9
                     // for CapeVerde, so the array needs at least ten entries.
                     return GameBoardEntitiesInstances[0];

@@ -153,7 +153,7 @@ namespace ZalroTia.HereBeDragons.View.Game
 			string currentProgressCampaignId = _campaignManager.CampaignProgressId;
 			CampaignData campaigndata = _campaignManager.AllCampaigns.Find(x => x.Id == currentProgressCampaignId);
 			int campaignNumber = _campaignManager.GetMainCampaignNumberToDisplay(campaigndata);
-			_campaignButtons[campaignNumber].AnimateCurrentButton();
+			_campaignButtons[campaignNumber].AnimateCurrentButton(true);
 			_fogOfWarAnimation.gameObject.SetActive(false);
 		}
 

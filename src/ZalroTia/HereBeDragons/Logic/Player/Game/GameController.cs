@@ -6,7 +6,6 @@ using ZalroTia.HereBeDragons.Data.Kind.CP;
 using ZalroTia.HereBeDragons.Data.Player;
 using ZalroTia.HereBeDragons.Logic.Game;
 using ZalroTia.HereBeDragons.Logic.Game.Rules;
-using ZalroTia.HereBeDragons.Main.Kind.Mankind;
 using ZalroTia.HereBeDragons.View.Game;
 using ZalroTia.HereBeDragons.View.World;
 using UnityEngine.SceneManagement;

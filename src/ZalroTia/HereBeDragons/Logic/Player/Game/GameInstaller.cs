@@ -5,7 +5,6 @@ using ZalroTia.HereBeDragons.Logic.Game;
 using ZalroTia.HereBeDragons.Logic.Game.Rules;
 using ZalroTia.HereBeDragons.Logic.Player.Human;
 using ZalroTia.HereBeDragons.Main.Combat;
-using ZalroTia.HereBeDragons.Main.Kind.Mankind;
 using ZalroTia.HereBeDragons.View;
 using ZalroTia.HereBeDragons.View.Game;
 using ZalroTia.HereBeDragons.View.Game.DevMode;

@@ -2,8 +2,6 @@ using Data.Player;
 using ZalroTia.HereBeDragons.Data;
 using ZalroTia.HereBeDragons.Data.Animation;
 using ZalroTia.HereBeDragons.Data.Character;
-using ZalroTia.UI;
-using ZalroTia.UI.Button;
 using ZalroTia.Utils;
 using ZalroTia.HereBeDragons.View.Character;
 using ZalroTia.HereBeDragons.View.Combat.DiceSystem;

@@ -118,7 +118,7 @@ namespace ZalroTia.HereBeDragons.View.Combat.DiceSystem
             onRollingBegin?.Invoke();
         }
 
-        public UI_DiceController CreateDie(Vector3 position, int value, bool isD6, bool abilityIconsEnabled, bool isDefaultColor, Dictionary<int, BaseActionEffect> diceValueSpecialActionEffect = null, Transform parent = null)
+        public UI_DiceController CreateDie(Vector3 position, int value, bool isD6 = true, bool abilityIconsEnabled = true, bool isDefaultColor = false, Dictionary<int, BaseActionEffect> diceValueSpecialActionEffect = null, Transform parent = null)
         {
             var go = _spawner.CreateDie(position, parent);
             var controller = go.GetComponent<UI_DiceController>();

@@ -349,7 +349,7 @@ namespace ZalroTia.HereBeDragons.View.Combat.DiceSystem
             else if (actionEffect is StatsActionEffect)
             {
                 StatsActionEffect statsActionEffect = actionEffect as StatsActionEffect;
-                if (statsActionEffect.StatsActionType == EStatsActionType.ATTACK)
+                if (statsActionEffect.StatsActionType == StatsActionType.Attack)
                     return AttackIconTexture;
                 else
                     return DefenceIconTexture;

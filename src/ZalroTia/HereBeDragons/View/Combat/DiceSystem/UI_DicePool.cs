@@ -491,7 +491,7 @@ namespace ZalroTia.HereBeDragons.View.Combat.DiceSystem
 
 		public void FreezeAllDiceControllers(bool isFreeze)
 		{
-			s_diceControllerHelperList = GetAllDiceControllers(s_diceControllerHelperList);
+			s_diceControllerHelperList = GetAllDiceControllers(_slots, s_diceControllerHelperList);
 			foreach (UI_DiceController diceController in s_diceControllerHelperList)
 			{
 				diceController.EnableDragging(!isFreeze);

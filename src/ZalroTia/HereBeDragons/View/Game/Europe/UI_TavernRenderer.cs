@@ -2,6 +2,7 @@ using ZalroTia.HereBeDragons.Data;
 using ZalroTia.HereBeDragons.View.Animation;
 using ZalroTia.HereBeDragons.View.Character;
 using ZalroTia.HereBeDragons.Data.Animation;
+using ZalroTia.HereBeDragons.Data.Character;
 using Evsalor.Utils;
 using Spine.Unity;
 using Spine;
@@ -100,7 +101,7 @@ namespace ZalroTia.HereBeDragons.View.Game.Europe
             // Setup runs before RefreshView so the view exists when the random appearance is
             // applied.
             sailor.Setup();
-            sailor.RefreshView(appearanceData);
+            sailor.RefreshView(appearanceData, CharacterPresetType.Normal);
             
             var idleAnimationIndex = _random.Next(0, s_idleAnimationsPool.Count);
             var hbdAnimation = sailor.GetComponent<HBDAnimation>();

@@ -99,7 +99,6 @@ namespace ZalroTia.HereBeDragons.Logic.Combat.Phase.Environment
                 }
             }
 
-            base.BackToPreviousState();
         }
     }
 }

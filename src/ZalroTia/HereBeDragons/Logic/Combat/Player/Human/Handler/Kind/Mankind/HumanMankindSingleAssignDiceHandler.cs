@@ -224,8 +224,8 @@ namespace ZalroTia.HereBeDragons.Logic.Combat.Player.Human.Handler.Kind.Mankind
             // Disables dice interaction and command-point UI so nothing changes after ending.
             _uiCombatManager.RefreshUndoButton(true);
             _uiFreeDicePool.FreezeAllDiceControllers(true);
-            _uiDiceManagersView.ShowHideCommandPointElements(false);
-            _uiDiceManagersView.ShowHideDiceModificators(false);
+            _uiDiceManagersView.ShowHideCommandPointElements(false, true);
+            _uiDiceManagersView.ShowHideDiceModificators(false, true);
             _uiFreeDicePool.EnableEndAssign(false);
            
             // Can be called directly from the choose step when the scenario has no end button.

@@ -1,0 +1,9 @@
+// Kind of an activity, parsed from the action table.
+namespace ZalroTia.HereBeDragons.Data.Action.Activity
+{
+    public enum ActivityType
+    {
+        Base,
+        Offering
+    }
+}

@@ -1,0 +1,15 @@
+// UI operation of a scenario flow block, parsed from the scenario flow table.
+namespace ZalroTia.HereBeDragons.Data.Game.Campaign.ScenarioFlow
+{
+    public enum UiOperationType
+    {
+        SpawnCollectableCp,
+        HideCpView,
+        ShowActionTooltip,
+        HideAction,
+        SpeedUpOptions,
+        AnimateStat,
+        StopStatsAnimation,
+        Tooltip
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace ZalroTia.HereBeDragons.View
+{
+    /// <summary>
+    /// One cell of a UI_GridBoard.
+    /// </summary>
+    public class UI_GridUnit : MonoBehaviour
+    {
+    }
+}

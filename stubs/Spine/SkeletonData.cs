@@ -1,0 +1,24 @@
+// Stand-in for the Spine runtime (spine-csharp 3.6): SkeletonData, the shared setup data of a skeleton.
+// Nothing loads skeleton files here, so the data of every skeleton is blank: it holds no animations.
+using System.Collections.Generic;
+
+namespace Spine
+{
+	public class SkeletonData
+	{
+		internal readonly List<Animation> animations = new List<Animation>();
+
+		/// <summary>Returns null when no animation has that name.</summary>
+		public Animation FindAnimation(string animationName)
+		{
+			foreach (Animation animation in animations)
+			{
+				if (animation.name == animationName)
+				{
+					return animation;
+				}
+			}
+			return null;
+		}
+	}
+}

@@ -1,0 +1,260 @@
+// Stand-in for the Unity engine (UnityEngine): renderers, camera, animator, canvas, canvas group, audio source,
+// colliders and 2D physics — plain holders of the state the project sets; nothing is drawn or heard and physics
+// queries find nothing.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class Renderer : Component
+	{
+		private bool _enabled = true;
+
+		public bool enabled
+		{
+			get { return _enabled; }
+			set { _enabled = value; }
+		}
+
+		public Material material { get; set; }
+		public int sortingOrder { get; set; }
+		public string sortingLayerName { get; set; } = "Default";
+
+		// Nothing is drawn: the bounds are a point at the object's position.
+		public Bounds bounds
+		{
+			get { return new Bounds(transform.position, Vector3.zero); }
+		}
+	}
+
+	public sealed class SpriteRenderer : Renderer
+	{
+		public Sprite sprite { get; set; }
+	}
+
+	public class MeshRenderer : Renderer
+	{
+	}
+
+	public sealed class LineRenderer : Renderer
+	{
+		private Vector3[] _positions = new Vector3[0];
+
+		public float startWidth { get; set; }
+		public float endWidth { get; set; }
+
+		public int positionCount
+		{
+			get { return _positions.Length; }
+			set { Array.Resize(ref _positions, value); }
+		}
+
+		public void SetPosition(int index, Vector3 position)
+		{
+			_positions[index] = position;
+		}
+	}
+
+	// An orthographic camera looking down z, the screen's centre on its position.
+	public sealed class Camera : Behaviour
+	{
+		public float orthographicSize = 5f;
+		public float nearClipPlane = 0.3f;
+
+		public static Camera main
+		{
+			get
+			{
+				foreach (GameObject go in EngineLoop.GameObjects)
+				{
+					Camera camera = go.GetComponent<Camera>();
+					if (camera != null && camera.isActiveAndEnabled)
+					{
+						return camera;
+					}
+				}
+				return null;
+			}
+		}
+
+		private float UnitsPerPixel
+		{
+			get { return 2f * orthographicSize / Screen.height; }
+		}
+
+		public Vector3 ScreenToWorldPoint(Vector3 position)
+		{
+			Vector3 origin = transform.position;
+			return new Vector3(
+				origin.x + (position.x - Screen.width / 2f) * UnitsPerPixel,
+				origin.y + (position.y - Screen.height / 2f) * UnitsPerPixel,
+				origin.z + position.z);
+		}
+
+		public Vector3 WorldToScreenPoint(Vector3 position)
+		{
+			Vector3 origin = transform.position;
+			return new Vector3(
+				(position.x - origin.x) / UnitsPerPixel + Screen.width / 2f,
+				(position.y - origin.y) / UnitsPerPixel + Screen.height / 2f,
+				position.z - origin.z);
+		}
+	}
+
+	public class Animator : Behaviour
+	{
+		private readonly HashSet<string> _triggers = new HashSet<string>();
+
+		public void SetTrigger(string name)
+		{
+			_triggers.Add(name);
+		}
+
+		public void ResetTrigger(string name)
+		{
+			_triggers.Remove(name);
+		}
+	}
+
+	public enum RenderMode
+	{
+		ScreenSpaceOverlay,
+		ScreenSpaceCamera
+	}
+
+	public sealed class Canvas : Behaviour
+	{
+		public RenderMode renderMode { get; set; }
+
+		public static void ForceUpdateCanvases()
+		{
+		}
+	}
+
+	public sealed class CanvasGroup : Behaviour
+	{
+		public float alpha { get; set; } = 1f;
+	}
+
+	public sealed class AudioSource : Behaviour
+	{
+	}
+
+	public class Collider : Component
+	{
+	}
+
+	public class MeshCollider : Collider
+	{
+	}
+
+	public class Rigidbody : Component
+	{
+		public bool isKinematic { get; set; }
+	}
+
+	public class Collider2D : Behaviour
+	{
+		public Vector2 offset { get; set; }
+
+		public virtual Bounds bounds
+		{
+			get { return new Bounds(transform.position + (Vector3)offset, Vector3.zero); }
+		}
+	}
+
+	public sealed class BoxCollider2D : Collider2D
+	{
+		public Vector2 size { get; set; } = Vector2.one;
+
+		public override Bounds bounds
+		{
+			get
+			{
+				Vector3 scale = transform.lossyScale;
+				return new Bounds(transform.position + (Vector3)offset, new Vector3(size.x * scale.x, size.y * scale.y, 0f));
+			}
+		}
+	}
+
+	public struct LayerMask
+	{
+		private int _mask;
+
+		public static implicit operator int(LayerMask mask)
+		{
+			return mask._mask;
+		}
+
+		// The project's layers are not set up: every name is layer 0 ("Default").
+		public static int NameToLayer(string layerName)
+		{
+			return 0;
+		}
+	}
+
+	public struct RaycastHit2D
+	{
+		public Collider2D collider { get; set; }
+
+		public Transform transform
+		{
+			get { return collider != null ? collider.transform : null; }
+		}
+
+		public static implicit operator bool(RaycastHit2D hit)
+		{
+			return hit.collider != null;
+		}
+	}
+
+	// No physics world: queries find nothing.
+	public static class Physics2D
+	{
+		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
+		{
+			return new RaycastHit2D();
+		}
+
+		public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance, int layerMask)
+		{
+			return new RaycastHit2D[0];
+		}
+
+		public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask)
+		{
+			return new Collider2D[0];
+		}
+	}
+
+	public enum TextAnchor
+	{
+		UpperLeft,
+		MiddleCenter,
+		MiddleRight
+	}
+
+	[System.Serializable]
+	public class RectOffset
+	{
+		public int left { get; set; }
+		public int right { get; set; }
+		public int top { get; set; }
+		public int bottom { get; set; }
+
+		public int horizontal
+		{
+			get { return left + right; }
+		}
+
+		public int vertical
+		{
+			get { return top + bottom; }
+		}
+	}
+
+	public enum AudioType
+	{
+		WAV = 20
+	}
+}
