@@ -16,7 +16,15 @@ namespace UnityEngine
 			set { _enabled = value; }
 		}
 
-		public Material material { get; set; }
+		private Material _material;
+
+		// Missing art: a renderer with no material gets a blank one, as the editor gives every renderer a default.
+		public Material material
+		{
+			get { return _material ?? (_material = new Material()); }
+			set { _material = value; }
+		}
+
 		public int sortingOrder { get; set; }
 		public string sortingLayerName { get; set; } = "Default";
 

@@ -15,9 +15,10 @@ namespace UnityEngine.UI
 			set { m_Color = value; }
 		}
 
+		// With none set, a blank material stands for the engine's default UI material.
 		public virtual Material material
 		{
-			get { return m_Material; }
+			get { return m_Material ?? (m_Material = new Material()); }
 			set { m_Material = value; }
 		}
 

@@ -17,10 +17,10 @@ namespace ZalroTia.HereBeDragons.System.Audio
         private AudioSource _musicAudioSource;
 
         /// <summary>
-        /// The clip held by each sound channel; a free channel holds null. As nothing is heard, a
-        /// one-shot sound ends at once and only a looping sound keeps its channel until stopped.
+        /// Whether each sound channel is busy. As nothing is heard, a one-shot sound ends at once
+        /// and only a looping sound keeps its channel until stopped.
         /// </summary>
-        private readonly List<AudioClip> _soundChannels = new List<AudioClip>();
+        private readonly List<bool> _soundChannels = new List<bool>();
         private AudioClip _ambientClip;
         private AudioClip _musicClip;
 
@@ -37,11 +37,11 @@ namespace ZalroTia.HereBeDragons.System.Audio
         /// </summary>
         public int PlaySound(int soundId, AudioClip clip, bool loop, float startPoint)
         {
-            int soundAudioIndex = _soundChannels.IndexOf(null);
+            int soundAudioIndex = _soundChannels.IndexOf(false);
             if (soundAudioIndex == -1)
             {
                 soundAudioIndex = _soundChannels.Count;
-                _soundChannels.Add(null);
+                _soundChannels.Add(false);
             }
             PlaySound(soundId, clip, soundAudioIndex, loop, startPoint);
             return soundAudioIndex;
@@ -51,11 +51,14 @@ namespace ZalroTia.HereBeDragons.System.Audio
         {
             while (_soundChannels.Count <= soundAudioIndex)
             {
-                _soundChannels.Add(null);
+                _soundChannels.Add(false);
             }
-            _soundChannels[soundAudioIndex] = loop ? clip : null;
+            _soundChannels[soundAudioIndex] = loop;
         }
 
+        /// <summary>
+        /// The ambient has a single channel, index 0; a new ambient replaces the playing one.
+        /// </summary>
         public int PlayAmbient(AudioClip clip, float startPoint)
         {
             _ambientClip = clip;
@@ -75,7 +78,7 @@ namespace ZalroTia.HereBeDragons.System.Audio
         {
             if (soundAudioIndex >= 0 && soundAudioIndex < _soundChannels.Count)
             {
-                _soundChannels[soundAudioIndex] = null;
+                _soundChannels[soundAudioIndex] = false;
             }
         }
 
