@@ -7,5 +7,10 @@ namespace ZalroTia.HereBeDragons.Data.Action.Activity.DiceActivation.DiceActivat
         public AnyDiceActivatorRequirement() : base(0)
         {
         }
+
+        public override bool IsFulfil(int valueToCheck)
+        {
+            return true;
+        }
     }
 }
