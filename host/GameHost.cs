@@ -30,6 +30,16 @@ namespace Host
 			{ "scn_trailer", new[] { typeof(TrailerInstaller) } }
 		};
 
+		// Each scene's facts (Scenes/): what its scene file holds beyond the blank objects of its installers.
+		private static readonly Dictionary<string, SceneFacts> SceneFactsByName = new Dictionary<string, SceneFacts>
+		{
+			{ "scn_intro", IntroScene.Facts },
+			{ "scn_menu", MenuScene.Facts },
+			{ "scn_game", GameScene.Facts },
+			{ "scn_combat", CombatScene.Facts },
+			{ "scn_trailer", TrailerScene.Facts }
+		};
+
 		private readonly List<GameObject> _scenePrefabs = new List<GameObject>();
 
 		public GameHost()
@@ -59,7 +69,7 @@ namespace Host
 		public void Start(string firstScene = FirstScene)
 		{
 			Guard(StartProjectContext);
-			Guard(() => LoadScene(firstScene));
+			EngineLoop.LoadSceneNow(firstScene);
 		}
 
 		// Runs frames until the count is reached or the game asked to quit.
@@ -95,8 +105,9 @@ namespace Host
 			var projectObject = new GameObject("ProjectContext");
 			projectObject.SetActive(false);
 			ProjectContext = projectObject.AddComponent<ProjectContext>();
-			var builder = new SceneBuilder(projectObject);
+			var builder = new SceneBuilder(projectObject, ProjectScene.Facts);
 			ProjectContext.Installers.Add(builder.AddInstaller(projectObject, typeof(ApplicationInstaller)));
+			builder.AddFactObjects();
 			ProjectContext.Install(new Object[] { projectObject });
 			projectObject.SetActive(true);
 			ProjectContext.Initialize();
@@ -120,7 +131,7 @@ namespace Host
 				return;
 			}
 
-			var builder = new SceneBuilder(null);
+			var builder = new SceneBuilder(null, SceneFactsByName[sceneName]);
 			GameObject contextObject = builder.NewSceneObject("SceneContext");
 			SceneContext context = contextObject.AddComponent<SceneContext>();
 			foreach (Type installerType in installers)
@@ -134,6 +145,7 @@ namespace Host
 					context.Installers.Add(builder.AddInstaller(contextObject, installerType));
 				}
 			}
+			builder.AddFactObjects();
 			_scenePrefabs.AddRange(builder.Prefabs);
 			SceneContext = context;
 

@@ -1,6 +1,8 @@
 // The host's scene builder (the host plays the engine's part): it makes a context's installers and the objects in
-// their inspector fields, and theirs in turn, blank and inactive, as a scene would hold them with the art left out.
+// their inspector fields, and theirs in turn, blank and inactive, as a scene would hold them with the art left out;
+// the scene's facts (SceneFacts) add what a blank build can't tell.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -17,15 +19,17 @@ namespace Host
 		private static readonly Dictionary<Type, Type> _concreteTypes = new Dictionary<Type, Type>();
 
 		private readonly GameObject _parent;
+		private readonly SceneFacts _facts;
 		private readonly Dictionary<Type, Object> _sceneObjects = new Dictionary<Type, Object>();
 		private readonly HashSet<Type> _path = new HashSet<Type>();
 		private readonly List<GameObject> _roots = new List<GameObject>();
 		private readonly List<GameObject> _prefabs = new List<GameObject>();
 
 		// parent: the GameObject the scene's objects go under (the project context's), or null for root objects.
-		public SceneBuilder(GameObject parent)
+		public SceneBuilder(GameObject parent, SceneFacts facts)
 		{
 			_parent = parent;
+			_facts = facts;
 		}
 
 		// The scene's root GameObjects, inactive until the host activates them.
@@ -64,14 +68,16 @@ namespace Host
 			var made = new List<KeyValuePair<Object, GameObject>>();
 			foreach (FieldInfo field in InspectorFields(installerType))
 			{
-				Type type = field.FieldType;
+				Type[] parts = _facts.PartsOf(installerType, field);
+				Type type = FieldObjectType(field, parts);
 				if (field.GetValue(installer) != null || IsPrefabField(field, true) || !CanMake(type) || !typeof(Component).IsAssignableFrom(type)
 					|| typeof(Transform).IsAssignableFrom(type) || _sceneObjects.ContainsKey(type))
 				{
 					continue;
 				}
-				GameObject go = NewSceneObject(field.Name);
+				GameObject go = SiblingObject(made, type) ?? NewSceneObject(field.Name);
 				Object sceneObject = Create(type, field.Name, go);
+				AddParts(go, parts, false);
 				_sceneObjects[type] = sceneObject;
 				made.Add(new KeyValuePair<Object, GameObject>(sceneObject, go));
 			}
@@ -85,6 +91,29 @@ namespace Host
 			}
 			_path.Remove(installerType);
 			return installer;
+		}
+
+		// The GameObject of an installer's scene object that the scene's facts put beside one of this type, or null.
+		private GameObject SiblingObject(List<KeyValuePair<Object, GameObject>> made, Type type)
+		{
+			foreach (KeyValuePair<Object, GameObject> pair in made)
+			{
+				Type madeType = pair.Key.GetType();
+				if (Array.IndexOf(_facts.SiblingsOf(madeType), type) >= 0 || Array.IndexOf(_facts.SiblingsOf(type), madeType) >= 0)
+				{
+					return pair.Value;
+				}
+			}
+			return null;
+		}
+
+		// The scene's objects that no field refers to (SceneFacts.Object), made after the installers.
+		public void AddFactObjects()
+		{
+			foreach (KeyValuePair<string, Type[]> sceneObject in _facts.Objects)
+			{
+				AddParts(NewSceneObject(sceneObject.Key), sceneObject.Value, false);
+			}
 		}
 
 		// A ScriptableObject installer is an asset: what its fields hold are assets too.
@@ -102,15 +131,30 @@ namespace Host
 
 		// Gives each empty inspector field of the target its blank object; [Serializable] plain objects are
 		// filled the same way. inAsset: the target belongs to a prefab or an asset (no scene object is reused).
+		// A component gets the scene's inspector values and sibling components for its type first.
 		private void Fill(object target, GameObject owner, bool inAsset, bool isInstaller)
 		{
+			if (target is Object unityObject)
+			{
+				_facts.SetValues(unityObject);
+			}
+			if (target is Component component)
+			{
+				AddParts(component.gameObject, _facts.SiblingsOf(target.GetType()), inAsset);
+			}
 			foreach (FieldInfo field in InspectorFields(target.GetType()))
 			{
-				Type type = field.FieldType;
+				Type[] parts = _facts.PartsOf(target.GetType(), field);
+				Type type = FieldObjectType(field, parts);
 				object value = field.GetValue(target);
-				if (value == null && typeof(Object).IsAssignableFrom(type))
+				KeyValuePair<string[], Type[]> entries = _facts.EntriesOf(target.GetType(), field);
+				if (entries.Key != null && (value == null || ((ICollection)value).Count == 0))
 				{
-					Object made = Make(type, field.Name, owner, inAsset, IsPrefabField(field, isInstaller));
+					field.SetValue(target, MakeEntries(type, entries.Key, entries.Value, owner, inAsset, IsPrefabField(field, isInstaller)));
+				}
+				else if (value == null && typeof(Object).IsAssignableFrom(type) && (parts == null || parts.Length > 0))
+				{
+					Object made = Make(type, field.Name, owner, inAsset, IsPrefabField(field, isInstaller), parts);
 					if (made != null)
 					{
 						field.SetValue(target, made);
@@ -126,14 +170,20 @@ namespace Host
 
 		// The scene's object of that exact type if there is one, else a new blank one (null where a blank one would
 		// make no sense, or where the type is already being built on this path).
-		private Object Make(Type type, string name, GameObject owner, bool inAsset, bool isPrefab)
+		private Object Make(Type type, string name, GameObject owner, bool inAsset, bool isPrefab, Type[] parts)
 		{
 			Object sceneObject;
 			if (!inAsset && !isPrefab && _sceneObjects.TryGetValue(type, out sceneObject))
 			{
 				return sceneObject;
 			}
-			type = ConcreteType(type);
+			return Build(ConcreteType(type), name, owner, inAsset, isPrefab, parts);
+		}
+
+		// A new blank object of that type (null where a blank one would make no sense, or where the type is already
+		// being built on this path): an asset, or a component on a child of the owner or on a prefab.
+		private Object Build(Type type, string name, GameObject owner, bool inAsset, bool isPrefab, Type[] parts)
+		{
 			if (!CanMake(type) || _path.Contains(type))
 			{
 				return null;
@@ -162,11 +212,53 @@ namespace Host
 			_path.Add(type);
 			Fill(made, go, inAsset || isPrefab, false);
 			_path.Remove(type);
+			AddParts(go, parts, inAsset || isPrefab);
 			return made;
 		}
 
+		// The blank entries of an array or list the scene fills (SceneFacts.Entries): strings are the names themselves;
+		// GameObjects and components are built like other objects, with the parts given; art is a blank asset.
+		private object MakeEntries(Type collectionType, string[] names, Type[] parts, GameObject owner, bool inAsset, bool isPrefab)
+		{
+			Type elementType = collectionType.IsArray ? collectionType.GetElementType() : collectionType.GetGenericArguments()[0];
+			Array entries = Array.CreateInstance(elementType, names.Length);
+			for (int i = 0; i < names.Length; i++)
+			{
+				object entry = names[i];
+				if (elementType != typeof(string))
+				{
+					Type type = ConcreteType(elementType);
+					entry = CanMake(type) ? Build(type, names[i], owner, inAsset, isPrefab, parts) : Create(type, names[i], null);
+				}
+				entries.SetValue(entry, i);
+			}
+			return collectionType.IsArray ? entries : Activator.CreateInstance(collectionType, entries);
+		}
+
+		// Adds the components the GameObject lacks of those given (none for null), each filled as a made object.
+		private void AddParts(GameObject go, Type[] components, bool inAsset)
+		{
+			if (components == null)
+			{
+				return;
+			}
+			foreach (Type type in components)
+			{
+				if (go.GetComponent(type) == null)
+				{
+					Component part = go.AddComponent(type);
+					bool added = _path.Add(type);
+					Fill(part, go, inAsset, false);
+					if (added)
+					{
+						_path.Remove(type);
+					}
+				}
+			}
+		}
+
 		// The object itself, its fields not filled yet: the GameObject, its transform, a component added to it, or a
-		// ScriptableObject.
+		// blank asset (a ScriptableObject, or art).
 		private static Object Create(Type type, string name, GameObject go)
 		{
 			if (type == typeof(GameObject))
@@ -181,7 +273,7 @@ namespace Host
 			{
 				return go.AddComponent(type);
 			}
-			ScriptableObject asset = ScriptableObject.CreateInstance(type);
+			Object asset = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : (Object)Activator.CreateInstance(type, true);
 			asset.name = name;
 			return asset;
 		}
@@ -189,6 +281,12 @@ namespace Host
 		#endregion
 
 		#region Fields and types
+
+		// The type of object a field holds: its own, or the concrete component the scene's facts give it first.
+		private static Type FieldObjectType(FieldInfo field, Type[] parts)
+		{
+			return parts != null && parts.Length > 0 && field.FieldType.IsAssignableFrom(parts[0]) ? parts[0] : field.FieldType;
+		}
 
 		// Public instance fields and [SerializeField] non-public ones, as Unity serializes them; not [NonSerialized],
 		// not readonly, not [Inject] (Zenject fills those).

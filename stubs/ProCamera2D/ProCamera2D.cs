@@ -6,6 +6,7 @@ using UnityEngine;
 
 namespace Com.LuisPedroFonseca.ProCamera2D
 {
+	[RequireComponent(typeof(Camera))]
 	public class ProCamera2D : MonoBehaviour
 	{
 		private readonly List<Transform> _cameraTargets = new List<Transform>();

@@ -2,7 +2,8 @@
 //
 // The host:
 //   - sets EngineLoop.SceneLoader = sceneName => { ...build that scene's objects... } once, and starts the first
-//     scene as the game does any other: SceneManager.LoadScene(name), carried out by the next RunFrame;
+//     scene as the game does any other: SceneManager.LoadScene(name), carried out by the next RunFrame, or at once
+//     with EngineLoop.LoadSceneNow(name);
 //   - calls EngineLoop.RunFrame(deltaTime) for each frame, and stops when EngineLoop.QuitRequested is true;
 //   - makes prefabs (the objects in prefab fields) with EngineLoop.NewPrefab(name), so that they never run;
 //   - may read EngineLoop.GameObjects (the live GameObjects, in creation order) and EngineLoop.Exceptions
@@ -119,6 +120,13 @@ namespace UnityEngine
 		}
 
 		#region Scenes
+
+		// Loads the named scene at once, outside a frame, as the player loads the first scene of the build.
+		public static void LoadSceneNow(string sceneName)
+		{
+			RequestSceneLoad(sceneName, LoadSceneMode.Single);
+			LoadPendingScene();
+		}
 
 		internal static void RequestSceneLoad(string sceneName, LoadSceneMode mode)
 		{

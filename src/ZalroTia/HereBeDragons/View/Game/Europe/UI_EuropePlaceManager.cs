@@ -66,7 +66,7 @@ namespace ZalroTia.HereBeDragons.View.Game.Europe
         }
 
         /// <summary>
-        /// Hides the place now shown and stops its sound; the caller clears EuropePlaceContainer.
+        /// Hides the place now shown, if any, and stops its sound; the caller clears EuropePlaceContainer.
         /// </summary>
         public void Hide(Action onCompleted, bool isAnimated)
         {
@@ -74,9 +74,9 @@ namespace ZalroTia.HereBeDragons.View.Game.Europe
             _hbdAudioManager.StopSound(_relocateSoundIndex);
             _relocateSoundIndex = -1;
 
-            if (!isAnimated)
+            if (place == null || !isAnimated)
             {
-                place.SetActive(false);
+                place?.SetActive(false);
                 onCompleted?.Invoke();
                 return;
             }

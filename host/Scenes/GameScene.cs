@@ -1,0 +1,56 @@
+// Stands in for the scene file scn_game (the campaign board): the facts of its objects that the host's blank build of
+// its installers can't tell.
+using System;
+using System.Linq;
+using Com.LuisPedroFonseca.ProCamera2D;
+using Spine.Unity;
+using TMPro;
+using UnityEngine;
+using ZalroTia.HereBeDragons.Data.Game.Campaign.ScenarioFlow;
+using ZalroTia.HereBeDragons.View;
+using ZalroTia.HereBeDragons.View.Animation;
+using ZalroTia.HereBeDragons.View.Character;
+using ZalroTia.HereBeDragons.View.DevMode;
+using ZalroTia.HereBeDragons.View.Game;
+using ZalroTia.HereBeDragons.View.Game.Europe;
+using ZalroTia.HereBeDragons.View.ScenarioConversation;
+
+namespace Host
+{
+	public static class GameScene
+	{
+		public static readonly SceneFacts Facts = new SceneFacts()
+			// GameUpdater fetches the transition from the camera, UI_GameManager the letterbox.
+			.Siblings<ProCamera2D>(typeof(ProCamera2DTransitionsFX), typeof(ProCamera2DLetterbox))
+			// UI_GameBoardView.Awake fetches both from its own object.
+			.Siblings<UI_GameBoardView>(typeof(UI_GridBoard), typeof(GameBoardEntitiesFactory))
+			// The factory's boards, one a board type, are looked up by that type.
+			.Entries<GameBoardEntitiesFactory>("GameBoardEntitiesInstances", SceneFacts.NamesOf<GameBoardType>())
+			// The places of the big Europe board, one a place type, are looked up by that type.
+			.Entries<UI_BigEuropeManager>("_places", SceneFacts.NamesOf<BigEuropePlaceType>())
+			// The relocation places, one a place to relocate to (all but None), are found by their type.
+			.Values<UI_EuropePlaceManager>(manager => SceneFacts.Set(manager, "_places", Enum.GetValues<RelocateType>()
+				.Where(type => type != RelocateType.None)
+				.Select(type => new UI_EuropePlaceManager.EuropePlace
+				{
+					RelocateType = type,
+					Renderer = SceneFacts.Child(manager, type.ToString())
+				})
+				.ToList()))
+			// A place fetches its portraits from its own object. Its animator would play clips (art) whose events end
+			// its animations: without them a place is one without an animator, which the code animates itself.
+			.Siblings<UI_BigEuropePlace>(typeof(PortraitsManager))
+			.Field<UI_BigEuropePlace>("_renderer")
+			// The crowd and the ship fetch their animation, skeleton and portraits from their own objects.
+			.Siblings<UI_Crowd>(typeof(HBDAnimation), typeof(SkeletonAnimation), typeof(PortraitsManager))
+			.Siblings<UI_EuropeShip>(typeof(HBDAnimation), typeof(SkeletonAnimation), typeof(PortraitsManager))
+			// RevealTextEffect.Awake fetches the text it reveals from its own object.
+			.Siblings<RevealTextEffect>(typeof(TextMeshProUGUI))
+			// The conversation's talk heads sit at the fixed positions its lookup names.
+			.Entries<UI_GameplayConversation>("TalkHeadInstances", SceneFacts.Positions(6))
+			// TalkHeadTester.Awake fetches the portrait it drives from its own object; a talk head or portrait (a
+			// UI_MateSkeletonAnimation) fetches its UI skeleton and its animation from its own.
+			.Siblings<TalkHeadTester>(typeof(UI_MateSkeletonAnimation))
+			.Siblings<UI_TalkHeadSkeletonAnimation>(typeof(SkeletonGraphic), typeof(HBDAnimation));
+	}
+}

@@ -1,0 +1,42 @@
+// Stands in for the project context's prefab (ProjectContext, with ApplicationInstaller): the facts of its objects
+// that the host's blank build can't tell.
+using Evsalor.View;
+using Spine.Unity;
+using UnityEngine;
+using UnityEngine.UI;
+using ZalroTia.HereBeDragons;
+using ZalroTia.HereBeDragons.System.Audio;
+using ZalroTia.HereBeDragons.View.Animation;
+using ZalroTia.HereBeDragons.View.Character;
+using ZalroTia.HereBeDragons.View.Combat;
+using ZalroTia.HereBeDragons.View.Game;
+
+namespace Host
+{
+	public static class ProjectScene
+	{
+		public static readonly SceneFacts Facts = new SceneFacts()
+			// UI_ScenarioLoader.Start fetches both from its own object.
+			.Siblings<UI_ScenarioLoader>(typeof(ScreenFader), typeof(GraphicRaycaster))
+			// The loading screen's captain portrait (a talk head) fetches its UI skeleton and its animation from its own
+			// object.
+			.Siblings<UI_TalkHeadSkeletonAnimation>(typeof(SkeletonGraphic), typeof(HBDAnimation))
+			// Sounds and music are looked up by their enum's value, the colours and sprites at the fixed positions
+			// their lookups name (up to the highest one).
+			.Entries<HBDResourceManager>("SoundNames", SceneFacts.NamesOf<SoundAssetID>())
+			.Entries<HBDResourceManager>("MusicClips", SceneFacts.NamesOf<MusicAssetID>())
+			.Values<HBDResourceManager>(manager => manager.MeaningfullColors = new Color[15])
+			.Entries<HBDResourceManager>("UISprites", SceneFacts.Positions(19))
+			.Entries<HBDResourceManager>("SkillActionIcons", SceneFacts.Positions(18))
+			.Entries<HBDResourceManager>("CommandPointsIcons", SceneFacts.Positions(5))
+			.Entries<HBDResourceManager>("_phaseIcons", SceneFacts.Positions(5))
+			.Entries<HBDResourceManager>("_conditionSprites", SceneFacts.Positions(2))
+			.Entries<HBDResourceManager>("FloatingTextSprites", SceneFacts.Positions(8))
+			.Entries<HBDResourceManager>("CombatSourcePointers", SceneFacts.Positions(2))
+			.Entries<HBDResourceManager>("MonsterGuideSprites", SceneFacts.Positions(7))
+			// The combat entities' prefabs too: each a combat entity that fetches its collider, renderer, animation and
+			// skeleton from its own object.
+			.Entries<HBDResourceManager>("CombatEntityPrefabs", SceneFacts.Positions(40), typeof(UI_CombatEntity),
+				typeof(SkeletonAnimation), typeof(MeshRenderer), typeof(BoxCollider2D), typeof(HBDAnimation));
+	}
+}

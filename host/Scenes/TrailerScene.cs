@@ -1,0 +1,9 @@
+// Stands in for the scene file scn_trailer (the trailer): the host's blank build of its installers lacks nothing that
+// its code needs, so it has no facts.
+namespace Host
+{
+	public static class TrailerScene
+	{
+		public static readonly SceneFacts Facts = new SceneFacts();
+	}
+}

@@ -1,0 +1,60 @@
+// Test helper: a fresh game world driven by the host, as the program runs it: a new HBD_DATA_PATH folder, a reset
+// engine, a GameHost to start at a scene, and lookups of the live scene's components.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Host;
+using UnityEngine;
+
+public sealed class GameTestHost : IDisposable
+{
+	public const int DefaultMaxFrames = 60 * 60;
+
+	// A fresh world: saves go to a new empty folder (put files there before Start to test loading them).
+	public GameTestHost()
+	{
+		DataPath = Path.Combine(Path.GetTempPath(), "hbd-test-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(DataPath);
+		Environment.SetEnvironmentVariable("HBD_DATA_PATH", DataPath);
+		EngineLoop.Reset();
+		Host = new GameHost();
+	}
+
+	public GameHost Host { get; }
+
+	public string DataPath { get; }
+
+	// Starts the project context and loads the scene (the intro by default), as the program does.
+	public void Start(string firstScene = GameHost.FirstScene)
+	{
+		Host.Start(firstScene);
+	}
+
+	// Runs frames until the named scene is loaded; false if it still isn't after maxFrames.
+	public bool RunUntilScene(string sceneName, int maxFrames = DefaultMaxFrames)
+	{
+		return Host.RunUntil(() => Host.SceneName == sceneName, maxFrames);
+	}
+
+	// The first live component of the type (active or not, in the scene or the project context; prefabs excluded),
+	// or null.
+	public T Find<T>() where T : class
+	{
+		return FindAll<T>().FirstOrDefault();
+	}
+
+	public List<T> FindAll<T>() where T : class
+	{
+		return EngineLoop.GameObjects
+			.Where(go => go.transform.root.gameObject.activeInHierarchy)
+			.SelectMany(go => go.GetComponents<T>())
+			.ToList();
+	}
+
+	public void Dispose()
+	{
+		EngineLoop.Reset();
+		Directory.Delete(DataPath, true);
+	}
+}
