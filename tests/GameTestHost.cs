@@ -12,9 +12,13 @@ public sealed class GameTestHost : IDisposable
 	public const int DefaultMaxFrames = 60 * 60;
 
 	// A fresh world: saves go to a new empty folder (put files there before Start to test loading them).
-	public GameTestHost()
+	public GameTestHost() : this(Path.Combine(Path.GetTempPath(), "hbd-test-" + Guid.NewGuid().ToString("N")))
 	{
-		DataPath = Path.Combine(Path.GetTempPath(), "hbd-test-" + Guid.NewGuid().ToString("N"));
+	}
+
+	private GameTestHost(string dataPath)
+	{
+		DataPath = dataPath;
 		Directory.CreateDirectory(DataPath);
 		Environment.SetEnvironmentVariable("HBD_DATA_PATH", DataPath);
 		EngineLoop.Reset();
@@ -22,6 +26,8 @@ public sealed class GameTestHost : IDisposable
 	}
 
 	public GameHost Host { get; }
+
+	private bool _isDataKept;
 
 	public string DataPath { get; }
 
@@ -52,9 +58,19 @@ public sealed class GameTestHost : IDisposable
 			.ToList();
 	}
 
+	// The game's next start: a fresh world on this one's saves (its Dispose leaves them to the new one).
+	public GameTestHost NextStart()
+	{
+		_isDataKept = true;
+		return new GameTestHost(DataPath);
+	}
+
 	public void Dispose()
 	{
 		EngineLoop.Reset();
-		Directory.Delete(DataPath, true);
+		if (!_isDataKept)
+		{
+			Directory.Delete(DataPath, true);
+		}
 	}
 }

@@ -195,7 +195,6 @@ namespace UnityEngine.UI
 		public void ClearOptions()
 		{
 			m_Options.Clear();
-			m_Value = 0;
 			RefreshShownValue();
 		}
 

@@ -1,0 +1,275 @@
+// The start, the intro and the main menu's jobs (issue 9): from the host's start with the shipped tables, the player
+// taps, clicks and picks through the views; the tests read what the game shows or saves.
+using System.IO;
+using System.Linq;
+using Evsalor.DreamHome.View.Menu;
+using HereBeDragons.Video;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+using ZalroTia.HereBeDragons.Data.Combat;
+using ZalroTia.HereBeDragons.Data.Game.Campaign;
+using ZalroTia.HereBeDragons.Data.Player;
+using ZalroTia.HereBeDragons.System.Audio;
+using ZalroTia.HereBeDragons.View.Game;
+using ZalroTia.HereBeDragons.View.Menu;
+using ZalroTia.HereBeDragons.View.ScenarioConversation;
+using ZalroTia.HereBeDragons.View.StartApp;
+using ZalroTia.HereBeDragons.View.Utils;
+
+public class MenuJobsTests
+{
+	[Fact]
+	public void Intro_PlaysItsClip_ThenGoesOnToTheMenu()
+	{
+		using (var game = new GameTestHost())
+		{
+			game.Start();
+			UI_GameIntro intro = game.Find<UI_GameIntro>();
+			VideoController video = game.Find<VideoController>();
+
+			game.Host.RunFrames(60);
+
+			Assert.True(video.IsPlaying());
+			Assert.Same(intro.IntroClip, video.VideoToPlay);
+			Assert.Equal("scn_intro", game.Host.SceneName);
+			Assert.True(game.RunUntilScene("scn_menu"));
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void Intro_ATapSkipsIt()
+	{
+		using (var game = new GameTestHost())
+		{
+			game.Start();
+			game.Host.RunFrames(10);
+
+			game.Find<UI_GameIntro>().OnPointerDown(new PointerEventData(EventSystem.current));
+			game.Host.RunFrames(1);
+
+			Assert.Equal("scn_menu", game.Host.SceneName);
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+	}
+
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void Menu_ShowsItsLabelsInTheCurrentLanguage_AndContinueOnlyWithASavedGame(bool hasSave)
+	{
+		using (var game = new GameTestHost())
+		{
+			if (hasSave)
+			{
+				File.WriteAllText(Path.Combine(game.DataPath, "game.cjc"), "");
+			}
+
+			StartMenu(game);
+
+			Assert.Equal(("New game", "Options", "Credits"), (Text(game, "_tNewGame"), Text(game, "_tOptions"), Text(game, "_tCredits")));
+			Assert.Equal(hasSave, Button(game, "_continueButton").gameObject.activeSelf);
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void NewGame_WithASave_AsksFirst_ThenClearsIt_AndBeginsTheStartCampaignOnTheBoard()
+	{
+		using (var first = new GameTestHost())
+		{
+			SaveGame(first, false);
+			using (var game = first.NextStart())
+			{
+				StartMenu(game);
+
+				Click(Button(game, "_newGameButton"));
+				game.Host.RunFrames(1);
+
+				Assert.Equal("Start a new game? Your saved voyage will be lost.", Text(game, "_label"));
+				Assert.Equal("scn_menu", game.Host.SceneName);
+				Assert.True(File.Exists(Path.Combine(game.DataPath, "game.cjc")));
+
+				Click(Button(game, "_acceptButton"));
+
+				Assert.True(game.RunUntilScene("scn_game"));
+				Assert.False(File.Exists(Path.Combine(game.DataPath, "game.cjc")));
+				// The start campaign's prolog opens with the chancellor.
+				UI_GameplayConversationRenderer conversation = game.Host.Resolve<UI_GameplayConversation>().Renderer;
+				Assert.True(game.Host.RunUntil(() => conversation.CurrentDisplayDetails?.Message.text == "The king wants the sea charted. Will you sail?", 600));
+				Assert.Equal("ID_BeforeCampaign1", game.Host.Resolve<CampaignManager>().GetCurrentCampaignData().Id);
+				Assert.Empty(EngineLoop.Exceptions);
+			}
+		}
+	}
+
+	[Fact]
+	public void NewGame_WithoutASave_LoadsTheBoardWithoutAsking()
+	{
+		using (var game = new GameTestHost())
+		{
+			StartMenu(game);
+
+			Click(Button(game, "_newGameButton"));
+			game.Host.RunFrames(1);
+
+			Assert.Equal("scn_game", game.Host.SceneName);
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+	}
+
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void Continue_LoadsTheSavedCampaignOntoTheBoard_OrTheEndScreenOfAnEndedStory(bool isStoryEnded)
+	{
+		using (var first = new GameTestHost())
+		{
+			SaveGame(first, isStoryEnded);
+			using (var game = first.NextStart())
+			{
+				StartMenu(game);
+
+				Click(Button(game, "_continueButton"));
+
+				Assert.True(game.RunUntilScene("scn_game"));
+				GameObject endScreen = game.Find<UI_EndGameView>().gameObject.GetComponentsInChildren<Transform>(true).First(child => child.name == "Renderer").gameObject;
+				// The board hands the saved combat scenario over to combat: the loading screen names it.
+				game.Host.RunUntil(() => endScreen.activeSelf || Text(game, "CampaignLabel") != "", 600);
+				Assert.Equal(isStoryEnded, endScreen.activeSelf);
+				Assert.Equal(isStoryEnded ? ("", "") : ("The Azores", "2.1 The hydra lair"), (Text(game, "CampaignLabel"), Text(game, "ScenarioLabel")));
+				Assert.Empty(EngineLoop.Exceptions);
+			}
+		}
+	}
+
+	[Fact]
+	public void Options_ChangingTheLanguage_RelabelsTheMenu_AndIsSavedForTheNextStart()
+	{
+		using (var first = new GameTestHost())
+		{
+			StartMenu(first);
+
+			first.Find<LanguageSetter>().Dropdown.value = 1;
+
+			Assert.Equal("Nowa gra", Text(first, "_tNewGame"));
+			using (var game = first.NextStart())
+			{
+				StartMenu(game);
+
+				Assert.Equal("Nowa gra", Text(game, "_tNewGame"));
+				Dropdown languages = game.Find<LanguageSetter>().Dropdown;
+				Assert.Equal(new[] { "Angielski", "Polski" }, languages.options.Select(option => option.text));
+				Assert.Equal(1, languages.value);
+				Assert.Empty(EngineLoop.Exceptions);
+			}
+		}
+	}
+
+	[Fact]
+	public void Options_ResolutionAndWindowedMode_AreSetAndSavedForTheNextStart()
+	{
+		using (var first = new GameTestHost())
+		{
+			StartMenu(first);
+			ResolutionSetter screen = first.Find<ResolutionSetter>();
+
+			screen.ResulotionDropdown.value = 0;
+			Assert.Equal((1280, 720, true), (Screen.width, Screen.height, Screen.fullScreen));
+			screen.WindowedToggle.isOn = true;
+			Assert.Equal((1280, 720, false), (Screen.width, Screen.height, Screen.fullScreen));
+
+			using (var game = first.NextStart())
+			{
+				StartMenu(game);
+
+				screen = game.Find<ResolutionSetter>();
+				Assert.Equal((0, true), (screen.ResulotionDropdown.value, screen.WindowedToggle.isOn));
+				Assert.Empty(EngineLoop.Exceptions);
+			}
+		}
+	}
+
+	[Fact]
+	public void Options_MusicVolumeAndSoundMute_AreSavedForTheNextStart()
+	{
+		using (var first = new GameTestHost())
+		{
+			StartMenu(first);
+			UI_VolumeControl[] volumes = first.Find<AudioReferences>().UIVolumeControl;
+
+			volumes[0].VolumeSlider.value = 0.4f;
+			Click(volumes[1].MuteButton);
+
+			using (var game = first.NextStart())
+			{
+				StartMenu(game);
+
+				volumes = game.Find<AudioReferences>().UIVolumeControl;
+				HBDAudioManager audio = game.Host.Resolve<HBDAudioManager>();
+				Assert.Equal((0.4f, 0f), (volumes[0].VolumeSlider.value, volumes[1].VolumeSlider.value));
+				Assert.Equal((0.4f, false, true), (audio.MusicVolume.Volume, audio.MusicVolume.IsMuted, audio.SoundVolume.IsMuted));
+				Assert.Empty(EngineLoop.Exceptions);
+			}
+		}
+	}
+
+	[Fact]
+	public void Credits_ShowTheCreditsTable_InItsOrder()
+	{
+		using (var game = new GameTestHost())
+		{
+			StartMenu(game);
+
+			// The scene's credits button opens the view.
+			game.Find<UI_CreditsView>().Open();
+			game.Host.RunFrames(30);
+
+			Assert.Equal("<style=CreditsTitle\">Game design</style><br>Zalrotia<br><br>"
+				+ "<style=CreditsTitle\">Programming</style><br>Zalrotia<br>Evsalor<br><br>"
+				+ "<style=CreditsTitle\">Thanks</style><br>Every sailor who tried the game", Text(game, "_column1"));
+			Assert.True(game.Find<UI_CreditsView>().IsOpen);
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+	}
+
+	private static void StartMenu(GameTestHost game)
+	{
+		game.Start();
+		Assert.True(game.RunUntilScene("scn_menu"));
+		game.Host.RunFrames(1);
+	}
+
+	// A game saved at the hydra's lair of the second campaign (won: the story has ended), as the combat scene saves it.
+	private static void SaveGame(GameTestHost game, bool isStoryEnded)
+	{
+		game.Start("scn_game");
+		CampaignManager campaigns = game.Host.Resolve<CampaignManager>();
+		campaigns.CampaignBegin("ID_Campaign2");
+		campaigns.ScenarioBegin("ID_HydraLair");
+		CombatData combatData = game.Host.Resolve<CombatDataFactory>().Create();
+		if (isStoryEnded)
+		{
+			campaigns.ScenarioCompleted();
+		}
+		game.Host.Resolve<GameSerializer>().Save(campaigns, combatData);
+	}
+
+	private static string Text(GameTestHost game, string name)
+	{
+		return game.FindAll<TMP_Text>().First(text => text.name == name).text;
+	}
+
+	private static GenericButton Button(GameTestHost game, string name)
+	{
+		return game.FindAll<GenericButton>().First(button => button.name == name);
+	}
+
+	private static void Click(GenericButton button)
+	{
+		button.gameObject.GetComponentsInChildren<Button>(true).First().onClick.Invoke();
+	}
+}
