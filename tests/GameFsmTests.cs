@@ -57,7 +57,7 @@ public class GameFsmTests : IDisposable
 		}, 3000);
 
 		var expected = new List<string> { "MainGameState", "InitialSetupGameState", "MainGameState", "BeginInterludiumGameState", "BeginScenarioGameState", "ProcessScenarioFlowGameState" };
-		foreach (string item in new[] { "ShowScrollBannerState", "PopupScenarioFlowGameState", "HighlightEuropePlaceGameState", "SetupEuropePlaceGameState",
+		foreach (string item in new[] { "ShowScrollBannerState", "PopupScenarioFlowGameState", "SetupEuropePlaceGameState", "HighlightEuropePlaceGameState",
 			"MoveCrowdGameState", "RelocateScenarioFlowGameState", "EmbarkShipGameState", "AddCPAbilityGameState", "ClearCPAbilitiesGameState",
 			"AddAllCPAbilitiesGameState", "RemoveCPAbilityGameState", "SetCPAbilityCostGameState", "SetCPAbilityParamGameState", "CPAbilityOnGameState" })
 		{
@@ -85,7 +85,7 @@ public class GameFsmTests : IDisposable
 		CampaignManager campaigns = host.Resolve<CampaignManager>();
 		// The combat before the story's end is won, and saved, as the combat scene ends it.
 		campaigns.CampaignBegin("ID_Campaign2");
-		campaigns.ScenarioBegin("ID_HydraLair");
+		campaigns.ScenarioBegin("ID_LastStand");
 		CombatData combatData = host.Resolve<CombatDataFactory>().Create();
 		campaigns.ScenarioCompleted();
 		host.Resolve<GameSerializer>().Save(campaigns, combatData);

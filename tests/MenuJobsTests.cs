@@ -243,13 +243,14 @@ public class MenuJobsTests
 		game.Host.RunFrames(1);
 	}
 
-	// A game saved at the hydra's lair of the second campaign (won: the story has ended), as the combat scene saves it.
+	// A game saved at the second campaign's hydra lair, or won at its last stand (the story has ended), as the combat
+	// scene saves it.
 	private static void SaveGame(GameTestHost game, bool isStoryEnded)
 	{
 		game.Start("scn_game");
 		CampaignManager campaigns = game.Host.Resolve<CampaignManager>();
 		campaigns.CampaignBegin("ID_Campaign2");
-		campaigns.ScenarioBegin("ID_HydraLair");
+		campaigns.ScenarioBegin(isStoryEnded ? "ID_LastStand" : "ID_HydraLair");
 		CombatData combatData = game.Host.Resolve<CombatDataFactory>().Create();
 		if (isStoryEnded)
 		{

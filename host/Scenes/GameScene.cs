@@ -6,6 +6,7 @@ using Com.LuisPedroFonseca.ProCamera2D;
 using Spine.Unity;
 using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 using ZalroTia.HereBeDragons.Data.Game.Campaign.ScenarioFlow;
 using ZalroTia.HereBeDragons.View;
 using ZalroTia.HereBeDragons.View.Animation;
@@ -28,13 +29,13 @@ namespace Host
 			.Entries<GameBoardEntitiesFactory>("GameBoardEntitiesInstances", SceneFacts.NamesOf<GameBoardType>())
 			// The places of the big Europe board, one a place type, are looked up by that type.
 			.Entries<UI_BigEuropeManager>("_places", SceneFacts.NamesOf<BigEuropePlaceType>())
-			// The relocation places, one a place to relocate to (all but None), are found by their type.
+			// The relocation places, one a place to relocate to (all but None), are found by their type; hidden till then.
 			.Values<UI_EuropePlaceManager>(manager => SceneFacts.Set(manager, "_places", Enum.GetValues<RelocateType>()
 				.Where(type => type != RelocateType.None)
 				.Select(type => new UI_EuropePlaceManager.EuropePlace
 				{
 					RelocateType = type,
-					Renderer = SceneFacts.Child(manager, type.ToString())
+					Renderer = Hidden(SceneFacts.Child(manager, type.ToString()))
 				})
 				.ToList()))
 			// A place fetches its portraits from its own object. Its animator would play clips (art) whose events end
@@ -51,6 +52,21 @@ namespace Host
 			// TalkHeadTester.Awake fetches the portrait it drives from its own object; a talk head or portrait (a
 			// UI_MateSkeletonAnimation) fetches its UI skeleton and its animation from its own.
 			.Siblings<TalkHeadTester>(typeof(UI_MateSkeletonAnimation))
-			.Siblings<UI_TalkHeadSkeletonAnimation>(typeof(SkeletonGraphic), typeof(HBDAnimation));
+			.Siblings<UI_TalkHeadSkeletonAnimation>(typeof(SkeletonGraphic), typeof(HBDAnimation))
+			// The header's stamps are images made from its stamp prefab; its stamp skeleton is played by the animation
+			// beside it.
+			.Field<UI_GameHeaderView>("_stampPrefab", typeof(Image))
+			.Field<UI_GameHeaderView>("StampAnimation", typeof(SkeletonGraphic), typeof(HBDAnimation))
+			// The end of the story is hidden till the story ends.
+			.Values<UI_EndGameView>(view => SceneFacts.Set(view, "Renderer", Hidden(SceneFacts.Child(view, "Renderer"))))
+			// The story button replays the previous campaign's story, the skip button skips the cutscene.
+			.Field<UI_GameManager>("_campaignPrologButton", typeof(UI_CampaignStoryButton))
+			.Field<UI_GameManager>("_skipGameCutsceneButton", typeof(UI_SkipGameCutscene));
+
+		private static GameObject Hidden(GameObject gameObject)
+		{
+			gameObject.SetActive(false);
+			return gameObject;
+		}
 	}
 }

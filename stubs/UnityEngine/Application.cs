@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): Application, Time, Debug, Screen, QualitySettings, PlayerPrefs,
-// Cursor and Input (no input devices: nothing is ever pressed) on a desktop machine.
+// Cursor and Input (no input devices: the host presses keys and mouse buttons) on a desktop machine.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -254,17 +254,31 @@ namespace UnityEngine
 		S = 115
 	}
 
+	// A key or mouse button the host presses (the stand-in's own Press methods) is down during the next frame only.
 	public static class Input
 	{
+		private static readonly HashSet<KeyCode> _keysDown = new HashSet<KeyCode>();
+		private static readonly HashSet<int> _mouseButtonsDown = new HashSet<int>();
+
 		public static Vector3 mousePosition
 		{
 			get { return Vector3.zero; }
 		}
 
-		public static bool GetKeyDown(KeyCode key) { return false; }
+		public static void PressKey(KeyCode key) { _keysDown.Add(key); }
+		public static void PressMouseButton(int button) { _mouseButtonsDown.Add(button); }
+
+		public static bool GetKeyDown(KeyCode key) { return _keysDown.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return false; }
-		public static bool GetMouseButton(int button) { return false; }
-		public static bool GetMouseButtonDown(int button) { return false; }
+		public static bool GetMouseButton(int button) { return _mouseButtonsDown.Contains(button); }
+		public static bool GetMouseButtonDown(int button) { return _mouseButtonsDown.Contains(button); }
 		public static bool GetMouseButtonUp(int button) { return false; }
+
+		// At the end of a frame, and on reset: the presses are over.
+		internal static void Reset()
+		{
+			_keysDown.Clear();
+			_mouseButtonsDown.Clear();
+		}
 	}
 }

@@ -14,9 +14,10 @@
 // RunFrame(dt): advances Time (frameCount + 1, unscaledDeltaTime = dt, deltaTime = dt * timeScale, time += deltaTime),
 // calls Start on the enabled behaviours that have not started, Update on the enabled started ones, resumes the
 // coroutines whose wait is over, then those waiting for WaitForEndOfFrame, destroys what Object.Destroy asked for
-// (due by now) and last carries out a SceneManager.LoadScene asked for during the frame: in Single mode every
-// root GameObject not marked DontDestroyOnLoad is destroyed, the active scene takes the new name, SceneLoader is
-// called with it, then SceneManager.sceneLoaded is raised.
+// (due by now), ends the key and button presses of the frame (Input) and last carries out a SceneManager.LoadScene
+// asked for during the frame: in Single mode every root GameObject not marked DontDestroyOnLoad is destroyed, the
+// active scene takes the new name, SceneLoader is called with it, then SceneManager.sceneLoaded is raised.
+// Between Start and Update, the physics step sends the 2D trigger contacts (TriggerContacts).
 // Awake/OnEnable are not frame-driven: they run at once when a component is added, instantiated or activated.
 using System;
 using System.Collections;
@@ -64,6 +65,7 @@ namespace UnityEngine
 					}
 				}
 			}
+			TriggerContacts.Step();
 			foreach (MonoBehaviour b in _behaviours.ToArray())
 			{
 				if (!b._destroyed && b._enabledNow && b._startCalled)
@@ -84,6 +86,7 @@ namespace UnityEngine
 				}
 			}
 
+			Input.Reset();
 			if (_pendingScene != null)
 			{
 				LoadPendingScene();
@@ -97,7 +100,7 @@ namespace UnityEngine
 			return new GameObject(name) { _isPrefab = true, _dontDestroyOnLoad = true };
 		}
 
-		// Destroys every object and forgets all engine state (time, coroutines, requests, prefs cache).
+		// Destroys every object and forgets all engine state (time, coroutines, requests, prefs cache, input).
 		public static void Reset()
 		{
 			foreach (GameObject go in _gameObjects.ToArray())
@@ -117,6 +120,7 @@ namespace UnityEngine
 			Time.Reset();
 			SceneManager.Reset();
 			PlayerPrefs.Reset();
+			Input.Reset();
 		}
 
 		#region Scenes

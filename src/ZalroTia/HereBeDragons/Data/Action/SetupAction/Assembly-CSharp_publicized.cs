@@ -178,14 +178,14 @@ namespace ZalroTia.HereBeDragons.Data.Booty
 		{
 			bformatter.Serialize(stream, _kindId);
 			bformatter.Serialize(stream, _entityIndex);
-			bformatter.Serialize(stream, _bootyPrize.GetType());
+			bformatter.Serialize(stream, _bootyPrize.GetType().AssemblyQualifiedName);
 			_bootyPrize.SaveData(stream, bformatter);
 		}
 		public void LoadData(global::System.IO.Stream stream, global::System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bformatter)
 		{
 			_kindId = (global::ZalroTia.HereBeDragons.Data.Kind.KindID)bformatter.Deserialize(stream);
 			_entityIndex = (int)bformatter.Deserialize(stream);
-			global::System.Type prizeType = (global::System.Type)bformatter.Deserialize(stream);
+			global::System.Type prizeType = global::System.Type.GetType((string)bformatter.Deserialize(stream));
 			if (prizeType == typeof(global::ZalroTia.HereBeDragons.Data.Booty.StatsBootyPrize))
 			{
 				_bootyPrize = new global::ZalroTia.HereBeDragons.Data.Booty.StatsBootyPrize();
