@@ -67,9 +67,8 @@ namespace ZalroTia.HereBeDragons.View.Combat
 
             string firstLetterResult = "<style=" + textRun + ">" + firstLetter + "</style>";
 
-            // This drops the first character, which is already emitted styled, and also the last
-            // character. For "Where" it keeps "her".
-            string restResult = lore.Substring(1, lore.Length - 2);
+            // This drops the first character, which is already emitted styled.
+            string restResult = lore.Substring(1);
 
             string result = firstLetterResult + restResult;
             return result;

@@ -3,11 +3,14 @@ using ZalroTia.HereBeDragons.View.Combat;
 using ZalroTia.HereBeDragons.View.Utils;
 using TMPro;
 using UnityEngine;
+using Zenject;
 
 namespace ZalroTia.HereBeDragons.View.Game
 {
     public class UI_MenuMonsterGuide : UI_MonsterGuide
     {
+        [Inject] private DiContainer _container;
+
         [SerializeField] private TextMeshProUGUI _tableOfContents;
         [SerializeField] private GameObject _monsterButtonPrefab;
         [SerializeField] private Transform _monsterButtonsContainer;
@@ -43,12 +46,12 @@ namespace ZalroTia.HereBeDragons.View.Game
         /// </summary>
         private void SetMonsterButtons()
         {
-            var campaignMonsters = _campaignManager.MonsterGuideData;
+            var campaignMonsters = _campaignManager.GetMonsterGuideAlreadyRevealed();
             for (int i = 0; i < campaignMonsters.Count; i++)
             {
                 if (i >= _monsterButtons.Count)
                 {
-                    var newButtonGameObject = Instantiate(_monsterButtonPrefab, _monsterButtonsContainer);
+                    var newButtonGameObject = _container.InstantiatePrefab(_monsterButtonPrefab, _monsterButtonsContainer);
                     TextButton newButton = newButtonGameObject.GetComponent<TextButton>();
                     // The chapter number is copied into a local so that each click handler
                     // captures its own value rather than the loop index.
