@@ -13,6 +13,7 @@ using ZalroTia.HereBeDragons.View.Animation;
 using ZalroTia.HereBeDragons.View.Character;
 using ZalroTia.HereBeDragons.View.DevMode;
 using ZalroTia.HereBeDragons.View.Game;
+using ZalroTia.HereBeDragons.View.Game.DevMode;
 using ZalroTia.HereBeDragons.View.Game.Europe;
 using ZalroTia.HereBeDragons.View.ScenarioConversation;
 
@@ -53,6 +54,8 @@ namespace Host
 			// UI_MateSkeletonAnimation) fetches its UI skeleton and its animation from its own.
 			.Siblings<TalkHeadTester>(typeof(UI_MateSkeletonAnimation))
 			.Siblings<UI_TalkHeadSkeletonAnimation>(typeof(SkeletonGraphic), typeof(HBDAnimation))
+			// The dev mode's toggles, which show and hide the dev panel, sit on an object no field refers to.
+			.Object("DevMode", typeof(UI_GameDevModeMain))
 			// The header's stamps are images made from its stamp prefab; its stamp skeleton is played by the animation
 			// beside it.
 			.Field<UI_GameHeaderView>("_stampPrefab", typeof(Image))
@@ -61,7 +64,16 @@ namespace Host
 			.Values<UI_EndGameView>(view => SceneFacts.Set(view, "Renderer", Hidden(SceneFacts.Child(view, "Renderer"))))
 			// The story button replays the previous campaign's story, the skip button skips the cutscene.
 			.Field<UI_GameManager>("_campaignPrologButton", typeof(UI_CampaignStoryButton))
-			.Field<UI_GameManager>("_skipGameCutsceneButton", typeof(UI_SkipGameCutscene));
+			.Field<UI_GameManager>("_skipGameCutsceneButton", typeof(UI_SkipGameCutscene))
+			// The monster guide button's click opens the guide, a popup listing the guide's entries on text buttons.
+			.Object("MonsterGuide", typeof(UI_MenuMonsterGuide))
+			.Values<UI_MenuMonsterGuide>(guide =>
+			{
+				UI_GameManager manager = EngineLoop.GameObjects.Select(go => go.GetComponent<UI_GameManager>()).First(found => found != null);
+				var button = (Component)typeof(UI_GameManager).GetField("_monsterGuideButton", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(manager);
+				button.gameObject.GetComponentsInChildren<Button>(true)[0].onClick.AddListener(guide.Open);
+			})
+			.Field<UI_MenuMonsterGuide>("_monsterButtonPrefab", typeof(ZalroTia.HereBeDragons.View.Utils.TextButton));
 
 		private static GameObject Hidden(GameObject gameObject)
 		{

@@ -21,11 +21,11 @@ namespace ZalroTia.HereBeDragons.View.Game.DevMode {
         private void Awake() {
             DevModeToggle.onValueChanged.AddListener(DevModeToggleValueChanged); 
             HideDevModeToggle.onValueChanged.AddListener(HideDevModeToggleValueChanged); 
+            DevModePanel.UiDevHubManager.OnScenarioSelected += OnScenarioSelected;
         }
 
         /// <summary>
-        /// Not a Unity message and not called in the shown code, and nothing here subscribes
-        /// OnScenarioSelected.
+        /// Not a Unity message and not called in the shown code.
         /// </summary>
         private void Dispose() {
             DevModePanel.UiDevHubManager.OnScenarioSelected -= OnScenarioSelected;
