@@ -5,6 +5,7 @@ using Spine.Unity;
 using UnityEngine;
 using UnityEngine.UI;
 using ZalroTia.HereBeDragons;
+using ZalroTia.HereBeDragons.Data.Animation;
 using ZalroTia.HereBeDragons.System.Audio;
 using ZalroTia.HereBeDragons.View.Animation;
 using ZalroTia.HereBeDragons.View.Character;
@@ -37,6 +38,47 @@ namespace Host
 			// The combat entities' prefabs too: each a combat entity that fetches its collider, renderer, animation and
 			// skeleton from its own object.
 			.Entries<HBDResourceManager>("CombatEntityPrefabs", SceneFacts.Positions(40), typeof(UI_CombatEntity),
-				typeof(SkeletonAnimation), typeof(MeshRenderer), typeof(BoxCollider2D), typeof(HBDAnimation));
+				typeof(SkeletonAnimation), typeof(MeshRenderer), typeof(BoxCollider2D), typeof(HBDAnimation))
+			// An entity's hit and death effects: skeletons with their animations on their own objects; a death plays a hit.
+			.Field<UI_CombatEntity>("HitEffectPrefab", typeof(HitEffect), typeof(SkeletonAnimation), typeof(HBDAnimation))
+			.Field<UI_CombatEntity>("DeadEffectPrefab", typeof(DeadEffect), typeof(SkeletonAnimation), typeof(HBDAnimation))
+			.Field<DeadEffect>("HitEffectPrefab", typeof(HitEffect), typeof(SkeletonAnimation), typeof(HBDAnimation))
+			// An entity's attack shoots on its Spine file's key; its wound ends before the hit goes on. Its shots are
+			// skeletons played by the animation beside them, a scare a symbol that plays its own before it ends.
+			.Values<SkeletonAnimation>(skeleton =>
+			{
+				if (skeleton.GetComponent<UI_CombatEntity>() != null)
+				{
+					skeleton.skeletonDataAsset = ScriptableObject.CreateInstance<SkeletonDataAsset>();
+					skeleton.skeletonDataAsset.skeletonJSON = Resources.Load<TextAsset>("Spine/CombatEntity");
+				}
+			})
+			.Values<HBDAnimation>(animation =>
+			{
+				if (animation.GetComponent<UI_CombatEntity>() != null)
+				{
+					animation.Animations = new[] { new AnimationDescriptionData { Type = AnimationType.Attack, Name = "Attack" },
+						new AnimationDescriptionData { Type = AnimationType.Wound, Name = "Wound" } };
+				}
+				else if (animation.GetComponent<UI_ScareSymbol>() != null)
+				{
+					animation.Animations = new[] { new AnimationDescriptionData { Type = AnimationType.ScareAttack, Name = "ScareAttack" } };
+				}
+			})
+			// The mankind's ships (the prefabs of ManKindShip, Raft and Boat) sail in and out through their appearance clip;
+			// the hydra (24) has a stunned variant, blank art like itself.
+			.Values<UI_CombatEntity>(entity =>
+			{
+				if (entity.name == "0" || entity.name == "21" || entity.name == "30")
+				{
+					entity.gameObject.AddComponent<CombatMoveAppearanceClip>();
+				}
+				else if (entity.name == "24")
+				{
+					entity.StunnedEffect = entity;
+				}
+			})
+			.Field<UI_CombatEntity>("AttackSymbolPrefab", typeof(SkeletonAnimation), typeof(HBDAnimation))
+			.Field<UI_CombatEntity>("ScareSymbolPrefab", typeof(UI_ScareSymbol), typeof(SkeletonAnimation), typeof(HBDAnimation));
 	}
 }

@@ -1,5 +1,5 @@
 // Stand-in for the Spine runtime (spine-csharp 3.6): AnimationState and TrackEntry, the tracks of animations
-// playing on a skeleton, advanced by Update and reporting completion from Apply as the runtime does.
+// playing on a skeleton, advanced by Update and reporting event keys and completion from Apply as the runtime does.
 using System.Collections.Generic;
 
 namespace Spine
@@ -83,13 +83,14 @@ namespace Spine
 		}
 
 		/// <summary>
-		/// Applies the started tracks and then raises Complete on every entry that reached its end
-		/// (each loop, when looping). Handlers may set new animations; those start with the next
+		/// Applies the started tracks, raises Event for each event key a track's time passed, and then
+		/// Complete on every entry that reached its end (each loop, when looping). Handlers may set new animations; those start with the next
 		/// update. Returns whether any track was applied.
 		/// </summary>
 		public bool Apply(Skeleton skeleton)
 		{
 			bool applied = false;
+			var events = new List<(TrackEntry, Event)>();
 			var completed = new List<TrackEntry>();
 			foreach (TrackEntry current in _tracks)
 			{
@@ -101,6 +102,7 @@ namespace Spine
 
 				float animationTime = current.AnimationTime;
 				float duration = current.animation.duration;
+				events.AddRange(current.animation.events.FindAll(e => IsPassed(e.time, current.animationLast, animationTime, duration)).ConvertAll(e => (current, e)));
 				bool complete;
 				if (current.loop)
 				{
@@ -119,11 +121,24 @@ namespace Spine
 				current.nextTrackLast = current.trackTime;
 			}
 
+			foreach ((TrackEntry entry, Event e) in events)
+			{
+				entry.OnEvent(e);
+			}
 			foreach (TrackEntry entry in completed)
 			{
 				entry.OnComplete();
 			}
 			return applied;
+		}
+
+		/// <summary>
+		/// Whether a key at that time lies after the last applied animation time, up to the current one (past the
+		/// end and round again when a loop wrapped); a first apply (last -1) takes a key at 0 too.
+		/// </summary>
+		private static bool IsPassed(float time, float last, float current, float duration)
+		{
+			return last <= current ? last < time && time <= current : last < time && time <= duration || time <= current;
 		}
 	}
 
@@ -173,6 +188,11 @@ namespace Spine
 				}
 				return trackTime < duration ? trackTime : duration;
 			}
+		}
+
+		internal void OnEvent(Event e)
+		{
+			Event?.Invoke(this, e);
 		}
 
 		internal void OnComplete()

@@ -1,5 +1,5 @@
 // Stand-in for the Spine runtime (spine-csharp 3.6): Event and EventData, a key fired by an animation's event
-// timeline. Blank skeleton data defines no events, so none is ever fired here.
+// timeline at its time in the animation. Blank skeleton data defines no events.
 namespace Spine
 {
 	public class EventData
@@ -20,9 +20,11 @@ namespace Spine
 	public class Event
 	{
 		internal readonly EventData data;
+		internal readonly float time;
 
-		public Event(EventData data)
+		public Event(float time, EventData data)
 		{
+			this.time = time;
 			this.data = data;
 		}
 

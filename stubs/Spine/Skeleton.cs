@@ -1,5 +1,5 @@
 // Stand-in for the Spine runtime (spine-csharp 3.6): Skeleton, the pose of one skeleton instance.
-// No skeleton data is ever loaded here, so slots and bones are blank setup-pose objects made on first lookup.
+// Skeleton data holds no slots or bones here, so those are blank setup-pose objects made on first lookup.
 using System.Collections.Generic;
 
 namespace Spine

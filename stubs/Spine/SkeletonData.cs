@@ -1,5 +1,5 @@
 // Stand-in for the Spine runtime (spine-csharp 3.6): SkeletonData, the shared setup data of a skeleton.
-// Nothing loads skeleton files here, so the data of every skeleton is blank: it holds no animations.
+// Blank unless read from a skeleton file (SkeletonDataAsset): then it holds the file's animations.
 using System.Collections.Generic;
 
 namespace Spine

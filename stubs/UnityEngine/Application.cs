@@ -254,17 +254,20 @@ namespace UnityEngine
 		S = 115
 	}
 
-	// A key or mouse button the host presses (the stand-in's own Press methods) is down during the next frame only.
+	// A key or mouse button the host presses (the stand-in's own Press methods) is down during the next frame only;
+	// the mouse stays where the host last moved it (MoveMouse, in screen pixels).
 	public static class Input
 	{
 		private static readonly HashSet<KeyCode> _keysDown = new HashSet<KeyCode>();
 		private static readonly HashSet<int> _mouseButtonsDown = new HashSet<int>();
+		private static Vector3 _mousePosition;
 
 		public static Vector3 mousePosition
 		{
-			get { return Vector3.zero; }
+			get { return _mousePosition; }
 		}
 
+		public static void MoveMouse(Vector3 position) { _mousePosition = position; }
 		public static void PressKey(KeyCode key) { _keysDown.Add(key); }
 		public static void PressMouseButton(int button) { _mouseButtonsDown.Add(button); }
 

@@ -51,7 +51,13 @@ namespace UnityEngine
 
 	public static class Random
 	{
-		private static readonly System.Random _generator = new System.Random();
+		private static System.Random _generator = new System.Random();
+
+		// Restarts the sequence from the seed.
+		public static void InitState(int seed)
+		{
+			_generator = new System.Random(seed);
+		}
 
 		public static float Range(float minInclusive, float maxInclusive)
 		{

@@ -194,6 +194,11 @@ namespace UnityEngine
 			return mask._mask;
 		}
 
+		public static implicit operator LayerMask(int mask)
+		{
+			return new LayerMask { _mask = mask };
+		}
+
 		// The project's layers are not set up: every name is layer 0 ("Default").
 		public static int NameToLayer(string layerName)
 		{
@@ -216,12 +221,30 @@ namespace UnityEngine
 		}
 	}
 
-	// No physics world: queries find nothing.
+	// No physics world beyond the colliders' bounds: a ray (the project casts only zero-length ones, point tests) hits the
+	// live 2D collider whose bounds hold its origin, the nearest centre if several, when the mask takes layer 0 (every
+	// object's layer here); the other queries find nothing.
 	public static class Physics2D
 	{
 		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
 		{
-			return new RaycastHit2D();
+			var hit = new RaycastHit2D();
+			float nearest = float.MaxValue;
+			foreach (GameObject go in (layerMask & 1) != 0 ? EngineLoop.GameObjects : new GameObject[0])
+			{
+				foreach (Collider2D collider in go.GetComponents<Collider2D>())
+				{
+					Bounds bounds = collider.bounds;
+					float distanceToCentre = (origin - (Vector2)bounds.center).magnitude;
+					if (collider.isActiveAndEnabled && origin.x >= bounds.min.x && origin.x <= bounds.max.x && origin.y >= bounds.min.y
+						&& origin.y <= bounds.max.y && distanceToCentre < nearest)
+					{
+						nearest = distanceToCentre;
+						hit.collider = collider;
+					}
+				}
+			}
+			return hit;
 		}
 
 		public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance, int layerMask)

@@ -1,5 +1,5 @@
 // Stand-in for the Spine runtime (spine-unity 3.6): SkeletonGraphic, the UI counterpart of SkeletonAnimation.
-// Its blank skeleton is built on Awake or first use and its AnimationState advances each frame by
+// Its skeleton is built from its data asset (blank without one) on first use and its AnimationState advances each frame by
 // Time.deltaTime times timeScale.
 using UnityEngine;
 using UnityEngine.UI;
@@ -50,7 +50,7 @@ namespace Spine.Unity
 			{
 				return;
 			}
-			_skeleton = new Skeleton(new SkeletonData());
+			_skeleton = new Skeleton(skeletonDataAsset != null ? skeletonDataAsset.GetSkeletonData(false) : new SkeletonData());
 			_state = new AnimationState(new AnimationStateData(_skeleton.data));
 		}
 

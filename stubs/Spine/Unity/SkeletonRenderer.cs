@@ -1,5 +1,5 @@
 // Stand-in for the Spine runtime (spine-unity 3.6): SkeletonRenderer, the component holding a skeleton
-// instance. It draws nothing here; the skeleton is built blank on Awake or first use.
+// instance. It draws nothing here; the skeleton is built from its data asset (blank without one) on Awake or first use.
 using UnityEngine;
 
 namespace Spine.Unity
@@ -37,7 +37,7 @@ namespace Spine.Unity
 			{
 				return;
 			}
-			skeleton = new Skeleton(new SkeletonData());
+			skeleton = new Skeleton(skeletonDataAsset != null ? skeletonDataAsset.GetSkeletonData(false) : new SkeletonData());
 		}
 	}
 }

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine (UnityEngine.UI): layout groups (their settings only: the stand-in lays out
-// nothing), the canvas raycaster (hits nothing).
+// Stand-in for the Unity engine (UnityEngine.UI): layout groups (a horizontal one lays its children out in a row, the
+// others lay out nothing), the canvas raycaster.
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
 
@@ -34,8 +34,24 @@ namespace UnityEngine.UI
 		}
 	}
 
+	// Lays its active children out each frame, left to right from its left edge and padding: each child as wide as its
+	// scaled rectangle, the spacing apart; their heights are left as they are.
 	public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup
 	{
+		public void Update()
+		{
+			float x = ((RectTransform)transform).rect.xMin + padding.left;
+			for (int i = 0; i < transform.childCount; i++)
+			{
+				if (!(transform.GetChild(i) is RectTransform child) || !child.gameObject.activeSelf)
+				{
+					continue;
+				}
+				float width = child.sizeDelta.x * child.localScale.x;
+				child.localPosition = new Vector3(x + width * child._pivot.x, child.localPosition.y, child.localPosition.z);
+				x += width + spacing;
+			}
+		}
 	}
 
 	public class GridLayoutGroup : LayoutGroup
@@ -63,10 +79,30 @@ namespace UnityEngine.UI
 		}
 	}
 
+	// The scene's UI is taken as one overlay canvas (screen pixels are world units): the graphics hit are the live ones
+	// whose rectangle holds the pointer, the nearest centre first.
 	public class GraphicRaycaster : BaseRaycaster
 	{
 		public override void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
 		{
+			var hits = new List<(float, GameObject)>();
+			foreach (GameObject go in EngineLoop.GameObjects)
+			{
+				Graphic graphic = go.GetComponent<Graphic>();
+				if (graphic == null || !graphic.isActiveAndEnabled || !(go.transform is RectTransform rectTransform))
+				{
+					continue;
+				}
+				Vector3 scale = rectTransform.lossyScale;
+				Rect rect = rectTransform.rect;
+				Vector2 local = eventData.position - (Vector2)rectTransform.position;
+				if (local.x >= rect.xMin * scale.x && local.x <= rect.xMax * scale.x && local.y >= rect.yMin * scale.y && local.y <= rect.yMax * scale.y)
+				{
+					hits.Add((local.magnitude, go));
+				}
+			}
+			hits.Sort((a, b) => a.Item1.CompareTo(b.Item1));
+			resultAppendList.AddRange(hits.ConvertAll(hit => new RaycastResult { gameObject = hit.Item2 }));
 		}
 	}
 }

@@ -17,8 +17,6 @@ namespace ZalroTia.HereBeDragons.Logic.Combat
     using ZalroTia.HereBeDragons.Data.Player;
     using ZalroTia.HereBeDragons.Logic.Combat.Helper;
     using ZalroTia.HereBeDragons.Logic.Combat.Phase.CommandPoints;
-    using ZalroTia.HereBeDragons.Logic.Combat.Player.AI.Handler.Kind.MonsterKind;
-    using ZalroTia.HereBeDragons.Logic.Combat.Player.Human.Handler.Kind.Mankind;
     using ZalroTia.HereBeDragons.Logic.Combat.Request;
     using ZalroTia.HereBeDragons.Logic.Combat.Rules;
     using ZalroTia.HereBeDragons.Logic.Player;
@@ -63,27 +61,6 @@ namespace ZalroTia.HereBeDragons.Logic.Combat
         public CombatEntityDataFactory CombatEntityDataFactory { get { return _combatEntityDataFactory; } }
         public CombatBoardFactory CombatBoardFactory { get { return _combatBoardFactory; } }
         public CombatLogicHelper CombatLogicHelper { get { return _combatLogicHelper; } }
-
-        /// <summary>
-        /// The request handlers each kind of player is built with (the handler components of the
-        /// player prefabs). ScenarioFlowHandler swaps some of them for their tutorial versions.
-        /// </summary>
-        private static readonly Type[] s_humanHandlerTypes =
-        {
-            typeof(HumanMankindRollingDiceHandler), typeof(HumanMankindSingleAssignDiceHandler),
-            typeof(HumanMankindChooseDiceToRerollByCommandPointsHandler), typeof(HumanMankindRollingDiceByCommandPointsHandler),
-            typeof(HumanMankindRevalueDiceByCommandPointsHandler), typeof(HumanMankindHealByCommandPointsHandler),
-            typeof(HumanMankindExecuteActionByCommandPointsHandler), typeof(HumanMankindSingleAssignSalvoHandler),
-            typeof(HumanMankindAssignDamageAnyEffectHandler), typeof(HumanMankindMedicEffectHandler),
-            typeof(HumanMankindEndBootyStateHandler), typeof(HumanMankindHealByBootyStateHandler),
-            typeof(HumanMankindAddDiceToChestHandler)
-        };
-        private static readonly Type[] s_aiHandlerTypes =
-        {
-            typeof(AIMonsterKindRollingDiceHandler), typeof(AIMonsterKindSingleAssignDiceHandler),
-            typeof(AIMonsterKindSingleAssignSalvoHandler), typeof(AIMonsterKindAssignDamageAnyEffectHandler),
-            typeof(AIMonsterKindMedicEffectHandler), typeof(AIMonsterKindRollingDiceRandomImpactHandler)
-        };
         #endregion
 
         #region methods
@@ -130,16 +107,13 @@ namespace ZalroTia.HereBeDragons.Logic.Combat
             for (int i = 0; i < CombatData.KindDatas.Count; i++)
             {
                 GameObject playerGo = null;
-                Type[] handlerTypes = null;
 
                 if (CombatData.KindDatas[i].ProfileData is HumanPlayerProfileData)
                 {
                     playerGo = _humanPlayerFactory.Create();
-                    handlerTypes = s_humanHandlerTypes;
                 } else if (CombatData.KindDatas[i].ProfileData is AIPlayerProfileData)
                 {
                     playerGo = _aiPlayerFactory.Create();
-                    handlerTypes = s_aiHandlerTypes;
                 } else
                 {
                 }
@@ -147,10 +121,6 @@ namespace ZalroTia.HereBeDragons.Logic.Combat
                 HBDPlayer hbdPlayer = playerGo.GetComponent<HBDPlayer>();
 
                 hbdPlayer.InitializeByKindData(_combatData.KindDatas[i]);
-                for (int j = 0; j < handlerTypes.Length; j++)
-                {
-                    hbdPlayer.CreateHandler(handlerTypes[j]);
-                }
 
                 playerGo.name = ((KindID)i).ToString();
                 playerGo.transform.parent = playersFolder.transform;

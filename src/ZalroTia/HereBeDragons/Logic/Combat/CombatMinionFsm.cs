@@ -5,7 +5,6 @@ using Evsalor.Fsm.State;
 using ZalroTia.HereBeDragons.Data.Combat;
 using ZalroTia.HereBeDragons.Data.Kind;
 using ZalroTia.HereBeDragons.Data.Player;
-using ZalroTia.HereBeDragons.Logic.Combat.Player.Human.Handler.Kind.Mankind;
 using ZalroTia.HereBeDragons.Logic.Combat.Rules;
 using ZalroTia.HereBeDragons.Logic.Combat.State.Minion;
 using ZalroTia.HereBeDragons.Logic.Player;
@@ -79,8 +78,6 @@ namespace ZalroTia.HereBeDragons.Logic.Combat
                 HBDPlayer hbdPlayer = playerGo.GetComponent<HBDPlayer>();
 
                 hbdPlayer.InitializeByKindData(_combatData.KindDatas[i]);
-                // The minion player answers the command point collection only.
-                hbdPlayer.CreateHandler(typeof(HumanMankindCollectCommandPointsHandler));
                 playerGo.name = "Minion" + ((KindID)i);
                 playerGo.transform.parent = playersFolder.transform;
 

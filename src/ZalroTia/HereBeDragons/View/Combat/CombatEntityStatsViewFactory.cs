@@ -182,7 +182,8 @@ namespace ZalroTia.HereBeDragons.View.Combat
         /// </summary>
         public UI_CombatEntityStats CreateCombatEntityExtendedStatsView(Transform statsParent, CombatEntityData combatEntityData, IKindCombatManager owner)
         {
-            if (combatEntityData.ExtendedAttacks == null || combatEntityData.ExtendedAttacks.Count == 0)
+            if ((combatEntityData.ExtendedAttacks == null || combatEntityData.ExtendedAttacks.Count == 0)
+                && (combatEntityData.ExtendedDefences == null || combatEntityData.ExtendedDefences.Count == 0))
             {
                 return _uiCombatEntityStatsFactory.Create(statsParent.transform, false);
             }
@@ -203,8 +204,7 @@ namespace ZalroTia.HereBeDragons.View.Combat
             }
             else if (combatEntityData.ExtendedDefences != null && combatEntityData.ExtendedDefences.Count > 0)
             {
-                // This branch can't run, since an empty or null attack list already returned the
-                // plain view above.
+                // Defences without attacks: the attack panel is the one without dice.
                 diceStats1 = _uiCombatEntityExtendedDiceStatsFactory.Create(uiStats.ExtendedStatsContainer, 0);
             }
 
@@ -233,7 +233,8 @@ namespace ZalroTia.HereBeDragons.View.Combat
         /// </summary>
         public void RefreshDiceAndRequirements(CombatEntityData combatEntityData, UI_CombatEntityExtendedStats uiCombatEntityStats)
         {
-            if (combatEntityData.ExtendedAttacks == null || combatEntityData.ExtendedAttacks.Count == 0)
+            if ((combatEntityData.ExtendedAttacks == null || combatEntityData.ExtendedAttacks.Count == 0)
+                && (combatEntityData.ExtendedDefences == null || combatEntityData.ExtendedDefences.Count == 0))
             {
                 return;
             }

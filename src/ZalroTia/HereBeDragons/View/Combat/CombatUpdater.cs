@@ -2509,7 +2509,7 @@ namespace ZalroTia.HereBeDragons.View.Combat
         {
             _combatFsm.Pause();
             _salvoCount = fireSingleSalvoCombatState.ToSalvoIndex - fireSingleSalvoCombatState.FromSalvoIndex + 1;
-            for (var index = 0; index < _salvoCount; index++)
+            for (int index = 0, count = _salvoCount; index < count; index++)
             {
                 InteractionCoordinate interactionCoordinate =
                     _combatFsm.CombatData.Salvos[fireSingleSalvoCombatState.FromSalvoIndex + index];

@@ -194,10 +194,11 @@ namespace ZalroTia.HereBeDragons.View.Combat
                             uiDiceVisual.SetDiceToAssignedState();
                         }
                     }
-                    else
+                    else if (uiDiceSlot.GetDiceController() != null)
                     {
                         // With a sum requirement the slot's dice are left in place and only their
-                        // displayed numbers are refreshed.
+                        // displayed numbers are refreshed; a view made this frame gets its die at
+                        // the frame's end.
                         UICombatActionView.DiceActivationSlotsManager.RefreshDiceVisualNumbers(uiDiceSlot, sumRequirement as SumDiceActivatorRequirement);
                     }
                     if (!isOffering)

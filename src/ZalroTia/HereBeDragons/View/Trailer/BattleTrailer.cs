@@ -1,6 +1,8 @@
 using Com.LuisPedroFonseca.ProCamera2D;
 using Spine;
 using UnityEngine;
+using ZalroTia.HereBeDragons.System.Audio;
+using ZalroTia.HereBeDragons.View.Combat;
 using Zenject;
 using Event = Spine.Event;
 
@@ -17,9 +19,16 @@ namespace ZalroTia.HereBeDragons.View.Trailer
         
         [Inject] private ColumbusShip _columbusShip;
 
+        [Inject] private HBDAudioManager _hbdAudioManager;
+
         public void Show()
         {
             gameObject.SetActive(true);
+            // Its combat entities are set up as the combat board sets up its own.
+            foreach (UI_CombatEntity combatEntity in gameObject.GetComponentsInChildren<UI_CombatEntity>(true))
+            {
+                combatEntity.Initialize(_hbdAudioManager);
+            }
             // Copies the flagship's current position, so the battle camera starts where the ship
             // stopped.
             BattleCameraTarget.transform.position = new Vector3(_columbusShip.transform.position.x, _columbusShip.transform.position.y, _columbusShip.transform.position.z);

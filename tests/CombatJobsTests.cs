@@ -1,0 +1,775 @@
+// The combat's jobs as a player meets them (issue 11): from a combat scenario handed over by the board, the host runs
+// the combat scene; the player rolls, drags dice, clicks and aims through the views, the AI side plays by itself.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Evsalor.Fsm.Request;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+using ZalroTia.HereBeDragons.Data.Combat;
+using ZalroTia.HereBeDragons.Data.Game.Campaign;
+using ZalroTia.HereBeDragons.Data.Player;
+using ZalroTia.HereBeDragons.Logic.Combat;
+using ZalroTia.HereBeDragons.Logic.Combat.Phase;
+using ZalroTia.HereBeDragons.Logic.Combat.Phase.Booty;
+using ZalroTia.HereBeDragons.Logic.Combat.Request;
+using ZalroTia.HereBeDragons.Logic.Player.Human;
+using ZalroTia.HereBeDragons.Data.CombatEntity;
+using ZalroTia.HereBeDragons.Data.Kind;
+using ZalroTia.HereBeDragons.Data.Kind.CP;
+using ZalroTia.HereBeDragons;
+using ZalroTia.HereBeDragons.View;
+using ZalroTia.HereBeDragons.View.Combat;
+using ZalroTia.HereBeDragons.View.Combat.CharacterPanel;
+using ZalroTia.HereBeDragons.View.Combat.Board;
+using ZalroTia.HereBeDragons.View.Combat.DiceSystem;
+using ZalroTia.HereBeDragons.View.Combat.CommandPoints;
+using ZalroTia.HereBeDragons.View.Combat.DiceSystem.DicePlunger;
+using ZalroTia.HereBeDragons.View.Combat.UI;
+using ZalroTia.HereBeDragons.View.Game;
+using ZalroTia.HereBeDragons.View.Salvo;
+using ZalroTia.HereBeDragons.View.Tutorial;
+using ZalroTia.HereBeDragons.View.ScenarioConversation;
+using ZalroTia.HereBeDragons.View.Utils;
+
+public class CombatJobsTests : IDisposable
+{
+	private readonly GameTestHost _game = new GameTestHost();
+
+	public void Dispose()
+	{
+		_game.Dispose();
+	}
+
+	[Fact]
+	public void Setup_TheScenarioSidesStandAtTheirBoardPlaces_WithTheirPlayers_Captain_Mates_AndTheBootyWonBefore()
+	{
+		CombatPlayer player = new CombatPlayer(_game);
+		player.Start("ID_BeforeCampaign1", "ID_MermaidReef");
+		Assert.True(player.RunUntil(() => player.HumanRequest is RollingDiceRequest));
+
+		CombatData data = player.Fsm.CombatData;
+		UI_CombatBoardView board = player.Find<UI_CombatBoardView>();
+		UI_GridBoard grid = board.GetComponent<UI_GridBoard>();
+		// The scenario's sides: the mankind's ships, two mermaids, the maelstrom; each at its board place.
+		Assert.Equal(new[] { "ID_Caravel,6,9", "ID_Longboat,6,15", "ID_Mermaid,14,6", "ID_Mermaid,14,10", "ID_Maelstrom,11,14" },
+			data.KindDatas.SelectMany(kind => kind.CombatEntities).Select(entity =>
+				{
+					Vector3 position = board.CombatEntityView(entity.ID).transform.position;
+					int column = Enumerable.Range(0, 20).First(c => Enumerable.Range(0, 20).Any(r => grid.FromLogicToView(c, r, false) == position));
+					int row = Enumerable.Range(0, 20).First(r => grid.FromLogicToView(column, r, false) == position);
+					return entity.RawId + "," + column + "," + row;
+				}));
+		// The human plays the mankind with its handlers, the AI the monsters and the environment.
+		Assert.Equal(new[] { "HumanPlayer", "AIPlayer", "AIPlayer" }, player.Fsm.Players.Select(p => p.GetType().Name));
+		Assert.NotNull(player.Fsm.Players[0].GetComponent<ZalroTia.HereBeDragons.Logic.Combat.Player.Human.Handler.Kind.Mankind.HumanMankindSingleAssignDiceHandler>());
+		// The captain of the scenario leads a mate for each of the mankind's actions.
+		MankindData mankind = (MankindData)data.KindDatas[0];
+		Assert.Same(_game.Host.Resolve<CampaignManager>().GetCurrentScenarioData().CaptainData, mankind.CaptainData);
+		Assert.Same(mankind.CaptainData, CombatPlayer.Field<global::Data.Player.CaptainData>(player.Find<UI_CharacterPanel>(), "_captainData"));
+		Assert.Equal(5, mankind.MateDatas.Count);
+		// The first blood's booty (its first prize: attack +1) arms the caravel: attack 3 + 1 shown once the dice are out.
+		player.Roll();
+		Assert.True(player.RunUntil(() => player.HumanRequest is ChooseOperationInAssignDiceRequest));
+		Assert.Equal("4", AttackShown(player, mankind.CombatEntities[0].ID));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Theory]
+	[InlineData("ID_BeforeCampaign1", "ID_FirstBlood", false)]
+	[InlineData("ID_Campaign2", "ID_LastStand", true)]
+	public void Rolling_TheCherubThrowsWhenThePlungerIsLetGo_OrByItselfOnceUnlocked_OnTheFacesTheScenarioFixes(string campaignId, string scenarioId, bool isAuto)
+	{
+		CombatPlayer player = new CombatPlayer(_game);
+		player.Start(campaignId, scenarioId);
+		UI_DicePlungerButton plunger = player.Find<UI_DicePlunger>().Renderer.Button;
+		Assert.True(player.WaitUntil(() => player.HumanRequest is RollingDiceRequest));
+
+		// Unlocked (the second campaign's last stand), the cherub throws at once; else it waits for the player's hand.
+		player.WaitUntil(() => player.HumanRequest is ChooseOperationInAssignDiceRequest, 600);
+		Assert.Equal(isAuto, player.HumanRequest is ChooseOperationInAssignDiceRequest);
+		if (!isAuto)
+		{
+			player.Roll();
+		}
+
+		Assert.True(player.WaitUntil(() => player.HumanRequest is ChooseOperationInAssignDiceRequest));
+		// The pool shows the dice rolled: the first blood's dice config makes its first turn's two dice a 3 and a 5.
+		List<int> faces = player.FreeDice().Select(die => die.DiceValue).OrderBy(value => value).ToList();
+		Assert.Equal(player.Fsm.CombatData.FreeDicePoolData.Select(die => die.Value).OrderBy(value => value), faces);
+		if (!isAuto)
+		{
+			Assert.Equal(new[] { 3, 5 }, faces);
+		}
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void Assigning_DiceGoWhereTheirValueFits_OnActionsAndStats_TheUndoTakesOneBack_TheEndClosesThePhase()
+	{
+		CombatPlayer player = new CombatPlayer(_game);
+		Assert.True(player.StartAndRoll("ID_BeforeCampaign1", "ID_FirstBlood"));
+		CombatEntityData caravel = player.Fsm.CombatData.KindDatas[0].CombatEntities[0];
+		UI_DiceController three = player.FreeDice().Single(die => die.DiceValue == 3);
+		UI_DiceController five = player.FreeDice().Single(die => die.DiceValue == 5);
+		UI_DiceSlot broadside = player.ActionSlot(caravel, 0, 0);
+		UI_DiceSlot surgeon = player.ActionSlot(caravel, 1, 0);
+
+		// The ship's surgeon takes a 1, a 2 or a 6: the 3 goes back to the pool.
+		player.DragAndDrop(three, surgeon);
+		Assert.Equal(2, player.Fsm.CombatData.FreeDicePoolData.Count(die => die != null));
+		Assert.Null(surgeon.GetDiceController());
+
+		// The broadside takes any die; a ship takes one die a turn.
+		player.DragAndDrop(three, broadside);
+		Assert.Equal(3, caravel.Actions[0].Activities[0].Activator.DiceAssigned[0].Value);
+		Assert.Equal(3, broadside.GetDiceController().DiceValue);
+		Assert.Equal(new[] { 5 }, player.FreeDice().Select(die => die.DiceValue));
+
+		// The undo takes it back to the pool.
+		CombatPlayer.Click(player.Find<UI_UndoButton>());
+		Assert.True(player.WaitUntil(() => player.HumanRequest is ChooseOperationInAssignDiceRequest && player.FreeDice().Count == 2));
+		caravel = player.Fsm.CombatData.KindDatas[0].CombatEntities[0];
+		Assert.Null(caravel.Actions[0].Activities[0].Activator.DiceAssigned[0]);
+
+		// The caravel's attack takes a 5 or more.
+		player.DragAndDrop(player.FreeDice().Single(die => die.DiceValue == 5), player.AttackSlot(caravel, 0));
+		Assert.Equal(5, caravel.ExtendedAttacks[0].DiceAssigned[0].Value);
+		Assert.Equal(5, player.AttackSlot(caravel, 0).GetDiceController().DiceValue);
+
+		// Ending the assignment moves the turn on.
+		player.EndAssign();
+		Assert.True(player.WaitUntil(() => player.Fsm.CombatData.CombatPhase != CombatPhaseType.AssignDice));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void Salvo_ThePlayerAimsAtTheShark_AndFires_ItsAttackAgainstTheDefenceHurtsTheShark_AsTheNumberOverItShows()
+	{
+		CombatPlayer player = new CombatPlayer(_game);
+		Assert.True(player.StartAndRoll("ID_BeforeCampaign1", "ID_FirstBlood"));
+		CombatEntityData caravel = player.Fsm.CombatData.KindDatas[0].CombatEntities[0];
+		CombatEntityData shark = player.Fsm.CombatData.KindDatas[1].CombatEntities[0];
+		player.DragAndDrop(player.FreeDice().Single(die => die.DiceValue == 5), player.AttackSlot(caravel, 0));
+		player.EndAssign();
+		Assert.True(player.WaitUntil(() => player.HumanRequest is SingleAssignSalvoRequest));
+		int sharkHealth = shark.Health.CurrentHealth;
+		int damage = caravel.Attack() - shark.Defence();
+		UI_AttackTargetDetector aim = player.Find<UI_AttackTargetDetector>();
+
+		// The caravel aims (the road to the shark drawn) and fires at the click.
+		aim.OnEntityMouseOver(player.Find<UI_CombatBoardView>().CombatEntityView(shark.ID));
+		Input.PressMouseButton(0);
+		Assert.True(player.WaitUntil(() => player.FindAll<UI_FloatingText>().Any(text => text.isActiveAndEnabled && text.Label.text == "-" + damage)));
+
+		Assert.Equal((4, 0), (caravel.Attack(), shark.Defence()));
+		Assert.True(player.WaitUntil(() => shark.Health.CurrentHealth == sharkHealth - damage));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Theory]
+	[InlineData("ID_BeforeCampaign1", "ID_FirstBlood", "ID_BeforeCampaign1", "ID_MermaidReef")]
+	[InlineData("ID_BeforeCampaign1", "ID_MermaidReef", "ID_Campaign2", "ID_HydraLair")]
+	public void End_AWin_IsSaved_AndTheVoyageGoesOnToTheNextScenarioOrCampaign(string campaignId, string scenarioId, string nextCampaignId, string nextScenarioId)
+	{
+		CombatPlayer player = new CombatPlayer(_game);
+		player.Start(campaignId, scenarioId);
+
+		Assert.True(player.PlayUntil(() => _game.Host.SceneName == "scn_game"));
+
+		Assert.Empty(EngineLoop.Exceptions);
+		using (GameTestHost next = _game.NextStart())
+		{
+			next.Start("scn_game");
+			CampaignManager campaigns = next.Host.Resolve<CampaignManager>();
+			Assert.Equal((nextCampaignId, nextScenarioId), (campaigns.GetCurrentCampaignData().Id, campaigns.GetCurrentScenarioData().Id));
+		}
+	}
+
+	[Fact]
+	public void End_ALoss_ShowsTheDefeat_AndItsButtonRestartsTheSameCombat()
+	{
+		CombatPlayer player = new CombatPlayer(_game) { IsPassive = true };
+		player.Start("ID_BeforeCampaign1", "ID_MermaidReef");
+		Assert.True(player.WaitUntil(() => player.HumanRequest is RollingDiceRequest));
+		// A fleet worn down to its last hull point, and a player who lets the dice be.
+		foreach (CombatEntityData ship in player.Fsm.CombatData.KindDatas[0].CombatEntities)
+		{
+			ship.Health.CurrentHealth = 1;
+		}
+		UI_EndCombatView end = player.Find<UI_EndCombatView>();
+		CombatFsm lostCombat = player.Fsm;
+
+		Assert.True(player.PlayUntil(() => CombatPlayer.IsShown(end, "_renderer")));
+		Assert.Equal(("Defeat", "Restart"), (CombatPlayer.Field<TMPro.TextMeshProUGUI>(end, "_message").text, CombatPlayer.Field<TMPro.TextMeshProUGUI>(end, "_exitViewText").text));
+		_game.Host.RunFrames(1);
+		CombatPlayer.Click(CombatPlayer.Field<GenericButton>(end, "_exitViewButton"));
+		_game.Host.RunFrames(1);
+
+		Assert.Equal("scn_combat", _game.Host.SceneName);
+		Assert.NotSame(lostCombat, player.Fsm);
+		Assert.Equal("ID_MermaidReef", _game.Host.Resolve<CampaignManager>().GetCurrentScenarioData().Id);
+		Assert.True(player.WaitUntil(() => player.Fsm.CombatData.CombatPhase == CombatPhaseType.RollingDice));
+		Assert.Equal(new[] { 12, 7 }, player.Fsm.CombatData.KindDatas[0].CombatEntities.Select(ship => ship.Health.CurrentHealth));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void Cycle_TurnsGoThroughTheirPhases_EachAnnouncedByItsBanner_UntilTheMonstersAreGone()
+	{
+		CombatPlayer player = new CombatPlayer(_game);
+		player.Start("ID_BeforeCampaign1", "ID_MermaidReef");
+		CombatData data = player.Fsm.CombatData;
+		var informer = player.Find<ZalroTia.HereBeDragons.View.Combat.SectionInfo.UI_PhaseInformer>();
+		var banners = new List<(int, CombatPhaseType, string)>();
+		informer.OnPhaseAnimationCompleted += () => banners.Add((data.CurrentTurn, data.CombatPhase, CombatPlayer.Field<TMPro.TextMeshProUGUI>(informer,
+			data.KindDataForID(data.CurrentKindID) is MankindData ? "_mankindPhaseText" : "_monsterKindPhaseText").text));
+		var states = new List<string>();
+		player.Fsm.DidSwitchStateEvent += (previous, next) => states.Add(next?.GetType().Name);
+
+		Assert.True(player.PlayUntil(() => player.Fsm.CurrentState == null));
+
+		// Each turn begins with the environment's every-turn effects and the potential command points, then the skill
+		// effects (poison, seduction, pin-downs running out) are applied, and it ends after the actions.
+		Assert.Equal(new[] { "BeginTurnCombatState", "BeforeEveryTurnImpactEnvironmentEffectState", "GeneratePotentialCommandPointsByBeginTurnState",
+			"MainApplySkillEffectsState", "ApplyPoisonSkillEffectState", "ApplySeduceEffectState", "RemovePinnedDownSkillEffectState", "EndTurnCombatState", "EndCombatState" },
+			new[] { "BeginTurnCombatState", "BeforeEveryTurnImpactEnvironmentEffectState", "GeneratePotentialCommandPointsByBeginTurnState",
+			"MainApplySkillEffectsState", "ApplyPoisonSkillEffectState", "ApplySeduceEffectState", "RemovePinnedDownSkillEffectState", "EndTurnCombatState", "EndCombatState" }.Where(states.Contains));
+		// The banners of the first turn: the player's roll, dice, salvo and actions, and the monsters' between.
+		Assert.Equal(new[] { (CombatPhaseType.RollingDice, "Your roll"), (CombatPhaseType.AssignDice, "Assign your dice"), (CombatPhaseType.AssignDice, "Monsters assign dice"),
+			(CombatPhaseType.Salvo, "Your salvo"), (CombatPhaseType.Salvo, "Salvo"), (CombatPhaseType.ExecuteAction, "Your actions") },
+			banners.Where(banner => banner.Item1 == 0).Select(banner => (banner.Item2, banner.Item3)).Distinct()
+				.Where(banner => banner.Item1 != CombatPhaseType.Upkeep && banner.Item2 != "Monster actions"));
+		Assert.Contains(banners, banner => banner.Item1 > 0 && banner.Item2 == CombatPhaseType.ApplySkillEffects);
+		// The monsters are gone.
+		Assert.Empty(data.KindDatas[1].CombatEntities);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Theory]
+	[InlineData(CommandPointsAbilityType.Reroll)]
+	[InlineData(CommandPointsAbilityType.IncreaseDiceValue)]
+	[InlineData(CommandPointsAbilityType.Heal)]
+	[InlineData(CommandPointsAbilityType.ExecuteAction)]
+	public void CommandPoints_AreCollectedByAClick_AndEachAbilityCostsItsPoints(CommandPointsAbilityType ability)
+	{
+		CombatPlayer player = new CombatPlayer(_game);
+		player.Start("ID_BeforeCampaign1", "ID_MermaidReef");
+		MankindData mankind = (MankindData)player.Fsm.CombatData.KindDatas[0];
+		UI_CommandPointsView view = player.Find<UI_CommandPointsView>();
+
+		// A kill leaves a command point on the sea: a click picks it up.
+		Assert.True(player.PlayUntil(() => player.FindAll<ZalroTia.HereBeDragons.View.Map.CommandPointsCollectible>().Count > 0));
+		int points = mankind.CommandPoints.CurrentCommandPoints;
+		player.ClickOn(player.FindAll<ZalroTia.HereBeDragons.View.Map.CommandPointsCollectible>()[0].transform.position);
+		Assert.True(player.WaitUntil(() => view.CommandPointsValue.text == (points + 1).ToString()));
+
+		// Next turn, while assigning, the ability is dragged onto a die, a ship or an action.
+		Assert.True(player.PlayUntil(() => player.HumanRequest is ChooseOperationInAssignDiceRequest && player.Fsm.CombatData.CurrentTurn == 1));
+		points = mankind.CommandPoints.CurrentCommandPoints;
+		int cost = mankind.CommandPointsAbilityForType(ability).ActivateCost;
+		UI_DiceController die = player.FreeDice()[0];
+		int dieIndex = player.Find<UI_FreeDicePool>().GetDiceIndexForDiceController(die);
+		CombatEntityData caravel = mankind.CombatEntities[0];
+		caravel.Health.CurrentHealth = caravel.Health.MaximalHealth - 3;
+		var slots = CombatPlayer.Field<Dictionary<int, UI_DiceCommandPointSlot>>(view, "_slotfreeDicePoolIdToCommandPointslots");
+		UI_CommandPointsSlot target = ability == CommandPointsAbilityType.Heal
+			? CombatPlayer.Field<Dictionary<string, UI_CombatEntityCommandPointsSlot>>(player.Find<UI_MankindCombatManager>(), "_combatEntityIdToEntityCommandPointsSlotView")[caravel.ID]
+			: ability == CommandPointsAbilityType.ExecuteAction
+				? (UI_CommandPointsSlot)CombatPlayer.Field<Dictionary<string, UI_ActionCommandPointSlot>>(view, "_combatActionIdExecuteActionCommandPoitsSlot").Values.First()
+				: slots[player.Find<UI_FreeDicePool>().GetSlotIndexForDiceController(die)];
+		int value = die.DiceValue;
+		player.UseCommandPoints(ability, target);
+		if (ability == CommandPointsAbilityType.Reroll)
+		{
+			player.Roll();
+		}
+
+		Assert.True(player.WaitUntil(() => mankind.CommandPoints.CurrentCommandPoints == points - cost && player.HumanRequest is ChooseOperationInAssignDiceRequest));
+		Assert.Equal((points - cost).ToString(), view.CommandPointsValue.text);
+		switch (ability)
+		{
+			case CommandPointsAbilityType.IncreaseDiceValue:
+				Assert.Equal(value + 1, player.Fsm.CombatData.FreeDicePoolData[dieIndex].Value);
+				break;
+			case CommandPointsAbilityType.Heal:
+				Assert.Equal(caravel.Health.MaximalHealth - 1, caravel.Health.CurrentHealth);
+				break;
+		}
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void Upkeep_TheMaelstromsEffectsOfEachTypeTakeTheirTurn_ThenTheInitiativeIsShown()
+	{
+		CombatPlayer player = new CombatPlayer(_game);
+		player.Start("ID_BeforeCampaign1", "ID_MermaidReef");
+		CombatData data = player.Fsm.CombatData;
+		var effects = new List<string>();
+		var mermaidsAfterHealthImpact = new List<int>();
+		player.Fsm.DidSwitchStateEvent += (previous, next) =>
+		{
+			if (data.CombatPhase == CombatPhaseType.Upkeep && next is ZalroTia.HereBeDragons.Logic.Combat.Phase.Environment.EnvironmentEffectCombatState && !effects.Contains(next.GetType().Name))
+			{
+				effects.Add(next.GetType().Name);
+			}
+			if (previous is ZalroTia.HereBeDragons.Logic.Combat.Phase.Environment.HealthImpactEnvironmentEffectCombatState
+				&& next is ZalroTia.HereBeDragons.Logic.Combat.Phase.Environment.KindEnvironmentCombatState && mermaidsAfterHealthImpact.Count == 0)
+			{
+				mermaidsAfterHealthImpact.AddRange(data.KindDatas[1].CombatEntities.Select(mermaid => mermaid.Health.CurrentHealth));
+			}
+		};
+		var info = player.Find<ZalroTia.HereBeDragons.View.Combat.Initiative.UI_InitiativeInfo>();
+
+		Assert.True(player.PlayUntil(() => data.CombatPhase == CombatPhaseType.Salvo));
+
+		// The offering, the health impact (each mermaid loses one), the random stats and phase impacts, the every-turn one.
+		Assert.Equal(new[] { "OfferingEnvironmentEffectCombatState", "HealthImpactEnvironmentEffectCombatState", "RandomImpactEnvironmentEffectCombatState",
+			"PhaseRandomImpactEnvironmentEffectState", "EveryTurnImpactEnvironmentEffectState" }, effects);
+		Assert.Equal(new[] { 6, 6 }, mermaidsAfterHealthImpact);
+		// The initiative shows who plays first, and the dice each side put in.
+		Assert.True(CombatPlayer.IsShown(info, "_renderer"));
+		HBDResourceManager resources = _game.Host.Resolve<HBDResourceManager>();
+		Assert.Same(resources.UISprite(data.KindDataForID(data.KindOrder[0]) is MankindData ? HBDSpriteID.MankindIcon : HBDSpriteID.MonsterKindIcon),
+			CombatPlayer.Field<Image>(info, "_sideIcon").sprite);
+		Assert.Equal(data.DiceSumInCurrentRoundForKindId(KindID.First).ToString(), CombatPlayer.Field<TMPro.TMP_Text>(info, "_mankindDiceAssigned").text);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	private static string AttackShown(CombatPlayer player, string combatEntityId)
+	{
+		UI_CombatEntityStats stats = player.Find<UI_MankindCombatManager>().GetCombatEntityStats(combatEntityId);
+		return CombatPlayer.Field<TMPro.TextMeshProUGUI>(CombatPlayer.Field<UI_SingleEntityStat>(stats, "_attackStat"), "_value").text;
+	}
+
+	// The player's gestures in combat, through the views: the hand-over from the board, the plunger, dice dragged onto
+	// slots, the end of the assignment, targets aimed at and clicked.
+	private class CombatPlayer
+	{
+		private const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
+		private readonly GameTestHost _game;
+
+		public CombatPlayer(GameTestHost game)
+		{
+			_game = game;
+		}
+
+		public CombatFsm Fsm
+		{
+			get { return _game.Host.Resolve<CombatFsm>(); }
+		}
+
+		private const int ReactionFrames = 60;
+
+		// A passive player ends each assignment without a die.
+		public bool IsPassive;
+		// The place the player would rather give the die (null: the first that takes it).
+		public Func<UI_DiceController, UI_DiceSlot> Choice;
+		private BaseRequest _pendingRequest;
+		private string _lastShown;
+		private int _settledFrames;
+
+		// The request the human side waits on (its handlers took it and the game waits), or null.
+		public BaseRequest HumanRequest
+		{
+			get
+			{
+				bool isWaiting = Field<Evsalor.Fsm.FmsDispatcherMode>(Fsm, "_mode") == Evsalor.Fsm.FmsDispatcherMode.Asynchronous;
+				return Fsm.CurrentPlayer is HumanPlayer && Fsm.CurrentRequest == _pendingRequest && isWaiting ? _pendingRequest : null;
+			}
+		}
+
+		// A new game: the board plays the prolog (the player reads its pages) and hands the first combat over; the
+		// loading screen's Play starts it. Another scenario: the game saved there (as the combat's quit saves it) is
+		// continued, the board hands it over and Play starts it.
+		public void Start(string campaignId, string scenarioId, int seed = 1)
+		{
+			UnityEngine.Random.InitState(seed);
+			_game.Start("scn_game");
+			HandOver();
+			if (scenarioId != "ID_FirstBlood")
+			{
+				CampaignManager campaigns = _game.Host.Resolve<CampaignManager>();
+				campaigns.CampaignBegin(campaignId);
+				campaigns.ScenarioBegin(scenarioId);
+				_game.Host.Resolve<GameSerializer>().Save(campaigns, Fsm.CombatData);
+				SceneManager.LoadScene("scn_game");
+				_game.Host.RunFrames(1);
+				HandOver();
+			}
+			Fsm.WillSendRequestEvent += request => _pendingRequest = request;
+			Fsm.DidSendResponseEvent += request => _pendingRequest = null;
+			// Whatever the game turns to, the player watches it settle before acting.
+			Fsm.DidSwitchStateEvent += (previous, next) => _lastShown = null;
+		}
+
+		// The board hands its combat scenario over: the player reads the board's pages, then presses the loading screen's
+		// Play once it shows.
+		private void HandOver()
+		{
+			UI_ScenarioLoader loader = _game.Find<UI_ScenarioLoader>();
+			Assert.True(_game.Host.RunUntil(() =>
+			{
+				if (_game.Host.SceneName == "scn_game")
+				{
+					_game.Host.Resolve<UI_GameplayConversation>().Button.onClick.Invoke();
+				}
+				return _game.Host.SceneName == "scn_combat" && loader.PlayButton.gameObject.activeSelf;
+			}, 6000));
+			_game.Host.RunFrames(1);
+			Click(loader.PlayButton);
+			_views.Clear();
+		}
+
+		private readonly Dictionary<Type, object> _views = new Dictionary<Type, object>();
+
+		// The scene's view of the type (looked up once: the scene's views live as long as the combat).
+		public T Find<T>() where T : class
+		{
+			object view;
+			if (!_views.TryGetValue(typeof(T), out view) || view == null || (view is UnityEngine.Object unityObject && unityObject == null))
+			{
+				_views[typeof(T)] = view = _game.Find<T>();
+			}
+			return (T)view;
+		}
+
+		public List<T> FindAll<T>() where T : class
+		{
+			return _game.FindAll<T>();
+		}
+
+		public bool RunUntil(Func<bool> condition, int maxFrames = 3000)
+		{
+			return _game.Host.RunUntil(condition, maxFrames);
+		}
+
+		public static void Click(GenericButton button)
+		{
+			button.gameObject.GetComponentsInChildren<Button>(true).First().onClick.Invoke();
+		}
+
+		// Holds the plunger down once the cherub waits for it, and lets go after the seconds given.
+		// From the hand-over to the first assignment, the dice thrown by hand.
+		public bool StartAndRoll(string campaignId, string scenarioId)
+		{
+			Start(campaignId, scenarioId);
+			if (!WaitUntil(() => HumanRequest is RollingDiceRequest))
+			{
+				return false;
+			}
+			Roll();
+			return WaitUntil(() => HumanRequest is ChooseOperationInAssignDiceRequest);
+		}
+
+		public void Roll(float holdSeconds = 1f)
+		{
+			UI_DicePlungerButton button = Find<UI_DicePlunger>().Renderer.Button;
+			Assert.True(RunUntil(() => button.OnClickBegin != null));
+			button.OnPointerDown(new PointerEventData(EventSystem.current));
+			_game.Host.RunFrames((int)(holdSeconds * 60));
+			button.OnPointerUp(new PointerEventData(EventSystem.current));
+			// The cherub blows at the end of its attack.
+			Assert.True(RunUntil(() => button.OnClickBegin == null));
+		}
+
+		// The dice of the free pool, in its slots' order.
+		public List<UI_DiceController> FreeDice()
+		{
+			return Find<UI_FreeDicePool>().gameObject.GetComponentsInChildren<UI_DiceController>(false).ToList();
+		}
+
+		public void BeginDrag(UI_DiceController die)
+		{
+			typeof(UI_DiceController).GetMethod("OnMouseDrag", Private).Invoke(die, null);
+		}
+
+		// Clicks at the world position (a point on the sea).
+		public void ClickOn(Vector3 worldPosition)
+		{
+			Input.MoveMouse(Camera.main.WorldToScreenPoint(worldPosition));
+			Input.PressMouseButton(0);
+			_game.Host.RunFrames(1);
+		}
+
+		// Drags the command points ability from the command points view onto the slot and lets it go there.
+		public void UseCommandPoints(CommandPointsAbilityType ability, UI_CommandPointsSlot slot)
+		{
+			int index = ability == CommandPointsAbilityType.Reroll ? 0 : ability == CommandPointsAbilityType.IncreaseDiceValue ? 1
+				: ability == CommandPointsAbilityType.DecreaseDiceValue ? 2 : ability == CommandPointsAbilityType.ExecuteAction ? 3 : 4;
+			UI_CommandPointsTarget target = Find<UI_CommandPointsView>().UICommandPointsTargets[index];
+			var pointer = new PointerEventData(EventSystem.current) { pointerDrag = target.gameObject };
+			target.OnBeginDrag(pointer);
+			slot.OnDrop(pointer);
+			target.OnEndDrag(pointer);
+			_game.Host.RunFrames(1);
+		}
+
+		// Drags the die over the slot and lets it go; the game then takes it (or sends it back).
+		public void DragAndDrop(UI_DiceController die, UI_DiceSlot slot)
+		{
+			Assert.True(WaitUntil(() => HumanRequest is ChooseOperationInAssignDiceRequest));
+			BeginDrag(die);
+			Drop(die, slot);
+			_game.Host.RunFrames(ReactionFrames);
+		}
+
+		// The slot of the entity's action's first activity, at the index.
+		public UI_DiceSlot ActionSlot(CombatEntityData entity, int actionIndex, int slotIndex)
+		{
+			var container = (UI_CombatActionContainer)KindManager(entity).GetCombatActionContainerViewByActionIndex(entity.ID, actionIndex);
+			return container.UICombatActionView.DiceActivationSlotsManager.SlotAt(slotIndex);
+		}
+
+		// The slot of the entity's extended attack at the index.
+		public UI_DiceSlot AttackSlot(CombatEntityData entity, int extendedIndex)
+		{
+			UI_CombatEntityStats stats = KindManager(entity).GetCombatEntityStats(entity.ID);
+			return Field<UI_CombatEntityExtendedDiceStats>(stats, "_extendedAttacks").GetDiceSlotManager(extendedIndex).SlotAt(0);
+		}
+
+		public UI_KindCombatManager KindManager(CombatEntityData entity)
+		{
+			return (UI_KindCombatManager)Find<UI_CombatManager>().GetKindCombatManagerForKindId(entity.KindOwner.KindID);
+		}
+
+		// Moves the dragged die over the slot and lets it go.
+		public void Drop(UI_DiceController die, UI_DiceSlot slot)
+		{
+			Input.MoveMouse(slot != null ? slot.transform.position : new Vector3(-10000f, -10000f, 0f));
+			typeof(UI_DiceController).GetMethod("OnMouseUp", Private).Invoke(die, null);
+		}
+
+		// Whether pointing at the slot's centre points at it (and not at another slot drawn over it).
+		public bool IsUnderPointer(UI_DiceSlot slot)
+		{
+			Input.MoveMouse(slot.transform.position);
+			return FreeDice()[0].DetectSlot(Find<UI_DiceMovementDetector>().GraphicRaycaster) == slot;
+		}
+
+		// The slots that light up as the die's possible places while it is dragged.
+		public List<UI_DiceSlot> WelcomeSlots()
+		{
+			return FindAll<UI_DiceSlot>().Where(slot => slot.IsWelcome && slot.gameObject.activeInHierarchy).ToList();
+		}
+
+		public void EndAssign()
+		{
+			UI_EndAssignButton endAssign = Find<UI_EndAssignButton>();
+			Click(Field<GenericButton>(endAssign, "_endButton"));
+			// With dice left to assign the player is asked first.
+			Popup warning = Field<Popup>(endAssign, "_warningEndPopup");
+			_game.Host.RunFrames(1);
+			if (warning.IsOpen)
+			{
+				Click(Field<GenericButton>(warning, "_acceptButton"));
+			}
+		}
+
+		// Points at the entity and clicks: the detector takes it if it is a target.
+		public void ClickTarget(UI_BasicTargetDetector detector, string combatEntityId)
+		{
+			Assert.True(RunUntil(() => (bool)typeof(UI_BasicTargetDetector).GetField("_isTargetTracking", Private).GetValue(detector)));
+			detector.OnEntityMouseOver(Find<UI_CombatBoardView>().CombatEntityView(combatEntityId));
+			Input.PressMouseButton(0);
+			_game.Host.RunFrames(1);
+		}
+
+		// A field of the view's (of its class or a base class).
+		public static T Field<T>(object owner, string name)
+		{
+			Type type = owner.GetType();
+			while (type.GetField(name, Private) == null)
+			{
+				type = type.BaseType;
+			}
+			return (T)type.GetField(name, Private).GetValue(owner);
+		}
+
+		public static bool IsShown(object owner, string rendererName)
+		{
+			return Field<GameObject>(owner, rendererName).activeInHierarchy;
+		}
+
+		// Picks the booty prize at the index once the booty window shows its options, and accepts it.
+		public bool ChooseBooty(int index)
+		{
+			UI_BootyStatsView booty = Find<UI_BootyStatsView>();
+			List<UI_BootyPrizeOption> options = Field<List<UI_BootyPrizeOption>>(booty, "_uiBootyPrizes");
+			if (options.Count <= index || !options[index].gameObject.activeInHierarchy || booty.AcceptOperation.gameObject.activeSelf)
+			{
+				return false;
+			}
+			_game.Host.RunFrames(1);
+			Click(Field<GenericButton>(options[index], "_button"));
+			_game.Host.RunFrames(1);
+			Click(booty.AcceptOperation);
+			return true;
+		}
+
+		// Reads and closes the story's conversation, tutorial popup, monster guide or new ability popup shown; false if none is.
+		public bool ClosePopup()
+		{
+			UI_GameplayConversation conversation = Find<UI_GameplayConversation>();
+			UI_TutorialPopup tutorial = Find<UI_TutorialPopup>();
+			UI_GameMonsterGuide guide = Find<UI_GameMonsterGuide>();
+			UI_NewCpAbilityPopuop newAbility = Find<UI_NewCpAbilityPopuop>();
+			if (conversation.Renderer.Popup.IsShow)
+			{
+				conversation.Button.onClick.Invoke();
+			}
+			else if (tutorial.IsOpen && tutorial.CloseButton.gameObject.activeSelf)
+			{
+				Click(tutorial.CloseButton);
+			}
+			else if (guide.IsOpen)
+			{
+				Click(Field<GenericButton>(guide, "_acceptButton"));
+			}
+			else if (newAbility.Renderer.activeSelf)
+			{
+				Click(newAbility.CloseButton);
+			}
+			else
+			{
+				return false;
+			}
+			_game.Host.RunFrames(1);
+			return true;
+		}
+
+		// An action shown in its execute layout waits for a click (once the phase banner is gone).
+		public bool IsWaitingForClick
+		{
+			get
+			{
+				return Field<bool>(Find<CombatUpdater>(), "_isClickToContinueMode") && _pendingRequest == null
+					&& !Find<ZalroTia.HereBeDragons.View.Combat.SectionInfo.UI_PhaseInformer>().IsDuringAnimation;
+			}
+		}
+
+		public void ClickToContinue()
+		{
+			Input.PressMouseButton(0);
+			_game.Host.RunFrames(1);
+		}
+
+		// Plays the human side with the first possible move each time, until the condition holds.
+		public bool PlayUntil(Func<bool> condition, int maxFrames = 60 * 60 * 3)
+		{
+			return Until(condition, maxFrames, true);
+		}
+
+		// Reads the story's popups and clicks on the highlighted actions (nothing else) until the condition holds.
+		public bool WaitUntil(Func<bool> condition, int maxFrames = 60 * 60)
+		{
+			return Until(condition, maxFrames, false);
+		}
+
+		private bool Until(Func<bool> condition, int maxFrames, bool isPlaying)
+		{
+			for (int frame = 0; frame < maxFrames; frame++)
+			{
+				if (condition())
+				{
+					return true;
+				}
+				// The player takes a moment to see what the game shows before acting.
+				string shown = HumanRequest?.GetHashCode() + "/" + IsWaitingForClick;
+				_settledFrames = shown == _lastShown ? _settledFrames + 1 : 0;
+				_lastShown = shown;
+				BaseRequest request = _settledFrames >= ReactionFrames ? HumanRequest : null;
+				if (_settledFrames < ReactionFrames)
+				{
+				}
+				else if (ClosePopup())
+				{
+				}
+				else if (IsWaitingForClick)
+				{
+					ClickToContinue();
+				}
+				else if (!isPlaying)
+				{
+				}
+				else if (IsShown(Find<UI_EndCombatView>(), "_renderer"))
+				{
+					Click(Field<GenericButton>(Find<UI_EndCombatView>(), "_exitViewButton"));
+				}
+				else if (request is ChooseBootyPrizeRequest && ChooseBooty(0))
+				{
+				}
+				else if (request is RollingDiceRequest && Find<UI_DicePlunger>().Renderer.Button.OnClickBegin != null)
+				{
+					Roll();
+				}
+				else if (request is ChooseOperationInAssignDiceRequest && IsPassive)
+				{
+					EndAssign();
+				}
+				else if (request is ChooseOperationInAssignDiceRequest)
+				{
+					AssignOrEnd();
+				}
+				else if (request is SingleAssignSalvoRequest salvo)
+				{
+					ClickAnyTarget(Find<UI_AttackTargetDetector>(), salvo.InteractionCoordinate.SourceKindId);
+				}
+				else if (request is AssignDamageAnyEffectRequest damage)
+				{
+					ClickAnyTarget(Find<UI_AttackTargetDetector>(), damage.InteractionCoordinate.SourceKindId);
+				}
+				else if (request is MedicEffectRequest)
+				{
+					ClickAnyTarget(Find<UI_BasicTargetDetector>(), ZalroTia.HereBeDragons.Data.Kind.KindID.None);
+				}
+				_game.Host.RunFrames(1);
+			}
+			return condition();
+		}
+
+		private void AssignOrEnd()
+		{
+			foreach (UI_DiceController die in FreeDice())
+			{
+				BeginDrag(die);
+				UI_DiceSlot chosen = Choice?.Invoke(die);
+				UI_DiceSlot slot = chosen != null && chosen.IsWelcome ? chosen : WelcomeSlots().FirstOrDefault(IsUnderPointer);
+				if (slot != null)
+				{
+					Drop(die, slot);
+					return;
+				}
+				Drop(die, null);
+				RunUntil(() => Find<UI_FreeDicePool>().GetDiceIndexForDiceController(die) != -1, 300);
+			}
+			if (Find<UI_EndAssignButton>().isActiveAndEnabled)
+			{
+				EndAssign();
+			}
+		}
+
+		private void ClickAnyTarget(UI_BasicTargetDetector detector, ZalroTia.HereBeDragons.Data.Kind.KindID sourceKind)
+		{
+			BaseRequest request = HumanRequest;
+			Assert.True(RunUntil(() => (bool)typeof(UI_BasicTargetDetector).GetField("_isTargetTracking", Private).GetValue(detector)));
+			foreach (var kind in Fsm.CombatData.KindDatas)
+			{
+				foreach (var entity in kind.CombatEntities.ToList())
+				{
+					if (HumanRequest != request || !(bool)typeof(UI_BasicTargetDetector).GetField("_isTargetTracking", Private).GetValue(detector))
+					{
+						return;
+					}
+					detector.OnEntityMouseOver(Find<UI_CombatBoardView>().CombatEntityView(entity.ID));
+					Input.PressMouseButton(0);
+					_game.Host.RunFrames(1);
+				}
+			}
+		}
+	}
+}
