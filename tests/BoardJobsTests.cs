@@ -7,6 +7,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using ZalroTia.App;
 using ZalroTia.HereBeDragons;
 using ZalroTia.HereBeDragons.Data.Combat;
 using ZalroTia.HereBeDragons.Data.Game.Campaign;
@@ -216,12 +217,7 @@ public class BoardJobsTests : IDisposable
 	public void ThePauseMenu_InCombatResumesRestartsAndGoesBackToTheMap_WithSpeedUpOptionsLocked_AndTheBoardsKeyGoesToTheMenu()
 	{
 		Continue(campaigns => campaigns.ScenarioBegin("ID_FirstBlood"));
-		UI_ScenarioLoader loadingScreen = _game.Find<UI_ScenarioLoader>();
-		Assert.True(_game.RunUntilScene("scn_combat", 1000));
-		Assert.True(_game.Host.RunUntil(() => loadingScreen.PlayButton.gameObject.activeSelf, 600));
-		_game.Host.RunFrames(1);
-		Click(loadingScreen.PlayButton);
-		_game.Host.RunFrames(60);
+		PlayTheHandedOverCombat();
 		Popup question = _game.Find<Popup>();
 
 		// Paused, and resumed: the first campaign has not unlocked the speed-up options yet.
@@ -251,6 +247,44 @@ public class BoardJobsTests : IDisposable
 		Input.PressKey(KeyCode.Escape);
 		Assert.True(_game.RunUntilScene("scn_menu", 2));
 		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void ThePauseMenu_OnceTheCampaignUnlocksTheSpeedUpOptions_SavesTheTogglesChangedOnResume()
+	{
+		Continue(campaigns =>
+		{
+			campaigns.CampaignBegin("ID_Campaign2");
+			campaigns.ScenarioBegin("ID_LastStand");
+		});
+		PlayTheHandedOverCombat();
+
+		// The second campaign's last stand has unlocked them: the player turns the automatic cherub over and resumes.
+		GameMenuPopup menu = OpenPauseMenu();
+		Assert.False(Named<TMP_Text>(menu, "_speedUpOptionsNotAllowedText").gameObject.activeSelf);
+		Toggle autoCherub = Named<Toggle>(Named<ToggleContainer>(menu, "_autoCherubContainer"), "_toggle");
+		Assert.True(autoCherub.interactable);
+		bool isAutoCherub = !autoCherub.isOn;
+		autoCherub.isOn = isAutoCherub;
+		Click(Named<GenericButton>(menu, "_cancelButton"));
+		_game.Host.RunFrames(30);
+		Assert.Empty(EngineLoop.Exceptions);
+
+		// The next start reads it back.
+		_game = _game.NextStart();
+		_game.Start("scn_menu");
+		Assert.Equal(isAutoCherub, Resolve<ApplicationParamsData>().IsAutoCherub);
+	}
+
+	// The board hands its combat over: the loading screen shows, the player presses Play and the combat begins.
+	private void PlayTheHandedOverCombat()
+	{
+		UI_ScenarioLoader loadingScreen = _game.Find<UI_ScenarioLoader>();
+		Assert.True(_game.RunUntilScene("scn_combat", 1000));
+		Assert.True(_game.Host.RunUntil(() => loadingScreen.PlayButton.gameObject.activeSelf, 600));
+		_game.Host.RunFrames(1);
+		Click(loadingScreen.PlayButton);
+		_game.Host.RunFrames(60);
 	}
 
 	// The player clicks the combat's menu button: the pause menu opens.
