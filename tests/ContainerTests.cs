@@ -28,7 +28,7 @@ public class ContainerTests
 {
 	// The tables read at start in the order InitExecutionOrder declares, with the factory reading each: the locale
 	// (HBDLocaleManager's own factory, -100) first, CommandPointsAbilityFactory (unlisted, 0) last.
-	private static readonly (string Table, Type Factory)[] DeclaredOrder =
+	internal static readonly (string Table, Type Factory)[] DeclaredOrder =
 	{
 		("LocaleRaw", null),
 		("CharacterPresetRaw", typeof(CharacterPresetFactory)),

@@ -29,20 +29,7 @@ using Object = UnityEngine.Object;
 public class DesignTablesTests
 {
 	// Every table ApplicationInstaller's factories read, with its factory.
-	private static readonly (string Table, Type Factory)[] Factories =
-	{
-		("CharacterPresetRaw", typeof(CharacterPresetFactory)),
-		("CaptainRaw", typeof(CaptainDataFactory)),
-		("EnvironmentEffectRaw", typeof(EnvironmentEffectDataFactory)),
-		("ActionRaw", typeof(CombatActionDataFactory)),
-		("EntityRaw", typeof(CombatEntityDataFactory)),
-		("KindRaw", typeof(KindDataFactory)),
-		("ScenarioFlowRaw", typeof(ScenarioFlowFactory)),
-		("ScenarioRaw", typeof(ScenarioFactory)),
-		("MonsterGuideRaw", typeof(MonsterGuideDataFactory)),
-		("CampaignRaw", typeof(CampaignFactory)),
-		("CommandPointsAbilityRaw", typeof(CommandPointsAbilityFactory))
-	};
+	private static readonly (string Table, Type Factory)[] Factories = ContainerTests.DeclaredOrder.Where(t => t.Factory != null).ToArray();
 
 	// Each factory holds its table's rows in row order, and so do the lists built from them: the campaigns, the
 	// monster guide and the credits (built by MenuManager as MenuInstaller joins it).
