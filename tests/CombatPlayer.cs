@@ -96,6 +96,20 @@ internal class CombatPlayer
 		Fsm.DidSwitchStateEvent += (previous, next) => _lastShown = null;
 	}
 
+	// The program started and the saved game continued from the menu: the board hands its combat scenario over and
+	// Play starts it.
+	public void Continue()
+	{
+		_game.Start();
+		Assert.True(_game.RunUntilScene("scn_menu"));
+		_game.Host.RunFrames(1);
+		Click(_game.FindAll<GenericButton>().First(button => button.name == "_continueButton"));
+		HandOver();
+		Fsm.WillSendRequestEvent += request => _pendingRequest = request;
+		Fsm.DidSendResponseEvent += request => _pendingRequest = null;
+		Fsm.DidSwitchStateEvent += (previous, next) => _lastShown = null;
+	}
+
 	// The board hands its combat scenario over: the player reads the board's pages, then presses the loading screen's
 	// Play once it shows.
 	private void HandOver()

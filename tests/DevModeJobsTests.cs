@@ -1,5 +1,6 @@
 // The dev mode's jobs as a developer meets them (issue 13): the host runs the game scene, the dev mode's toggle shows
-// its panel, and the tests act through its views (dropdown, buttons, the talk-head tester's inspector buttons).
+// its panel, and the tests act through its views (dropdown, buttons, the talk-head tester's inspector buttons); the
+// combat scene's log lists the combat and its exit button leaves for the dev hub.
 using System;
 using System.IO;
 using System.Linq;
@@ -11,6 +12,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using ZalroTia.HereBeDragons.Data.Game.Campaign;
+using ZalroTia.HereBeDragons.View.Combat;
 using ZalroTia.HereBeDragons.View.DevMode;
 using ZalroTia.HereBeDragons.View.Game;
 using ZalroTia.HereBeDragons.View.Game.DevMode;
@@ -94,6 +96,24 @@ public class DevModeJobsTests : IDisposable
 		tester.CharacterPresetType = ZalroTia.HereBeDragons.Data.Character.CharacterPresetType.Ghost;
 		tester.Generate();
 		Assert.Equal(new Color(0x72 / 255f, 0xBD / 255f, 0xF3 / 255f, 1f), portrait.color);
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void TheCombatLog_ListsTheSalvosFired_AndItsExitLeavesForTheDevHub()
+	{
+		CombatPlayer player = new CombatPlayer(_game);
+		player.Start("ID_BeforeCampaign1", "ID_FirstBlood");
+		UI_CombatLog log = player.Find<UI_CombatLog>();
+
+		// The first turn's salvos, the caravel's at the shark and the shark's back, each with its attack, defence and wounds.
+		Assert.True(player.PlayUntil(() => player.Fsm.CombatData.CurrentTurn == 1));
+		Assert.Equal("[Salvo] STR_Caravel(Atk 3)->STR_Shark(Def 0). STR_Shark gets 3 wounds\n"
+			+ "[Salvo] STR_Shark(Atk 3)->STR_Caravel(Def 1). STR_Caravel gets 2 wounds\n", log.LogText.text);
+
+		log.ExitButton.onClick.Invoke();
+		_game.Host.RunFrames(1);
+		Assert.Equal("scn_devhub", _game.Host.SceneName);
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 

@@ -1,5 +1,6 @@
 // The trailer's and the monster guide's jobs (issue 13): the trailer started by its name from the host plays through to
-// its end; the guide, browsed from the campaign board's button, lists the entries up to the campaign's progress.
+// its end; the guide, browsed from the campaign board's button, lists the entries up to the campaign's progress, and in
+// combat opens on the entry the scenario flow names.
 using System.Linq;
 using TMPro;
 using UnityEngine;
@@ -8,6 +9,8 @@ using Xunit;
 using ZalroTia.HereBeDragons.Data.Combat;
 using ZalroTia.HereBeDragons.Data.Game.Campaign;
 using ZalroTia.HereBeDragons.Data.Player;
+using ZalroTia.HereBeDragons.Logic.Combat;
+using ZalroTia.HereBeDragons.View.Combat;
 using ZalroTia.HereBeDragons.View.Game;
 using ZalroTia.HereBeDragons.View.Trailer;
 using ZalroTia.HereBeDragons.View.Utils;
@@ -67,6 +70,32 @@ public class TrailerAndGuideJobsTests
 					(Text(guide, "_title"), Text(guide, "_label")));
 				Assert.Empty(EngineLoop.Exceptions);
 			}
+		}
+	}
+
+	[Fact]
+	public void MonsterGuide_InCombat_OpensOnTheEntryTheScenarioFlowNames_AndTheSalvoWaitsTillItIsRead()
+	{
+		using (var game = new GameTestHost())
+		{
+			CombatPlayer player = new CombatPlayer(game);
+			player.Start("ID_BeforeCampaign1", "ID_FirstBlood");
+			CombatData data = player.Fsm.CombatData;
+			UI_GameMonsterGuide guide = player.Find<UI_GameMonsterGuide>();
+
+			// The first blood's flow names the shark's entry at the first salvo.
+			Assert.True(player.PlayUntil(() => guide.IsOpen));
+			Assert.Equal((0, CombatPhaseType.Salvo), (data.CurrentTurn, data.CombatPhase));
+			Assert.Equal(("Shark", "A high die makes the bite twice as strong.", "Bite", "Chapter I"),
+				(Text(guide, "_title"), Text(guide, "_label"), Text(guide, "_effectHeader"), Text(guide, "_chapter")));
+
+			// The salvo waits for the reader; accepted, the player aims.
+			game.Host.RunFrames(120);
+			Assert.Null(player.HumanRequest);
+			Click(CombatPlayer.Field<GenericButton>(guide, "_acceptButton"));
+			Assert.False(guide.IsOpen);
+			Assert.True(player.WaitUntil(() => player.HumanRequest is ZalroTia.HereBeDragons.Logic.Combat.Request.SingleAssignSalvoRequest));
+			Assert.Empty(EngineLoop.Exceptions);
 		}
 	}
 

@@ -108,6 +108,8 @@ namespace Host
 			.Field<ActionView>("_effectIconPrefab", typeof(Image))
 			.Field<ActionView>("_conditionDescriptionPrefab", typeof(UI_EffectDescription))
 			.Field<ActionView>("_specialEffectPrefab", typeof(UI_SpecialEffectDescription))
+			// The skill tooltip previews each dice slot's label with a text made from its preview prefab.
+			.Field<UI_SkillTooltip>("_diceSlotPreviewPrefab", typeof(TextContainer))
 			// An entity's stats panel finds its health and effects row among its own; the extended prefab is the
 			// extended panel, its attack and defence dice side by side.
 			.Siblings<UI_CombatEntityStats>(typeof(UI_CombatEntityStickedStats))
@@ -139,6 +141,9 @@ namespace Host
 			.Field<CombatInstaller>("UICommandPointsTarget", typeof(UI_CommandPointsRenderer))
 			// The undo button fetches its animator's events from the animator's object.
 			.Field<UI_UndoButton>("_animator", typeof(Animator), typeof(AnimationEventsReceiver))
+			// The scene's one animator, the undo button's: its controller (placeholder art) has the show and hide clips,
+			// each only telling the receiver its end.
+			.Values<Animator>(animator => animator.runtimeAnimatorController = UndoButtonClips())
 			// The initiative's pop-up bounces its background with the side's icon, the background's first child.
 			.Values<UI_InitiativeInfo>(info =>
 			{
@@ -164,6 +169,17 @@ namespace Host
 		{
 			detector.CursorTexture = new Texture2D();
 			detector.CursorOnTargetTexture = new Texture2D();
+		}
+
+		private static RuntimeAnimatorController UndoButtonClips()
+		{
+			var controller = new RuntimeAnimatorController();
+			foreach ((string trigger, string clip) in new[] { ("appear", "button-show"), ("hide", "button-hide") })
+			{
+				controller.TriggerClips[trigger] = new AnimationClip { name = clip, length = 0.3f,
+					events = new[] { new AnimationEvent { time = 0.3f, functionName = "AnimationEnd", stringParameter = clip } } };
+			}
+			return controller;
 		}
 
 		private static GameObject Hidden(GameObject gameObject)

@@ -12,9 +12,10 @@
 //   - calls EngineLoop.Reset() to get back to a blank world (between tests; SceneLoader is kept).
 //
 // RunFrame(dt): advances Time (frameCount + 1, unscaledDeltaTime = dt, deltaTime = dt * timeScale, time += deltaTime),
-// calls Start on the enabled behaviours that have not started, Update on the enabled started ones, resumes the
-// coroutines whose wait is over, then those waiting for WaitForEndOfFrame, destroys what Object.Destroy asked for
-// (due by now), ends the key and button presses of the frame (Input) and last carries out a SceneManager.LoadScene
+// calls Start on the enabled behaviours that have not started, Update on the enabled started ones, moves the
+// animators' clips on (Animator), resumes the coroutines whose wait is over, then those waiting for
+// WaitForEndOfFrame, destroys what Object.Destroy asked for (due by now), ends the key and button presses of the
+// frame (Input) and last carries out a SceneManager.LoadScene
 // asked for during the frame: in Single mode every root GameObject not marked DontDestroyOnLoad is destroyed, the
 // active scene takes the new name, SceneLoader is called with it, then SceneManager.sceneLoaded is raised.
 // Between Start and Update, the physics step sends the 2D trigger contacts (TriggerContacts).
@@ -74,6 +75,7 @@ namespace UnityEngine
 				}
 			}
 
+			Animator.Step(Time.deltaTime);
 			RunCoroutines(false);
 			RunCoroutines(true);
 
@@ -120,6 +122,7 @@ namespace UnityEngine
 			Time.Reset();
 			SceneManager.Reset();
 			PlayerPrefs.Reset();
+			Animator.StopAll();
 			Input.Reset();
 		}
 

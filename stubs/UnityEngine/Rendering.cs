@@ -1,8 +1,9 @@
 // Stand-in for the Unity engine (UnityEngine): renderers, camera, animator, canvas, canvas group, audio source,
 // colliders and 2D physics — plain holders of the state the project sets; nothing is drawn or heard and physics
-// queries find nothing.
+// queries find nothing. The animator plays the clips its controller gives its triggers, and sends their events.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -109,19 +110,108 @@ namespace UnityEngine
 		}
 	}
 
+	// Setting a trigger that its controller (the placeholder art) leads to a clip plays that clip: the animation step of
+	// each frame moves it on and, as their time comes, calls the clip's events (the method of that name, with its
+	// string) on the behaviours of the animator's GameObject, as Unity's animation events do.
 	public class Animator : Behaviour
 	{
+		private static readonly List<Animator> _playing = new List<Animator>();
 		private readonly HashSet<string> _triggers = new HashSet<string>();
+		private AnimationClip _clip;
+		private float _clipTime;
+
+		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
 		public void SetTrigger(string name)
 		{
 			_triggers.Add(name);
+			AnimationClip clip = null;
+			if (runtimeAnimatorController != null && runtimeAnimatorController.TriggerClips.TryGetValue(name, out clip))
+			{
+				_triggers.Remove(name);
+				_clip = clip;
+				_clipTime = 0f;
+				_playing.Remove(this);
+				_playing.Add(this);
+			}
+		}
+
+		// The animation step of a frame (EngineLoop.RunFrame, after Update).
+		internal static void Step(float deltaTime)
+		{
+			foreach (Animator animator in _playing.ToArray())
+			{
+				if (animator == null)
+				{
+					_playing.Remove(animator);
+				}
+				else if (animator.gameObject.activeInHierarchy)
+				{
+					animator.Advance(deltaTime);
+				}
+			}
+		}
+
+		// EngineLoop.Reset: no clip plays any more.
+		internal static void StopAll()
+		{
+			_playing.Clear();
+		}
+
+		private void Advance(float deltaTime)
+		{
+			float previousTime = _clipTime;
+			_clipTime += deltaTime;
+			if (_clipTime >= _clip.length)
+			{
+				_playing.Remove(this);
+			}
+			foreach (AnimationEvent animationEvent in _clip.events)
+			{
+				if (animationEvent.time >= previousTime && (animationEvent.time < _clipTime || _clipTime >= _clip.length))
+				{
+					foreach (MonoBehaviour behaviour in GetComponents<MonoBehaviour>())
+					{
+						MethodInfo method = behaviour.GetType().GetMethod(animationEvent.functionName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { typeof(string) }, null);
+						try
+						{
+							method?.Invoke(behaviour, new object[] { animationEvent.stringParameter });
+						}
+						catch (TargetInvocationException e)
+						{
+							EngineLoop.LogException(e.InnerException ?? e);
+						}
+					}
+				}
+			}
 		}
 
 		public void ResetTrigger(string name)
 		{
 			_triggers.Remove(name);
 		}
+	}
+
+	public class RuntimeAnimatorController : Object
+	{
+		// The stand-in's own: the clip each trigger's transition plays (what the controller asset would hold).
+		public readonly Dictionary<string, AnimationClip> TriggerClips = new Dictionary<string, AnimationClip>();
+	}
+
+	public sealed class AnimationClip : Object
+	{
+		public float length { get; set; }
+
+		public AnimationEvent[] events { get; set; } = new AnimationEvent[0];
+	}
+
+	public sealed class AnimationEvent
+	{
+		public float time { get; set; }
+
+		public string functionName { get; set; }
+
+		public string stringParameter { get; set; }
 	}
 
 	public enum RenderMode

@@ -2068,7 +2068,7 @@ namespace ZalroTia.HereBeDragons.View.Combat
             _currentDiceIndex--;
             if (_currentDiceIndex == 0)
             {
-                _currentDiceIndex = _sDiceCoordinateDiceValue.Count;
+                _currentDiceIndex = Mathf.Max(_sDiceCoordinateDiceValue.Count, 1);
                 foreach (KeyValuePair<DiceCoordinate, int> kvPair in _sDiceCoordinateDiceValue)
                 {
                     _uiCombatManager.DisplayDiceRemoveActionEffect(kvPair.Key, OnRemoveInvalidDiceAnimationsCompleted);

@@ -10,6 +10,7 @@ namespace ZalroTia.HereBeDragons.Data.Game.Campaign.ScenarioFlow
         SpeedUpOptions,
         AnimateStat,
         StopStatsAnimation,
-        Tooltip
+        // The scenario flow handler's name for the action tooltip the parser reads as ShowActionTooltip.
+        Tooltip = ShowActionTooltip
     }
 }
