@@ -17,6 +17,7 @@ using ZalroTia.HereBeDragons.Data.Game.Campaign;
 using ZalroTia.HereBeDragons.Data.Kind;
 using ZalroTia.HereBeDragons.Data.Kind.CP;
 using ZalroTia.HereBeDragons.Logic.Combat;
+using ZalroTia.HereBeDragons.Logic.Combat.Phase;
 using ZalroTia.HereBeDragons.Logic.Combat.Phase.Action;
 using ZalroTia.HereBeDragons.Logic.Combat.Request;
 using ZalroTia.HereBeDragons.View.Combat;
@@ -137,6 +138,33 @@ public class CombatActionsJobsTests : IDisposable
 
 		AssertChanges("ManKindShipMaster0 a-1, ManKindShipMaster0 [5]>[], * hp+1", changed);
 		Assert.Null(player.AttackSlot(caravel, 0).GetDiceController());
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	// The last stand's snotlings swarm: at the end of the turn the shoal's health is shared out evenly, the battered one
+	// healed by what the grown one gives up.
+	[Fact]
+	public void Swarm_TheSnotlingsShareTheirHealth_AtTheEndOfTheTurn()
+	{
+		CombatPlayer player = Start("ID_LastStand", "5555555");
+		player.IsPassive = true;
+		List<CombatEntityData> snotlings = player.Fsm.CombatData.KindDatas[1].CombatEntities.Where(entity => entity.RawId == "ID_Snotling").ToList();
+		// As the turn ends, one of them is battered and the other has grown.
+		player.Fsm.DidSwitchStateEvent += (previous, next) =>
+		{
+			if (next is EndTurnCombatState && !(previous is SwarmCombatState))
+			{
+				snotlings[0].Health.CurrentHealth = 1;
+				snotlings[1].Health.MaximalHealth = 3;
+				snotlings[1].Health.CurrentHealth = 3;
+			}
+		};
+		string changed = null;
+		Watch(player, "SwarmCombatState", result => changed = result);
+
+		Assert.True(player.PlayUntil(() => changed != null || player.Fsm.CombatData.CurrentTurn > 1));
+
+		Assert.Equal(snotlings[0].ID + " hp+1, " + snotlings[1].ID + " hp-1", changed);
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 
