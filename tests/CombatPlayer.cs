@@ -56,8 +56,6 @@ internal class CombatPlayer
 
 	// A passive player ends each assignment without a die.
 	public bool IsPassive;
-	// The place the player would rather give the die (null: the first that takes it).
-	public Func<UI_DiceController, UI_DiceSlot> Choice;
 	private BaseRequest _pendingRequest;
 	private string _lastShown;
 	private int _settledFrames;
@@ -440,8 +438,7 @@ internal class CombatPlayer
 		foreach (UI_DiceController die in FreeDice())
 		{
 			BeginDrag(die);
-			UI_DiceSlot chosen = Choice?.Invoke(die);
-			UI_DiceSlot slot = chosen != null && chosen.IsWelcome ? chosen : WelcomeSlots().FirstOrDefault(IsUnderPointer);
+			UI_DiceSlot slot = WelcomeSlots().FirstOrDefault(IsUnderPointer);
 			if (slot != null)
 			{
 				Drop(die, slot);
