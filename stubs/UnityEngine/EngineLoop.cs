@@ -34,7 +34,7 @@ namespace UnityEngine
 		private static readonly List<MonoBehaviour> _behaviours = new List<MonoBehaviour>();
 		private static readonly List<Coroutine> _coroutines = new List<Coroutine>();
 		private static readonly List<KeyValuePair<Object, float>> _pendingDestroys = new List<KeyValuePair<Object, float>>();
-		private static readonly Dictionary<(Type, string), MethodInfo> _messages = new Dictionary<(Type, string), MethodInfo>();
+		private static readonly Dictionary<(Type, string, Type), MethodInfo> _messages = new Dictionary<(Type, string, Type), MethodInfo>();
 		private static string _pendingScene;
 		private static LoadSceneMode _pendingSceneMode;
 
@@ -216,33 +216,43 @@ namespace UnityEngine
 		// Calls the parameterless method of that name declared on the behaviour's type or a base (any access level).
 		internal static object SendMessage(Component component, string message)
 		{
-			if (!(component is MonoBehaviour))
-			{
-				return null;
-			}
-			Type type = component.GetType();
-			MethodInfo method;
-			if (!_messages.TryGetValue((type, message), out method))
-			{
-				for (Type t = type; t != null && t != typeof(MonoBehaviour) && method == null; t = t.BaseType)
-				{
-					method = t.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
-				}
-				_messages[(type, message)] = method;
-			}
+			return SendMessage(component, message, null, null);
+		}
+
+		// Calls the method of that name taking one parameter of that type (none: parameterless) with the argument.
+		internal static object SendMessage(Component component, string message, Type parameterType, object argument)
+		{
+			MethodInfo method = component is MonoBehaviour ? FindMessage(component.GetType(), message, parameterType) : null;
 			if (method == null)
 			{
 				return null;
 			}
 			try
 			{
-				return method.Invoke(component, null);
+				return method.Invoke(component, parameterType == null ? null : new[] { argument });
 			}
 			catch (TargetInvocationException e)
 			{
 				LogException(e.InnerException ?? e);
 				return null;
 			}
+		}
+
+		// The method of that name, declared on the type or a base below MonoBehaviour (any access level), taking one
+		// parameter of that type (none: parameterless); null if there is none.
+		internal static MethodInfo FindMessage(Type type, string message, Type parameterType)
+		{
+			MethodInfo method;
+			if (!_messages.TryGetValue((type, message, parameterType), out method))
+			{
+				Type[] parameters = parameterType == null ? Type.EmptyTypes : new[] { parameterType };
+				for (Type t = type; t != null && t != typeof(MonoBehaviour) && method == null; t = t.BaseType)
+				{
+					method = t.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, parameters, null);
+				}
+				_messages[(type, message, parameterType)] = method;
+			}
+			return method;
 		}
 
 		internal static void LogException(Exception e)

@@ -3,7 +3,6 @@
 // queries find nothing. The animator plays the clips its controller gives its triggers, and sends their events.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -172,15 +171,7 @@ namespace UnityEngine
 				{
 					foreach (MonoBehaviour behaviour in GetComponents<MonoBehaviour>())
 					{
-						MethodInfo method = behaviour.GetType().GetMethod(animationEvent.functionName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { typeof(string) }, null);
-						try
-						{
-							method?.Invoke(behaviour, new object[] { animationEvent.stringParameter });
-						}
-						catch (TargetInvocationException e)
-						{
-							EngineLoop.LogException(e.InnerException ?? e);
-						}
+						EngineLoop.SendMessage(behaviour, animationEvent.functionName, typeof(string), animationEvent.stringParameter);
 					}
 				}
 			}

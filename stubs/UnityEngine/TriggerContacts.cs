@@ -2,15 +2,12 @@
 // as the physics step runs) a behaviour with OnTriggerEnter2D(Collider2D) gets it for each live 2D collider of
 // another object that began to overlap (by bounds, in x and y) a live collider of its own object since the last step.
 // Nothing collides here, so every overlap is a trigger contact, with or without a rigidbody.
-using System;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
 	internal static class TriggerContacts
 	{
-		private static readonly Dictionary<Type, MethodInfo> _handlers = new Dictionary<Type, MethodInfo>();
 		private static HashSet<(Collider2D, Collider2D)> _contacts = new HashSet<(Collider2D, Collider2D)>();
 
 		internal static void Step()
@@ -24,7 +21,7 @@ namespace UnityEngine
 					if (c is Collider2D collider && collider.isActiveAndEnabled)
 					{
 						colliders.Add(collider);
-						if (go._components.Exists(b => b is MonoBehaviour && Handler(b.GetType()) != null))
+						if (go._components.Exists(b => b is MonoBehaviour && EngineLoop.FindMessage(b.GetType(), "OnTriggerEnter2D", typeof(Collider2D)) != null))
 						{
 							receivers.Add(collider);
 						}
@@ -41,17 +38,9 @@ namespace UnityEngine
 					{
 						foreach (Component b in own.gameObject._components.ToArray())
 						{
-							MethodInfo handler = b is MonoBehaviour behaviour && behaviour.isActiveAndEnabled ? Handler(b.GetType()) : null;
-							if (handler != null)
+							if (b is MonoBehaviour behaviour && behaviour.isActiveAndEnabled)
 							{
-								try
-								{
-									handler.Invoke(b, new object[] { other });
-								}
-								catch (TargetInvocationException e)
-								{
-									EngineLoop.LogException(e.InnerException ?? e);
-								}
+								EngineLoop.SendMessage(b, "OnTriggerEnter2D", typeof(Collider2D), other);
 							}
 						}
 					}
@@ -63,17 +52,6 @@ namespace UnityEngine
 		private static bool Overlap(Bounds a, Bounds b)
 		{
 			return Mathf.Abs(a.center.x - b.center.x) <= a.extents.x + b.extents.x && Mathf.Abs(a.center.y - b.center.y) <= a.extents.y + b.extents.y;
-		}
-
-		private static MethodInfo Handler(Type type)
-		{
-			MethodInfo method;
-			if (!_handlers.TryGetValue(type, out method))
-			{
-				method = type.GetMethod("OnTriggerEnter2D", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { typeof(Collider2D) }, null);
-				_handlers[type] = method;
-			}
-			return method;
 		}
 	}
 }
