@@ -67,15 +67,18 @@ public class CombatFlowJobsTests : IDisposable
 		Assert.True(player.WaitUntil(() => human.GetComponent<HumanMankindSingleAssignSalvoHandler>() != null));
 		Assert.Equal((false, false), (tutorial.IsOpen, human.GetComponent<ScenarioFlowHumanMankindSingleAssignSalvoHandler>() != null));
 
-		// The second turn's salvo waits a second before the player may aim.
+		// The second turn's salvo holds the game a second (whichever side fires first, then).
 		ScenarioFlowData wait = _game.Host.Resolve<CampaignManager>().GetCurrentScenarioData().MainFlow.Single(flow => flow.Id == "ID_Flow_C1_Wait");
 		int waitFrame = -1;
+		int resumeFrame = -1;
 		Assert.True(player.PlayUntil(() =>
 		{
 			waitFrame = waitFrame < 0 && wait.IsDone() ? Time.frameCount : waitFrame;
+			bool isPaused = CombatPlayer.Field<Evsalor.Fsm.FmsDispatcherMode>(player.Fsm, "_mode") == Evsalor.Fsm.FmsDispatcherMode.Asynchronous;
+			resumeFrame = waitFrame >= 0 && resumeFrame < 0 && !isPaused ? Time.frameCount : resumeFrame;
 			return player.HumanRequest is SingleAssignSalvoRequest && data.CurrentTurn == 1;
 		}));
-		Assert.InRange(Time.frameCount - waitFrame, 60, 70);
+		Assert.InRange(resumeFrame - waitFrame, 60, 70);
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 }
