@@ -133,16 +133,16 @@ public class BoardJobsTests : IDisposable
 		_game.Host.RunFrames(30);
 		List<UI_CampaignButton> campaignButtons = _game.FindAll<UI_CampaignButton>();
 		Assert.Equal(new[] { "1", "2" }, campaignButtons.Select(button => button.GetComponentInChildren<TMP_Text>().text));
-		Click(campaignButtons[1]);
+		GameTestHost.Click(campaignButtons[1]);
 		Assert.True(_game.Host.RunUntil(() => banner.text == "Under the smoking mountain", 100));
 
 		// The story button replays the first campaign's prolog, whose cutscene the skip button skips.
 		Assert.True(story.gameObject.activeInHierarchy);
-		Click(story);
+		GameTestHost.Click(story);
 		Assert.True(_game.Host.RunUntil(() => banner.text == "Lisbon, in the year of our Lord 1492", 200));
 		Assert.False(story.gameObject.activeInHierarchy);
 		Assert.True(skip.gameObject.activeInHierarchy);
-		Click(skip);
+		GameTestHost.Click(skip);
 		Assert.True(_game.Host.RunUntil(() => banner.text == "Under the smoking mountain", 200));
 		Assert.True(_game.Host.RunUntil(() => loadingScreen.ScenarioLabel.text == "2.1 The hydra lair", 300));
 		Assert.Empty(EngineLoop.Exceptions);
@@ -174,7 +174,7 @@ public class BoardJobsTests : IDisposable
 		Assert.True(_game.Host.RunUntil(() => loadingScreen.PlayButton.gameObject.activeSelf, 600));
 		Assert.Null(combat.CurrentState);
 		_game.Host.RunFrames(1);
-		Click(loadingScreen.PlayButton);
+		GameTestHost.Click(loadingScreen.PlayButton);
 		_game.Host.RunFrames(1);
 		Assert.NotNull(combat.CurrentState);
 		Assert.False(loadingScreen.PlayButton.gameObject.activeSelf);
@@ -225,23 +225,23 @@ public class BoardJobsTests : IDisposable
 		Assert.Equal(("~ Game paused ~", "Speed-up options unlock later in the voyage."), (Named<TMP_Text>(menu, "_title").text, Named<TMP_Text>(menu, "_speedUpOptionsNotAllowedText").text));
 		Assert.True(Named<TMP_Text>(menu, "_speedUpOptionsNotAllowedText").gameObject.activeSelf);
 		Assert.All(menu.gameObject.GetComponentsInChildren<Toggle>(true), toggle => Assert.False(toggle.interactable));
-		Click(Named<GenericButton>(menu, "_cancelButton"));
+		GameTestHost.Click(Named<GenericButton>(menu, "_cancelButton"));
 		_game.Host.RunFrames(30);
 		Assert.False(menu.IsOpen);
 
 		// Restarted, once the player confirms: the combat starts again at once.
 		CombatFsm combat = Resolve<CombatFsm>();
-		Click(Named<GenericButton>(OpenPauseMenu(), "_restartButton"));
+		GameTestHost.Click(Named<GenericButton>(OpenPauseMenu(), "_restartButton"));
 		Assert.Equal("Start this battle again?", Named<TMP_Text>(question, "_label").text);
-		Click(Named<GenericButton>(question, "_acceptButton"));
+		GameTestHost.Click(Named<GenericButton>(question, "_acceptButton"));
 		_game.Host.RunFrames(2);
 		Assert.NotSame(combat, Resolve<CombatFsm>());
 		Assert.NotNull(Resolve<CombatFsm>().CurrentState);
 
 		// Quit, once confirmed, goes back to the map; there the escape key goes to the main menu.
-		Click(Named<GenericButton>(OpenPauseMenu(), "_quitButton"));
+		GameTestHost.Click(Named<GenericButton>(OpenPauseMenu(), "_quitButton"));
 		Assert.Equal("Leave the battle and return to the map?", Named<TMP_Text>(question, "_label").text);
-		Click(Named<GenericButton>(question, "_acceptButton"));
+		GameTestHost.Click(Named<GenericButton>(question, "_acceptButton"));
 		Assert.True(_game.RunUntilScene("scn_game", 10));
 		_game.Host.RunFrames(60);
 		Input.PressKey(KeyCode.Escape);
@@ -266,7 +266,7 @@ public class BoardJobsTests : IDisposable
 		Assert.True(autoCherub.interactable);
 		bool isAutoCherub = !autoCherub.isOn;
 		autoCherub.isOn = isAutoCherub;
-		Click(Named<GenericButton>(menu, "_cancelButton"));
+		GameTestHost.Click(Named<GenericButton>(menu, "_cancelButton"));
 		_game.Host.RunFrames(30);
 		Assert.Empty(EngineLoop.Exceptions);
 
@@ -283,7 +283,7 @@ public class BoardJobsTests : IDisposable
 		Assert.True(_game.RunUntilScene("scn_combat", 1000));
 		Assert.True(_game.Host.RunUntil(() => loadingScreen.PlayButton.gameObject.activeSelf, 600));
 		_game.Host.RunFrames(1);
-		Click(loadingScreen.PlayButton);
+		GameTestHost.Click(loadingScreen.PlayButton);
 		_game.Host.RunFrames(60);
 	}
 
@@ -291,7 +291,7 @@ public class BoardJobsTests : IDisposable
 	private GameMenuPopup OpenPauseMenu()
 	{
 		UI_OpenMenuPopup menuButton = _game.Find<UI_OpenMenuPopup>();
-		Click(menuButton);
+		GameTestHost.Click(menuButton);
 		_game.Host.RunFrames(30);
 		GameMenuPopup menu = menuButton.GetComponentInChildren<GameMenuPopup>();
 		Assert.True(menu.IsOpen);
@@ -314,13 +314,6 @@ public class BoardJobsTests : IDisposable
 	private T Resolve<T>()
 	{
 		return _game.Host.Resolve<T>();
-	}
-
-	// The player clicks the view's button (the view's own, or its first).
-	private static void Click(Component view)
-	{
-		GenericButton button = view as GenericButton ?? view.gameObject.GetComponentsInChildren<GenericButton>(true)[0];
-		button.transform.Cast<Transform>().Select(child => child.GetComponent<Button>()).First(part => part != null).onClick.Invoke();
 	}
 
 	// The view's part of that type on the object the scene names so.

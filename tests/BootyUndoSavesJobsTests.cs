@@ -91,7 +91,7 @@ public class BootyUndoSavesJobsTests : IDisposable
 		Assert.Single(data.Salvos);
 
 		// The undo replays the combat up to the caravel's aim: no salvo is set and the caravel aims again.
-		CombatPlayer.Click(undo);
+		GameTestHost.Click(undo);
 		Assert.True(player.WaitUntil(() => Aiming(player) == caravel));
 		Assert.Empty(player.Fsm.CombatData.Salvos);
 		Assert.False(undo.gameObject.activeSelf);
@@ -130,14 +130,14 @@ public class BootyUndoSavesJobsTests : IDisposable
 		Assert.True(player.WaitUntil(() => player.HumanRequest is ChooseOperationInAssignDiceRequest));
 
 		// The pause menu: the cherub is to wait for the player's hand; quit to the map.
-		CombatPlayer.Click(player.Find<UI_OpenMenuPopup>());
+		GameTestHost.Click(player.Find<UI_OpenMenuPopup>());
 		GameMenuPopup menu = player.Find<GameMenuPopup>();
 		Toggle autoCherub = CombatPlayer.Field<Toggle>(CombatPlayer.Field<ToggleContainer>(menu, "_autoCherubContainer"), "_toggle");
 		Assert.True(autoCherub.interactable);
 		autoCherub.isOn = false;
-		CombatPlayer.Click(CombatPlayer.Field<TextButton>(menu, "_quitButton"));
+		GameTestHost.Click(CombatPlayer.Field<TextButton>(menu, "_quitButton"));
 		_game.Host.RunFrames(1);
-		CombatPlayer.Click(CombatPlayer.Field<GenericButton>(_game.Host.Resolve<Popup>(), "_acceptButton"));
+		GameTestHost.Click(CombatPlayer.Field<GenericButton>(_game.Host.Resolve<Popup>(), "_acceptButton"));
 		Assert.True(_game.RunUntilScene("scn_game"));
 		Assert.Empty(EngineLoop.Exceptions);
 

@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Evsalor.Fsm.Request;
 using Evsalor.Fsm.State;
 using Logic.Combat.State.Phase.Action;
 using System.Text.RegularExpressions;

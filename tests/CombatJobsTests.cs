@@ -3,21 +3,16 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Evsalor.Fsm.Request;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using ZalroTia.HereBeDragons.Data.Combat;
 using ZalroTia.HereBeDragons.Data.Game.Campaign;
-using ZalroTia.HereBeDragons.Data.Player;
 using ZalroTia.HereBeDragons.Logic.Combat;
-using ZalroTia.HereBeDragons.Logic.Combat.Phase;
 using ZalroTia.HereBeDragons.Logic.Combat.Phase.Booty;
 using ZalroTia.HereBeDragons.Logic.Combat.Request;
-using ZalroTia.HereBeDragons.Logic.Player.Human;
 using ZalroTia.HereBeDragons.Data.CombatEntity;
 using ZalroTia.HereBeDragons.Data.Kind;
 using ZalroTia.HereBeDragons.Data.Kind.CP;
@@ -30,9 +25,7 @@ using ZalroTia.HereBeDragons.View.Combat.DiceSystem;
 using ZalroTia.HereBeDragons.View.Combat.CommandPoints;
 using ZalroTia.HereBeDragons.View.Combat.DiceSystem.DicePlunger;
 using ZalroTia.HereBeDragons.View.Combat.UI;
-using ZalroTia.HereBeDragons.View.Game;
 using ZalroTia.HereBeDragons.View.Salvo;
-using ZalroTia.HereBeDragons.View.Tutorial;
 using ZalroTia.HereBeDragons.View.ScenarioConversation;
 using ZalroTia.HereBeDragons.View.Utils;
 
@@ -131,7 +124,7 @@ public class CombatJobsTests : IDisposable
 		Assert.Equal(new[] { 5 }, player.FreeDice().Select(die => die.DiceValue));
 
 		// The undo takes it back to the pool.
-		CombatPlayer.Click(player.Find<UI_UndoButton>());
+		GameTestHost.Click(player.Find<UI_UndoButton>());
 		Assert.True(player.WaitUntil(() => player.HumanRequest is ChooseOperationInAssignDiceRequest && player.FreeDice().Count == 2));
 		caravel = player.Fsm.CombatData.KindDatas[0].CombatEntities[0];
 		Assert.Null(caravel.Actions[0].Activities[0].Activator.DiceAssigned[0]);
@@ -207,7 +200,7 @@ public class CombatJobsTests : IDisposable
 		Assert.True(player.PlayUntil(() => CombatPlayer.IsShown(end, "_renderer")));
 		Assert.Equal(("Defeat", "Restart"), (CombatPlayer.Field<TMPro.TextMeshProUGUI>(end, "_message").text, CombatPlayer.Field<TMPro.TextMeshProUGUI>(end, "_exitViewText").text));
 		_game.Host.RunFrames(1);
-		CombatPlayer.Click(CombatPlayer.Field<GenericButton>(end, "_exitViewButton"));
+		GameTestHost.Click(CombatPlayer.Field<GenericButton>(end, "_exitViewButton"));
 		_game.Host.RunFrames(1);
 
 		Assert.Equal("scn_combat", _game.Host.SceneName);

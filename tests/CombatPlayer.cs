@@ -7,28 +7,20 @@ using Evsalor.Fsm.Request;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using Xunit;
-using ZalroTia.HereBeDragons.Data.Combat;
 using ZalroTia.HereBeDragons.Data.Game.Campaign;
 using ZalroTia.HereBeDragons.Data.Player;
 using ZalroTia.HereBeDragons.Logic.Combat;
-using ZalroTia.HereBeDragons.Logic.Combat.Phase;
 using ZalroTia.HereBeDragons.Logic.Combat.Phase.Booty;
 using ZalroTia.HereBeDragons.Logic.Combat.Request;
 using ZalroTia.HereBeDragons.Logic.Player.Human;
 using ZalroTia.HereBeDragons.Data.CombatEntity;
-using ZalroTia.HereBeDragons.Data.Kind;
 using ZalroTia.HereBeDragons.Data.Kind.CP;
-using ZalroTia.HereBeDragons;
 using ZalroTia.HereBeDragons.View;
 using ZalroTia.HereBeDragons.View.Combat;
-using ZalroTia.HereBeDragons.View.Combat.CharacterPanel;
 using ZalroTia.HereBeDragons.View.Combat.Board;
 using ZalroTia.HereBeDragons.View.Combat.DiceSystem;
-using ZalroTia.HereBeDragons.View.Combat.CommandPoints;
 using ZalroTia.HereBeDragons.View.Combat.DiceSystem.DicePlunger;
-using ZalroTia.HereBeDragons.View.Combat.UI;
 using ZalroTia.HereBeDragons.View.Game;
 using ZalroTia.HereBeDragons.View.Salvo;
 using ZalroTia.HereBeDragons.View.Tutorial;
@@ -101,7 +93,7 @@ internal class CombatPlayer
 		_game.Start();
 		Assert.True(_game.RunUntilScene("scn_menu"));
 		_game.Host.RunFrames(1);
-		Click(_game.FindAll<GenericButton>().First(button => button.name == "_continueButton"));
+		GameTestHost.Click(_game.FindAll<GenericButton>().First(button => button.name == "_continueButton"));
 		HandOver();
 		Fsm.WillSendRequestEvent += request => _pendingRequest = request;
 		Fsm.DidSendResponseEvent += request => _pendingRequest = null;
@@ -122,7 +114,7 @@ internal class CombatPlayer
 			return _game.Host.SceneName == "scn_combat" && loader.PlayButton.gameObject.activeSelf;
 		}, 6000));
 		_game.Host.RunFrames(1);
-		Click(loader.PlayButton);
+		GameTestHost.Click(loader.PlayButton);
 		_views.Clear();
 	}
 
@@ -147,11 +139,6 @@ internal class CombatPlayer
 	public bool RunUntil(Func<bool> condition, int maxFrames = 3000)
 	{
 		return _game.Host.RunUntil(condition, maxFrames);
-	}
-
-	public static void Click(GenericButton button)
-	{
-		button.gameObject.GetComponentsInChildren<Button>(true).First().onClick.Invoke();
 	}
 
 	// From the hand-over to the first assignment, the dice thrown by hand.
@@ -261,13 +248,13 @@ internal class CombatPlayer
 	public void EndAssign()
 	{
 		UI_EndAssignButton endAssign = Find<UI_EndAssignButton>();
-		Click(Field<GenericButton>(endAssign, "_endButton"));
+		GameTestHost.Click(Field<GenericButton>(endAssign, "_endButton"));
 		// With dice left to assign the player is asked first.
 		Popup warning = Field<Popup>(endAssign, "_warningEndPopup");
 		_game.Host.RunFrames(1);
 		if (warning.IsOpen)
 		{
-			Click(Field<GenericButton>(warning, "_acceptButton"));
+			GameTestHost.Click(Field<GenericButton>(warning, "_acceptButton"));
 		}
 	}
 
@@ -306,9 +293,9 @@ internal class CombatPlayer
 			return false;
 		}
 		_game.Host.RunFrames(1);
-		Click(Field<GenericButton>(options[index], "_button"));
+		GameTestHost.Click(Field<GenericButton>(options[index], "_button"));
 		_game.Host.RunFrames(1);
-		Click(booty.AcceptOperation);
+		GameTestHost.Click(booty.AcceptOperation);
 		return true;
 	}
 
@@ -325,15 +312,15 @@ internal class CombatPlayer
 		}
 		else if (tutorial.IsOpen && tutorial.CloseButton.gameObject.activeSelf)
 		{
-			Click(tutorial.CloseButton);
+			GameTestHost.Click(tutorial.CloseButton);
 		}
 		else if (guide.IsOpen)
 		{
-			Click(Field<GenericButton>(guide, "_acceptButton"));
+			GameTestHost.Click(Field<GenericButton>(guide, "_acceptButton"));
 		}
 		else if (newAbility.Renderer.activeSelf)
 		{
-			Click(newAbility.CloseButton);
+			GameTestHost.Click(newAbility.CloseButton);
 		}
 		else
 		{
@@ -399,7 +386,7 @@ internal class CombatPlayer
 			}
 			else if (IsShown(Find<UI_EndCombatView>(), "_renderer"))
 			{
-				Click(Field<GenericButton>(Find<UI_EndCombatView>(), "_exitViewButton"));
+				GameTestHost.Click(Field<GenericButton>(Find<UI_EndCombatView>(), "_exitViewButton"));
 			}
 			else if (request is ChooseBootyPrizeRequest && ChooseBooty(0))
 			{

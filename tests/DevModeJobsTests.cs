@@ -9,7 +9,6 @@ using Spine;
 using Spine.Unity;
 using TMPro;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 using ZalroTia.HereBeDragons.Data.Game.Campaign;
 using ZalroTia.HereBeDragons.View.Combat;
@@ -17,7 +16,6 @@ using ZalroTia.HereBeDragons.View.DevMode;
 using ZalroTia.HereBeDragons.View.Game;
 using ZalroTia.HereBeDragons.View.Game.DevMode;
 using ZalroTia.HereBeDragons.View.ScenarioConversation;
-using ZalroTia.HereBeDragons.View.Utils;
 
 public class DevModeJobsTests : IDisposable
 {
@@ -46,7 +44,7 @@ public class DevModeJobsTests : IDisposable
 			hub.HubCampaign.HubButtons.Select(button => button.gameObject.GetComponentsInChildren<TMP_Text>(true)[0].text));
 		string save = Path.Combine(_game.DataPath, "game.cjc");
 		Assert.False(File.Exists(save));
-		Click(hub.HubCampaign.HubButtons[3]);
+		GameTestHost.Click(hub.HubCampaign.HubButtons[3]);
 
 		CampaignManager campaigns = _game.Host.Resolve<CampaignManager>();
 		Assert.Equal(("ID_Campaign2", "ID_LastStand"), (campaigns.GetCurrentCampaignData().Id, campaigns.GetCurrentScenarioData().Id));
@@ -125,13 +123,6 @@ public class DevModeJobsTests : IDisposable
 		UI_GameDevModePanel panel = _game.Host.Resolve<UI_GameDevModePanel>();
 		Assert.True(panel.gameObject.activeInHierarchy);
 		return panel;
-	}
-
-	// The developer clicks the view's button.
-	private static void Click(Component view)
-	{
-		GenericButton button = view.gameObject.GetComponentsInChildren<GenericButton>(true)[0];
-		button.transform.Cast<Transform>().Select(child => child.GetComponent<Button>()).First(part => part != null).onClick.Invoke();
 	}
 
 	// The name of the attachment the portrait's slot shows (the Spine runtime keeps it internal).

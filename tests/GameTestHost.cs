@@ -6,6 +6,8 @@ using System.IO;
 using System.Linq;
 using Host;
 using UnityEngine;
+using UnityEngine.UI;
+using ZalroTia.HereBeDragons.View.Utils;
 
 public sealed class GameTestHost : IDisposable
 {
@@ -59,6 +61,13 @@ public sealed class GameTestHost : IDisposable
 	}
 
 	// The game's next start: a fresh world on this one's saves (its Dispose leaves them to the new one).
+	// The player clicks the view's button (the view's own, or its first) on its own Button (a child of its object), as the engine does.
+	public static void Click(Component view)
+	{
+		GenericButton button = view as GenericButton ?? view.gameObject.GetComponentsInChildren<GenericButton>(true)[0];
+		button.transform.Cast<Transform>().Select(child => child.GetComponent<Button>()).First(part => part != null).onClick.Invoke();
+	}
+
 	public GameTestHost NextStart()
 	{
 		_isDataKept = true;

@@ -1,5 +1,4 @@
 // The host's job (issue 8): it runs the project context and the intro, and reaches the menu with the shipped tables.
-using System.Linq;
 using UnityEngine;
 using Xunit;
 using ZalroTia.HereBeDragons.Data.Game.Campaign;

@@ -86,14 +86,14 @@ public class MenuJobsTests
 			{
 				StartMenu(game);
 
-				Click(Button(game, "_newGameButton"));
+				GameTestHost.Click(Button(game, "_newGameButton"));
 				game.Host.RunFrames(1);
 
 				Assert.Equal("Start a new game? Your saved voyage will be lost.", Text(game, "_label"));
 				Assert.Equal("scn_menu", game.Host.SceneName);
 				Assert.True(File.Exists(Path.Combine(game.DataPath, "game.cjc")));
 
-				Click(Button(game, "_acceptButton"));
+				GameTestHost.Click(Button(game, "_acceptButton"));
 
 				Assert.True(game.RunUntilScene("scn_game"));
 				Assert.False(File.Exists(Path.Combine(game.DataPath, "game.cjc")));
@@ -113,7 +113,7 @@ public class MenuJobsTests
 		{
 			StartMenu(game);
 
-			Click(Button(game, "_newGameButton"));
+			GameTestHost.Click(Button(game, "_newGameButton"));
 			game.Host.RunFrames(1);
 
 			Assert.Equal("scn_game", game.Host.SceneName);
@@ -133,7 +133,7 @@ public class MenuJobsTests
 			{
 				StartMenu(game);
 
-				Click(Button(game, "_continueButton"));
+				GameTestHost.Click(Button(game, "_continueButton"));
 
 				Assert.True(game.RunUntilScene("scn_game"));
 				GameObject endScreen = game.Find<UI_EndGameView>().gameObject.GetComponentsInChildren<Transform>(true).First(child => child.name == "Renderer").gameObject;
@@ -202,7 +202,7 @@ public class MenuJobsTests
 			UI_VolumeControl[] volumes = first.Find<AudioReferences>().UIVolumeControl;
 
 			volumes[0].VolumeSlider.value = 0.4f;
-			Click(volumes[1].MuteButton);
+			GameTestHost.Click(volumes[1].MuteButton);
 
 			using (var game = first.NextStart())
 			{
@@ -267,10 +267,5 @@ public class MenuJobsTests
 	private static GenericButton Button(GameTestHost game, string name)
 	{
 		return game.FindAll<GenericButton>().First(button => button.name == name);
-	}
-
-	private static void Click(GenericButton button)
-	{
-		button.gameObject.GetComponentsInChildren<Button>(true).First().onClick.Invoke();
 	}
 }

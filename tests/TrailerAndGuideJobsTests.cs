@@ -4,7 +4,6 @@
 using System.Linq;
 using TMPro;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 using ZalroTia.HereBeDragons.Data.Combat;
 using ZalroTia.HereBeDragons.Data.Game.Campaign;
@@ -59,13 +58,13 @@ public class TrailerAndGuideJobsTests
 				game.Host.RunFrames(60);
 				UI_MenuMonsterGuide guide = game.Find<UI_MenuMonsterGuide>();
 
-				Click(game.FindAll<GenericButton>().Single(button => button.name == "_monsterGuideButton"));
+				GameTestHost.Click(game.FindAll<GenericButton>().Single(button => button.name == "_monsterGuideButton"));
 				game.Host.RunFrames(30);
 
 				Assert.True(guide.IsOpen);
 				TextButton[] entries = guide.gameObject.GetComponentsInChildren<TextButton>(true);
 				Assert.Equal(new[] { "I. Shark", "II. Mermaid" }, entries.Select(entry => entry.GetComponentInChildren<TMP_Text>().text));
-				Click(entries[1]);
+				GameTestHost.Click(entries[1]);
 				Assert.Equal(("Mermaid", "A charmed action does nothing until a die breaks the charm."),
 					(Text(guide, "_title"), Text(guide, "_label")));
 				Assert.Empty(EngineLoop.Exceptions);
@@ -92,17 +91,11 @@ public class TrailerAndGuideJobsTests
 			// The salvo waits for the reader; accepted, the player aims.
 			game.Host.RunFrames(120);
 			Assert.Null(player.HumanRequest);
-			Click(CombatPlayer.Field<GenericButton>(guide, "_acceptButton"));
+			GameTestHost.Click(CombatPlayer.Field<GenericButton>(guide, "_acceptButton"));
 			Assert.False(guide.IsOpen);
 			Assert.True(player.WaitUntil(() => player.HumanRequest is ZalroTia.HereBeDragons.Logic.Combat.Request.SingleAssignSalvoRequest));
 			Assert.Empty(EngineLoop.Exceptions);
 		}
-	}
-
-	// The player clicks the button (its Button, as the engine does).
-	private static void Click(GenericButton button)
-	{
-		button.gameObject.GetComponentsInChildren<Button>(true)[0].onClick.Invoke();
 	}
 
 	// The text of the view's own part so named.
