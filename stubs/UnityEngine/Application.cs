@@ -23,7 +23,7 @@ namespace UnityEngine
 
 	public static class Application
 	{
-		// The folder for saves: $HBD_DATA_PATH if set, else HereBeDragons under the user's local application data.
+		// The folder for saves: $HBD_DATA_PATH if set, else SeaCampaignGame under the user's local application data.
 		public static string persistentDataPath
 		{
 			get
@@ -31,7 +31,7 @@ namespace UnityEngine
 				string path = Environment.GetEnvironmentVariable("HBD_DATA_PATH");
 				if (string.IsNullOrEmpty(path))
 				{
-					path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "HereBeDragons");
+					path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "SeaCampaignGame");
 				}
 				Directory.CreateDirectory(path);
 				return path;
