@@ -107,13 +107,15 @@ namespace Host
 			return null;
 		}
 
-		// The scene's objects that no field refers to (SceneFacts.Object), made after the installers.
+		// The scene's objects that no field refers to (SceneFacts.Object), made after the installers; then the clicks
+		// of its root objects' buttons are wired.
 		public void AddFactObjects()
 		{
 			foreach (KeyValuePair<string, Type[]> sceneObject in _facts.Objects)
 			{
 				AddParts(NewSceneObject(sceneObject.Key), sceneObject.Value, false);
 			}
+			_facts.WireClicks(_roots.SelectMany(root => root.GetComponentsInChildren<Transform>(true)).Select(part => part.gameObject).ToList());
 		}
 
 		// A ScriptableObject installer is an asset: what its fields hold are assets too.

@@ -1,11 +1,14 @@
 // A scene's facts (the host plays the engine's part): the little that its scene file holds and a blank build of its
 // installers can't tell: components beside a component, the parts of an object in a field, the blank entries of
-// lists the code indexes, inspector values the code can't run without, and objects that nothing refers to. One file a
-// scene under Scenes/.
+// lists the code indexes, inspector values the code can't run without, objects that nothing refers to, and the clicks
+// its buttons are wired to. One file a scene under Scenes/.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
 namespace Host
@@ -17,6 +20,7 @@ namespace Host
 		private readonly Dictionary<(Type, string), KeyValuePair<string[], Type[]>> _entries = new Dictionary<(Type, string), KeyValuePair<string[], Type[]>>();
 		private readonly Dictionary<Type, Action<Object>> _values = new Dictionary<Type, Action<Object>>();
 		private readonly List<KeyValuePair<string, Type[]>> _objects = new List<KeyValuePair<string, Type[]>>();
+		private readonly List<Action<List<GameObject>>> _clicks = new List<Action<List<GameObject>>>();
 
 		// The scene's root objects that no field refers to (found by name or through a registry): name and components.
 		public IEnumerable<KeyValuePair<string, Type[]>> Objects
@@ -62,6 +66,27 @@ namespace Host
 		{
 			_objects.Add(new KeyValuePair<string, Type[]>(name, components));
 			return this;
+		}
+
+		// A click on the Button of the scene's object of that name (the object in a field is named after the field)
+		// calls the listener on the scene's first T, as the scene file wires it.
+		public SceneFacts Click<T>(string buttonName, Func<T, UnityAction> listener) where T : Component
+		{
+			_clicks.Add(objects =>
+			{
+				T target = objects.Select(go => go.GetComponent<T>()).First(found => found != null);
+				objects.First(go => go.name == buttonName).GetComponentsInChildren<Button>(true)[0].onClick.AddListener(listener(target));
+			});
+			return this;
+		}
+
+		// Wires the scene's clicks (Click) once all its objects are made.
+		public void WireClicks(List<GameObject> objects)
+		{
+			foreach (Action<List<GameObject>> click in _clicks)
+			{
+				click(objects);
+			}
 		}
 
 		// The siblings of a type's objects: those of the type, else of its nearest base that has any.

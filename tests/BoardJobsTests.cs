@@ -129,7 +129,9 @@ public class BoardJobsTests : IDisposable
 		Assert.True(_game.Host.RunUntil(() => Resolve<UI_GameplayConversation>().Renderer.Popup.IsShow, 300));
 
 		// The world map (the map button opens it) shows both campaigns; the player picks the second.
-		Resolve<UI_CampaignHubManager>().Open();
+		GenericButton mapButton = _game.FindAll<GenericButton>().First(button => button.name == "_explorationMapButton");
+		Assert.True(mapButton.gameObject.activeInHierarchy);
+		GameTestHost.Click(mapButton);
 		_game.Host.RunFrames(30);
 		List<UI_CampaignButton> campaignButtons = _game.FindAll<UI_CampaignButton>();
 		Assert.Equal(new[] { "1", "2" }, campaignButtons.Select(button => button.GetComponentInChildren<TMP_Text>().text));

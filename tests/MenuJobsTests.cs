@@ -152,6 +152,7 @@ public class MenuJobsTests
 		using (var first = new GameTestHost())
 		{
 			StartMenu(first);
+			OpenOptions(first);
 
 			first.Find<LanguageSetter>().Dropdown.value = 1;
 
@@ -175,6 +176,7 @@ public class MenuJobsTests
 		using (var first = new GameTestHost())
 		{
 			StartMenu(first);
+			OpenOptions(first);
 			ResolutionSetter screen = first.Find<ResolutionSetter>();
 
 			screen.ResulotionDropdown.value = 0;
@@ -185,6 +187,7 @@ public class MenuJobsTests
 			using (var game = first.NextStart())
 			{
 				StartMenu(game);
+				OpenOptions(game);
 
 				screen = game.Find<ResolutionSetter>();
 				Assert.Equal((0, true), (screen.ResulotionDropdown.value, screen.WindowedToggle.isOn));
@@ -199,10 +202,14 @@ public class MenuJobsTests
 		using (var first = new GameTestHost())
 		{
 			StartMenu(first);
+			OpenOptions(first);
 			UI_VolumeControl[] volumes = first.Find<AudioReferences>().UIVolumeControl;
 
 			volumes[0].VolumeSlider.value = 0.4f;
 			GameTestHost.Click(volumes[1].MuteButton);
+			// The options screen's close hides it again.
+			GameTestHost.Click(Button(first, "OptionsCloseButton"));
+			Assert.False(first.Find<OptionsMenuScreenManager>().Renderer.activeSelf);
 
 			using (var game = first.NextStart())
 			{
@@ -224,8 +231,7 @@ public class MenuJobsTests
 		{
 			StartMenu(game);
 
-			// The scene's credits button opens the view.
-			game.Find<UI_CreditsView>().Open();
+			GameTestHost.Click(Button(game, "CreditsButton"));
 			game.Host.RunFrames(30);
 
 			Assert.Equal("<style=CreditsTitle\">Game design</style><br>Zalrotia<br><br>"
@@ -234,6 +240,27 @@ public class MenuJobsTests
 			Assert.True(game.Find<UI_CreditsView>().IsOpen);
 			Assert.Empty(EngineLoop.Exceptions);
 		}
+	}
+
+	[Fact]
+	public void Quit_EndsTheProgram()
+	{
+		using (var game = new GameTestHost())
+		{
+			StartMenu(game);
+
+			GameTestHost.Click(Button(game, "_quitButton"));
+
+			Assert.True(EngineLoop.QuitRequested);
+		}
+	}
+
+	// The player clicks the menu's Options button; the options screen shows its controls.
+	private static void OpenOptions(GameTestHost game)
+	{
+		GameTestHost.Click(Button(game, "OptionsButton"));
+		game.Host.RunFrames(1);
+		Assert.True(game.Find<OptionsMenuScreenManager>().Renderer.activeSelf);
 	}
 
 	private static void StartMenu(GameTestHost game)

@@ -67,12 +67,9 @@ namespace Host
 			.Field<UI_GameManager>("_skipGameCutsceneButton", typeof(UI_SkipGameCutscene))
 			// The monster guide button's click opens the guide, a popup listing the guide's entries on text buttons.
 			.Object("MonsterGuide", typeof(UI_MenuMonsterGuide))
-			.Values<UI_MenuMonsterGuide>(guide =>
-			{
-				UI_GameManager manager = EngineLoop.GameObjects.Select(go => go.GetComponent<UI_GameManager>()).First(found => found != null);
-				var button = (Component)typeof(UI_GameManager).GetField("_monsterGuideButton", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(manager);
-				button.gameObject.GetComponentsInChildren<Button>(true)[0].onClick.AddListener(guide.Open);
-			})
+			.Click<UI_MenuMonsterGuide>("_monsterGuideButton", guide => guide.Open)
+			// The world map button's click opens the world map.
+			.Click<UI_CampaignHubManager>("_explorationMapButton", hub => hub.Open)
 			.Field<UI_MenuMonsterGuide>("_monsterButtonPrefab", typeof(ZalroTia.HereBeDragons.View.Utils.TextButton));
 
 		private static GameObject Hidden(GameObject gameObject)
