@@ -293,6 +293,21 @@ public class CombatJobsTests : IDisposable
 				Assert.Equal(caravel.Health.MaximalHealth - 1, caravel.Health.CurrentHealth);
 				break;
 		}
+		// After a reroll or a raise, a die dropped where it doesn't fit goes back to the free pool and is dragged
+		// again, where it fits, and placed there once.
+		if (ability == CommandPointsAbilityType.Reroll || ability == CommandPointsAbilityType.IncreaseDiceValue)
+		{
+			die = player.FreeDice()[0];
+			player.BeginDrag(die);
+			player.DragAndDrop(die, player.FindAll<UI_DiceActivationSlot>().First(slot => !slot.IsWelcome && slot.gameObject.activeInHierarchy && player.IsUnderPointer(slot)));
+			Assert.Same(die, player.FreeDice()[0]);
+			int assigns = player.Fsm.CombatData.FreeDicePoolAssignsCount;
+			player.BeginDrag(die);
+			UI_DiceSlot fit = player.WelcomeSlots().First(player.IsUnderPointer);
+			player.DragAndDrop(die, fit);
+			Assert.Same(die, fit.GetDiceController());
+			Assert.Equal(assigns - 1, player.Fsm.CombatData.FreeDicePoolAssignsCount);
+		}
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 

@@ -31,9 +31,12 @@ namespace Evsalor.Fsm.Player
 				_handlers[i].Initialize(_fsmDispatcher, this);
 		}
 
+		/// <summary>
+		/// A request sent again to the player finds its handlers still active: they are deactivated first.
+		/// </summary>
 		public void SetHandlers(BaseRequest request)
 		{
-			_currentHandlers.Clear();
+			DeactivateHandlers();
 			for (int i = 0; i < _handlers.Count; i++)
 			{
 				if (_handlers[i].CanHandleRequest(request))
