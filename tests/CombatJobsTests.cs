@@ -154,8 +154,13 @@ public class CombatJobsTests : IDisposable
 		int damage = caravel.Attack() - shark.Defence();
 		UI_AttackTargetDetector aim = player.Find<UI_AttackTargetDetector>();
 
-		// The caravel aims (the road to the shark drawn) and fires at the click.
-		aim.OnEntityMouseOver(player.Find<UI_CombatBoardView>().CombatEntityView(shark.ID));
+		// The mouse over the caravel itself finds no target there: its click fires nothing.
+		player.ClickTarget(aim, caravel.ID);
+		Assert.Equal((aim.CursorTexture, 0), (Cursor.CurrentTexture, player.Fsm.CombatData.Salvos.Count));
+
+		// Over the shark the cursor shows a target; the caravel fires at it at the click.
+		player.PointAt(shark.ID);
+		Assert.Same(aim.CursorOnTargetTexture, Cursor.CurrentTexture);
 		Input.PressMouseButton(0);
 		Assert.True(player.WaitUntil(() => player.FindAll<UI_FloatingText>().Any(text => text.isActiveAndEnabled && text.Label.text == "-" + damage)));
 

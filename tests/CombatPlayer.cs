@@ -258,11 +258,18 @@ internal class CombatPlayer
 		}
 	}
 
+	// Moves the mouse onto the entity (its point on the screen), and a frame shows what the game makes of it.
+	public void PointAt(string combatEntityId)
+	{
+		Input.MoveMouse(Camera.main.WorldToScreenPoint(Find<UI_CombatBoardView>().CombatEntityView(combatEntityId).transform.position));
+		_game.Host.RunFrames(1);
+	}
+
 	// Points at the entity and clicks: the detector takes it if it is a target.
 	public void ClickTarget(UI_BasicTargetDetector detector, string combatEntityId)
 	{
 		Assert.True(RunUntil(() => (bool)typeof(UI_BasicTargetDetector).GetField("_isTargetTracking", Private).GetValue(detector)));
-		detector.OnEntityMouseOver(Find<UI_CombatBoardView>().CombatEntityView(combatEntityId));
+		PointAt(combatEntityId);
 		Input.PressMouseButton(0);
 		_game.Host.RunFrames(1);
 	}
@@ -452,9 +459,7 @@ internal class CombatPlayer
 				{
 					return;
 				}
-				detector.OnEntityMouseOver(Find<UI_CombatBoardView>().CombatEntityView(entity.ID));
-				Input.PressMouseButton(0);
-				_game.Host.RunFrames(1);
+				ClickTarget(detector, entity.ID);
 			}
 		}
 	}

@@ -141,6 +141,16 @@ namespace Host
 			.Field<CombatInstaller>("UICommandPointsTarget", typeof(UI_CommandPointsRenderer))
 			// The undo button fetches its animator's events from the animator's object.
 			.Field<UI_UndoButton>("_animator", typeof(Animator), typeof(AnimationEventsReceiver))
+			// The undo buttons (the combat's and each target information's) are on the "Undo" layer, where the target
+			// detectors look for a button under the mouse; their sizes unknown, they carry no 2D collider to be found.
+			.Values<UI_UndoButton>(undo => undo.gameObject.layer = LayerMask.NameToLayer("Undo"))
+			.Values<GenericButton>(button =>
+			{
+				if (button.name == "_undoButton")
+				{
+					button.gameObject.layer = LayerMask.NameToLayer("Undo");
+				}
+			})
 			// The scene's one animator, the undo button's: its controller (placeholder art) has the show and hide clips,
 			// each only telling the receiver its end.
 			.Values<Animator>(animator => animator.runtimeAnimatorController = UndoButtonClips())

@@ -65,10 +65,12 @@ namespace Host
 					animation.Animations = new[] { new AnimationDescriptionData { Type = AnimationType.ScareAttack, Name = "ScareAttack" } };
 				}
 			})
-			// The mankind's ships (the prefabs of ManKindShip, Raft and Boat) sail in and out through their appearance clip;
-			// the hydra (24) has a stunned variant, blank art like itself.
+			// The entities are on the "Entity" layer, where the target detectors look for their colliders. The mankind's
+			// ships (the prefabs of ManKindShip, Raft and Boat) sail in and out through their appearance clip; the hydra (24)
+			// has a stunned variant, blank art like itself.
 			.Values<UI_CombatEntity>(entity =>
 			{
+				entity.gameObject.layer = LayerMask.NameToLayer("Entity");
 				if (entity.name == "0" || entity.name == "21" || entity.name == "30")
 				{
 					entity.gameObject.AddComponent<CombatMoveAppearanceClip>();

@@ -254,12 +254,14 @@ namespace UnityEngine
 		S = 115
 	}
 
-	// A key or mouse button the host presses (the stand-in's own Press methods) is down during the next frame only;
-	// the mouse stays where the host last moved it (MoveMouse, in screen pixels).
+	// A key or mouse button the host presses (the stand-in's own Press methods) is down during the next frame only, and
+	// released (up) during the frame after; the mouse stays where the host last moved it (MoveMouse, in screen pixels).
 	public static class Input
 	{
 		private static readonly HashSet<KeyCode> _keysDown = new HashSet<KeyCode>();
+		private static readonly HashSet<KeyCode> _keysUp = new HashSet<KeyCode>();
 		private static readonly HashSet<int> _mouseButtonsDown = new HashSet<int>();
+		private static readonly HashSet<int> _mouseButtonsUp = new HashSet<int>();
 		private static Vector3 _mousePosition;
 
 		public static Vector3 mousePosition
@@ -272,16 +274,27 @@ namespace UnityEngine
 		public static void PressMouseButton(int button) { _mouseButtonsDown.Add(button); }
 
 		public static bool GetKeyDown(KeyCode key) { return _keysDown.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return false; }
+		public static bool GetKeyUp(KeyCode key) { return _keysUp.Contains(key); }
 		public static bool GetMouseButton(int button) { return _mouseButtonsDown.Contains(button); }
 		public static bool GetMouseButtonDown(int button) { return _mouseButtonsDown.Contains(button); }
-		public static bool GetMouseButtonUp(int button) { return false; }
+		public static bool GetMouseButtonUp(int button) { return _mouseButtonsUp.Contains(button); }
 
-		// At the end of a frame, and on reset: the presses are over.
+		// At the end of a frame: its presses are released, the releases before them over.
+		internal static void EndFrame()
+		{
+			_keysUp.Clear();
+			_keysUp.UnionWith(_keysDown);
+			_keysDown.Clear();
+			_mouseButtonsUp.Clear();
+			_mouseButtonsUp.UnionWith(_mouseButtonsDown);
+			_mouseButtonsDown.Clear();
+		}
+
+		// On reset: two frame ends leave no key or button down or released.
 		internal static void Reset()
 		{
-			_keysDown.Clear();
-			_mouseButtonsDown.Clear();
+			EndFrame();
+			EndFrame();
 		}
 	}
 }

@@ -15,7 +15,7 @@
 // calls Start on the enabled behaviours that have not started, Update on the enabled started ones, moves the
 // animators' clips on (Animator), resumes the coroutines whose wait is over, then those waiting for
 // WaitForEndOfFrame, destroys what Object.Destroy asked for (due by now), ends the key and button presses of the
-// frame (Input) and last carries out a SceneManager.LoadScene
+// frame, releasing them (Input) and last carries out a SceneManager.LoadScene
 // asked for during the frame: in Single mode every root GameObject not marked DontDestroyOnLoad is destroyed, the
 // active scene takes the new name, SceneLoader is called with it, then SceneManager.sceneLoaded is raised.
 // Between Start and Update, the physics step sends the 2D trigger contacts (TriggerContacts).
@@ -88,7 +88,7 @@ namespace UnityEngine
 				}
 			}
 
-			Input.Reset();
+			Input.EndFrame();
 			if (_pendingScene != null)
 			{
 				LoadPendingScene();

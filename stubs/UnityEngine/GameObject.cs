@@ -32,6 +32,9 @@ namespace UnityEngine
 			get { return _transform; }
 		}
 
+		// The object's layer (see LayerMask.NameToLayer), "Default" (0) unless set; the 2D physics queries filter by it.
+		public int layer { get; set; }
+
 		public bool activeSelf
 		{
 			get { return _activeSelf; }

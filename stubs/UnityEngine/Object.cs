@@ -131,6 +131,7 @@ namespace UnityEngine
 		{
 			var clone = new GameObject(source.name);
 			clone._activeSelf = source._activeSelf;
+			clone.layer = source.layer;
 			map[source] = clone;
 			foreach (Component c in source._components)
 			{

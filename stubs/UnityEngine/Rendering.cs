@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine): renderers, camera, animator, canvas, canvas group, audio source,
-// colliders and 2D physics — plain holders of the state the project sets; nothing is drawn or heard and physics
-// queries find nothing. The animator plays the clips its controller gives its triggers, and sends their events.
+// colliders and 2D physics — plain holders of the state the project sets; nothing is drawn or heard and a 2D ray is a
+// point test of the colliders' bounds. The animator plays the clips its controller gives its triggers, and sends their
+// events.
 using System;
 using System.Collections.Generic;
 
@@ -280,10 +281,17 @@ namespace UnityEngine
 			return new LayerMask { _mask = mask };
 		}
 
-		// The project's layers are not set up: every name is layer 0 ("Default").
+		// The project's layers: Unity's "Default" and the user layers the code names, from 8 (the first user layer).
+		private static readonly Dictionary<string, int> _layers = new Dictionary<string, int>
+		{
+			{ "Default", 0 }, { "Entity", 8 }, { "Undo", 9 }, { "MapLand", 10 }
+		};
+
+		// The layer of that name, or -1 if the project has none.
 		public static int NameToLayer(string layerName)
 		{
-			return 0;
+			int layer;
+			return _layers.TryGetValue(layerName, out layer) ? layer : -1;
 		}
 	}
 
@@ -303,26 +311,21 @@ namespace UnityEngine
 	}
 
 	// No physics world beyond the colliders' bounds: a ray (the project casts only zero-length ones, point tests) hits the
-	// live 2D collider whose bounds hold its origin, the nearest centre if several, when the mask takes layer 0 (every
-	// object's layer here); the other queries find nothing.
+	// live 2D colliders whose bounds hold its origin and whose objects' layers the mask takes; Raycast gives the one of
+	// nearest centre. The other queries find nothing.
 	public static class Physics2D
 	{
 		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
 		{
 			var hit = new RaycastHit2D();
 			float nearest = float.MaxValue;
-			foreach (GameObject go in (layerMask & 1) != 0 ? EngineLoop.GameObjects : new GameObject[0])
+			foreach (RaycastHit2D candidate in RaycastAll(origin, direction, distance, layerMask))
 			{
-				foreach (Collider2D collider in go.GetComponents<Collider2D>())
+				float distanceToCentre = (origin - (Vector2)candidate.collider.bounds.center).magnitude;
+				if (distanceToCentre < nearest)
 				{
-					Bounds bounds = collider.bounds;
-					float distanceToCentre = (origin - (Vector2)bounds.center).magnitude;
-					if (collider.isActiveAndEnabled && origin.x >= bounds.min.x && origin.x <= bounds.max.x && origin.y >= bounds.min.y
-						&& origin.y <= bounds.max.y && distanceToCentre < nearest)
-					{
-						nearest = distanceToCentre;
-						hit.collider = collider;
-					}
+					nearest = distanceToCentre;
+					hit = candidate;
 				}
 			}
 			return hit;
@@ -330,7 +333,20 @@ namespace UnityEngine
 
 		public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance, int layerMask)
 		{
-			return new RaycastHit2D[0];
+			var hits = new List<RaycastHit2D>();
+			foreach (GameObject go in EngineLoop.GameObjects)
+			{
+				foreach (Collider2D collider in go.GetComponents<Collider2D>())
+				{
+					Bounds bounds = collider.bounds;
+					if ((layerMask & (1 << go.layer)) != 0 && collider.isActiveAndEnabled && origin.x >= bounds.min.x
+						&& origin.x <= bounds.max.x && origin.y >= bounds.min.y && origin.y <= bounds.max.y)
+					{
+						hits.Add(new RaycastHit2D { collider = collider });
+					}
+				}
+			}
+			return hits.ToArray();
 		}
 
 		public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask)
