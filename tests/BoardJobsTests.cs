@@ -188,7 +188,7 @@ public class BoardJobsTests : IDisposable
 	[Fact]
 	public void ContinuedGame_AtTheStoryEnd_ShowsTheEndScreen_AndAClickReturnsToTheBoard()
 	{
-		// The last stand won, the last campaign's next scenario is the end of the story.
+		// The last stand won, the combat's end goes on to the campaign after the last: the end of the story.
 		Continue(campaigns =>
 		{
 			campaigns.ScenarioBegin("ID_MermaidReef");
@@ -196,6 +196,7 @@ public class BoardJobsTests : IDisposable
 			campaigns.CampaignBegin("ID_Campaign2");
 			campaigns.ScenarioBegin("ID_LastStand");
 			campaigns.ScenarioCompleted();
+			campaigns.CampaignBegin("ID_Campaign3");
 		});
 		_game.Host.RunFrames(60);
 		Assert.True(Named<Transform>(Resolve<UI_EndGameView>(), "Renderer").gameObject.activeSelf);
@@ -204,11 +205,14 @@ public class BoardJobsTests : IDisposable
 		Input.PressMouseButton(0);
 		_game.Host.RunFrames(2);
 
-		// Back on the board of the campaign before, at its last scenario.
+		// Back on the board of the last campaign, at its last scenario; the world map, opened as the board opens it
+		// after an interlude, shows both campaigns.
 		Assert.False(Named<Transform>(Resolve<UI_EndGameView>(), "Renderer").gameObject.activeSelf);
-		UI_GameplayConversation conversation = Resolve<UI_GameplayConversation>();
-		Assert.True(_game.Host.RunUntil(() => conversation.Renderer.Popup.IsShow, 300));
-		Assert.Equal("Cover your ears, captain. They sing.", conversation.Renderer.CurrentDisplayDetails.Message.text);
+		TMP_Text banner = Resolve<UI_ScrollBanner>().GetComponentInChildren<TMP_Text>();
+		Assert.True(_game.Host.RunUntil(() => banner.text == "Fins in the fog", 300));
+		Resolve<UI_CampaignHubManager>().Open(true);
+		_game.Host.RunFrames(90);
+		Assert.Equal(new[] { "1", "2" }, _game.FindAll<UI_CampaignButton>().Select(button => button.GetComponentInChildren<TMP_Text>().text));
 		Assert.True(Resolve<CampaignManager>().IsStoryCompleted);
 		Assert.Empty(EngineLoop.Exceptions);
 	}

@@ -15,6 +15,7 @@ using ZalroTia.HereBeDragons.Data.CombatEntity;
 using ZalroTia.HereBeDragons.Data.Game.Campaign;
 using ZalroTia.HereBeDragons.Data.Kind;
 using ZalroTia.HereBeDragons.Data.Kind.CP;
+using ZalroTia.HereBeDragons.Data.Player;
 using ZalroTia.HereBeDragons.Logic.Combat.Phase.Booty;
 using ZalroTia.HereBeDragons.Logic.Combat.Request;
 using ZalroTia.HereBeDragons.View.Combat;
@@ -157,21 +158,46 @@ public class BootyUndoSavesJobsTests : IDisposable
 	}
 
 	[Fact]
-	public void Saves_AVersion04Save_IsReadAsItsMigrationsSay_AndItsCombatGoesOn()
+	public void Saves_AGameContinuedAtAnInterlude_HandsTheNextCombatTheAbilitiesTheFleetHeldInTheCombatBefore()
 	{
-		SaveAsVersion04(_game, "ID_Campaign2", "ID_LastStand");
+		// The hydra lair won, as the combat's end saves it: the shore leave is next.
+		CombatData hydraLair = Voyage(_game, "ID_HydraLair");
+		CampaignManager campaigns = _game.Host.Resolve<CampaignManager>();
+		campaigns.ScenarioCompleted();
+		_game.Host.Resolve<GameSerializer>().Save(campaigns, hydraLair);
+
+		using (GameTestHost next = _game.NextStart())
+		{
+			// Continued: the board plays the two interludes and hands the last stand over with the fleet's abilities.
+			CombatPlayer player = new CombatPlayer(next);
+			player.Continue();
+			Assert.Equal("ID_LastStand", next.Host.Resolve<CampaignManager>().GetCurrentScenarioData().Id);
+			Assert.Equal(((MankindData)hydraLair.KindDatas[0]).CommandPointsAbilities.Select(ability => ability.AbilityType),
+				((MankindData)player.Fsm.CombatData.KindDatas[0]).CommandPointsAbilities.Select(ability => ability.AbilityType));
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+	}
+
+	[Theory]
+	[InlineData(false, "ID_Campaign2", "ID_LastStand")]
+	[InlineData(true, "ID_BeforeCampaign1", "ID_MermaidReef")]
+	public void Saves_AVersion04Save_IsReadAsItsMigrationsSay_AndItsCombatGoesOn(bool isStoryEnded, string campaignId, string scenarioId)
+	{
+		SaveAsVersion04(_game, isStoryEnded);
 
 		using (GameTestHost next = _game.NextStart())
 		{
 			CombatPlayer player = new CombatPlayer(next);
 			player.Continue();
 
-			// The saved campaign and settings (no speed-up flags then: the cherub throws by itself, as by default).
-			Assert.Equal(("ID_Campaign2", "ID_LastStand"), (next.Host.Resolve<CampaignManager>().GetCurrentCampaignData().Id, next.Host.Resolve<CampaignManager>().GetCurrentScenarioData().Id));
+			// The saved campaign, or from the story's end two campaigns back at the last scenario; the saved settings (no
+			// speed-up flags then: the cherub throws by itself, as by default, where the voyage has unlocked it).
+			CampaignManager campaigns = next.Host.Resolve<CampaignManager>();
+			Assert.Equal((campaignId, scenarioId), (campaigns.GetCurrentCampaignData().Id, campaigns.GetCurrentScenarioData().Id));
 			ApplicationParamsData settings = next.Host.Resolve<ApplicationParamsData>();
 			Assert.Equal((true, 0.4f, true), (settings.IsApplicationWindowed, settings.MusicVolume.Volume, settings.IsAutoCherub));
 			Assert.True(player.WaitUntil(() => player.HumanRequest is RollingDiceRequest));
-			Assert.True(player.WaitUntil(() => player.HumanRequest is ChooseOperationInAssignDiceRequest, 600));
+			Assert.Equal(!isStoryEnded, player.WaitUntil(() => player.HumanRequest is ChooseOperationInAssignDiceRequest, 600));
 			// The heal's value, not saved then, is the design table's.
 			MankindData mankind = (MankindData)player.Fsm.CombatData.KindDatas[0];
 			Assert.Equal(2, ((HealCommandPointAbilityData)mankind.CommandPointsAbilityForType(CommandPointsAbilityType.Heal)).ByValue);
@@ -191,19 +217,36 @@ public class BootyUndoSavesJobsTests : IDisposable
 		return CombatPlayer.Field<TextMeshProUGUI>(CombatPlayer.Field<UI_SingleEntityStat>(stats, statName), "_value").text;
 	}
 
-	// The files of version 0.4 at the scenario, in the shape that version's readers imply: the settings without the
-	// speed-up flags, the campaigns without the story-completed flag, the heal and increase abilities without values.
-	private static void SaveAsVersion04(GameTestHost game, string campaignId, string scenarioId)
+	// A new game's voyage won through the first campaign and at the second one's scenario, and that scenario's combat:
+	// its fleet with the command points abilities the voyage had given by then.
+	private static CombatData Voyage(GameTestHost game, string scenarioId)
 	{
 		game.Start("scn_game");
 		CampaignManager campaigns = game.Host.Resolve<CampaignManager>();
-		campaigns.CampaignBegin(campaignId);
+		campaigns.CampaignBegin("ID_BeforeCampaign1");
+		campaigns.ScenarioBegin("ID_MermaidReef");
+		campaigns.ScenarioCompleted();
+		campaigns.CampaignBegin("ID_Campaign2");
 		campaigns.ScenarioBegin(scenarioId);
-		MankindData mankind = (MankindData)game.Host.Resolve<CombatDataFactory>().Create().KindDatas[0];
-		// The command points abilities the voyage had given by then.
+		CombatData combat = game.Host.Resolve<CombatDataFactory>().Create();
 		foreach (CommandPointsAbilityType type in new[] { CommandPointsAbilityType.IncreaseDiceValue, CommandPointsAbilityType.DecreaseDiceValue, CommandPointsAbilityType.Heal })
 		{
-			mankind.CommandPointsAbilities.Add(game.Host.Resolve<CommandPointsAbilityFactory>().GetCommandPointsAbility(type));
+			((MankindData)combat.KindDatas[0]).CommandPointsAbilities.Add(game.Host.Resolve<CommandPointsAbilityFactory>().GetCommandPointsAbility(type));
+		}
+		return combat;
+	}
+
+	// The files of version 0.4 at the last stand, or once it is won (the combat's end goes on to the story's end), in
+	// the shape that version's readers imply: the settings without the speed-up flags, the campaigns without the
+	// story-completed flag, the heal and increase abilities without values.
+	private static void SaveAsVersion04(GameTestHost game, bool isStoryEnded)
+	{
+		MankindData mankind = (MankindData)Voyage(game, "ID_LastStand").KindDatas[0];
+		CampaignManager campaigns = game.Host.Resolve<CampaignManager>();
+		if (isStoryEnded)
+		{
+			campaigns.ScenarioCompleted();
+			campaigns.CampaignBegin("ID_Campaign3");
 		}
 		var formatter = new BinaryFormatter();
 		using (FileStream stream = File.Create(Path.Combine(game.DataPath, "ApplicationParamsFile.dat")))
@@ -215,7 +258,7 @@ public class BootyUndoSavesJobsTests : IDisposable
 		}
 		using (FileStream stream = File.Create(Path.Combine(game.DataPath, "game.cjc")))
 		{
-			formatter.Serialize(stream, campaignId);
+			formatter.Serialize(stream, campaigns.GetCurrentCampaignData().Id);
 			formatter.Serialize(stream, campaigns.AllCampaigns.Count);
 			campaigns.AllCampaigns.ForEach(campaign => campaign.SaveData(stream, formatter));
 			formatter.Serialize(stream, campaigns.ScenarioProgressId);

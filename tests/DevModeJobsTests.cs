@@ -35,12 +35,12 @@ public class DevModeJobsTests : IDisposable
 		Assert.True(_game.Host.RunUntil(() => conversation.Renderer.Popup.IsShow, 300));
 		UI_GameDevModePanel panel = OpenDevMode();
 		UI_DevHubManager hub = panel.UiDevHubManager;
-		Assert.Equal(new[] { "1. Before the voyage (ID_BeforeCampaign1)", "2. The Azores (ID_Campaign2)" }, hub.Dropdown.options.Select(option => option.text));
+		Assert.Equal(new[] { "1. Before the voyage (ID_BeforeCampaign1)", "2. The Azores (ID_Campaign2)", "-- The Sea of Darkness (ID_Campaign3)" }, hub.Dropdown.options.Select(option => option.text));
 
 		// The second campaign chosen, its scenarios are listed; the developer clicks the fourth.
 		hub.Dropdown.value = 1;
 		_game.Host.RunFrames(1);
-		Assert.Equal(new[] { "2.1 The hydra lair", "Shore leave", "The council", "2.4 The last stand", "2.5 The end of the map" },
+		Assert.Equal(new[] { "2.1 The hydra lair", "Shore leave", "The council", "2.4 The last stand" },
 			hub.HubCampaign.HubButtons.Select(button => button.gameObject.GetComponentsInChildren<TMP_Text>(true)[0].text));
 		string save = Path.Combine(_game.DataPath, "game.cjc");
 		Assert.False(File.Exists(save));

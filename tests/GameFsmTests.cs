@@ -83,11 +83,12 @@ public class GameFsmTests : IDisposable
 	{
 		GameHost host = StartGameScene();
 		CampaignManager campaigns = host.Resolve<CampaignManager>();
-		// The combat before the story's end is won, and saved, as the combat scene ends it.
+		// The combat before the story's end is won, and saved, as the combat scene ends it: on to the campaign after.
 		campaigns.CampaignBegin("ID_Campaign2");
 		campaigns.ScenarioBegin("ID_LastStand");
 		CombatData combatData = host.Resolve<CombatDataFactory>().Create();
 		campaigns.ScenarioCompleted();
+		campaigns.CampaignBegin("ID_Campaign3");
 		host.Resolve<GameSerializer>().Save(campaigns, combatData);
 		SceneManager.LoadScene("scn_game");
 		host.RunFrames(1);

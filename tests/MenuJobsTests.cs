@@ -255,6 +255,7 @@ public class MenuJobsTests
 		if (isStoryEnded)
 		{
 			campaigns.ScenarioCompleted();
+			campaigns.CampaignBegin("ID_Campaign3");
 		}
 		game.Host.Resolve<GameSerializer>().Save(campaigns, combatData);
 	}
