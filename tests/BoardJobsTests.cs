@@ -129,10 +129,7 @@ public class BoardJobsTests : IDisposable
 		Assert.True(_game.Host.RunUntil(() => Resolve<UI_GameplayConversation>().Renderer.Popup.IsShow, 300));
 
 		// The world map (the map button opens it) shows both campaigns; the player picks the second.
-		GenericButton mapButton = _game.FindAll<GenericButton>().First(button => button.name == "_explorationMapButton");
-		Assert.True(mapButton.gameObject.activeInHierarchy);
-		GameTestHost.Click(mapButton);
-		_game.Host.RunFrames(30);
+		OpenWorldMap();
 		List<UI_CampaignButton> campaignButtons = _game.FindAll<UI_CampaignButton>();
 		Assert.Equal(new[] { "1", "2" }, campaignButtons.Select(button => button.GetComponentInChildren<TMP_Text>().text));
 		GameTestHost.Click(campaignButtons[1]);
@@ -207,13 +204,11 @@ public class BoardJobsTests : IDisposable
 		Input.PressMouseButton(0);
 		_game.Host.RunFrames(2);
 
-		// Back on the board of the last campaign, at its last scenario; the world map, opened as the board opens it
-		// after an interlude, shows both campaigns.
+		// Back on the board of the last campaign, at its last scenario; the world map shows both campaigns.
 		Assert.False(Named<Transform>(Resolve<UI_EndGameView>(), "Renderer").gameObject.activeSelf);
 		TMP_Text banner = Resolve<UI_ScrollBanner>().GetComponentInChildren<TMP_Text>();
 		Assert.True(_game.Host.RunUntil(() => banner.text == "Fins in the fog", 300));
-		Resolve<UI_CampaignHubManager>().Open(true);
-		_game.Host.RunFrames(90);
+		OpenWorldMap();
 		Assert.Equal(new[] { "1", "2" }, _game.FindAll<UI_CampaignButton>().Select(button => button.GetComponentInChildren<TMP_Text>().text));
 		Assert.True(Resolve<CampaignManager>().IsStoryCompleted);
 		Assert.Empty(EngineLoop.Exceptions);
@@ -315,6 +310,15 @@ public class BoardJobsTests : IDisposable
 		Resolve<GameSerializer>().Save(campaigns, Resolve<CombatDataFactory>().Create());
 		_game = _game.NextStart();
 		_game.Start("scn_game");
+	}
+
+	// The player clicks the board's world map button, shown on the board, and the map's animation plays.
+	private void OpenWorldMap()
+	{
+		GenericButton mapButton = _game.FindAll<GenericButton>().First(button => button.name == "_explorationMapButton");
+		Assert.True(mapButton.gameObject.activeInHierarchy);
+		GameTestHost.Click(mapButton);
+		_game.Host.RunFrames(90);
 	}
 
 	private T Resolve<T>()

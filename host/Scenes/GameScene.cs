@@ -68,8 +68,9 @@ namespace Host
 			// The monster guide button's click opens the guide, a popup listing the guide's entries on text buttons.
 			.Object("MonsterGuide", typeof(UI_MenuMonsterGuide))
 			.Click<UI_MenuMonsterGuide>("_monsterGuideButton", guide => guide.Open)
-			// The world map button's click opens the world map.
-			.Click<UI_CampaignHubManager>("_explorationMapButton", hub => hub.Open)
+			// The world map button's click opens the world map with the buttons of the campaigns reached, whatever the
+			// board (the open that takes the scene's argument, true).
+			.Click<UI_CampaignHubManager>("_explorationMapButton", hub => () => hub.Open(true))
 			.Field<UI_MenuMonsterGuide>("_monsterButtonPrefab", typeof(ZalroTia.HereBeDragons.View.Utils.TextButton));
 
 		private static GameObject Hidden(GameObject gameObject)
