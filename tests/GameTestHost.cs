@@ -60,7 +60,6 @@ public sealed class GameTestHost : IDisposable
 			.ToList();
 	}
 
-	// The game's next start: a fresh world on this one's saves (its Dispose leaves them to the new one).
 	// The player clicks the view's button (the view's own, or its first) on its own Button (a child of its object), as the engine does.
 	public static void Click(Component view)
 	{
@@ -68,6 +67,7 @@ public sealed class GameTestHost : IDisposable
 		button.transform.Cast<Transform>().Select(child => child.GetComponent<Button>()).First(part => part != null).onClick.Invoke();
 	}
 
+	// The game's next start: a fresh world on this one's saves (its Dispose leaves them to the new one).
 	public GameTestHost NextStart()
 	{
 		_isDataKept = true;
