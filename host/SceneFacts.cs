@@ -6,9 +6,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using Spine.Unity;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using ZalroTia.HereBeDragons.Data.Animation;
 using Object = UnityEngine.Object;
 
 namespace Host
@@ -154,6 +156,27 @@ namespace Host
 			var go = new GameObject(name);
 			go.transform.SetParent(owner.transform, false);
 			return go;
+		}
+
+		// The object, hidden (inactive) till the code shows it.
+		public static GameObject Hidden(GameObject gameObject)
+		{
+			gameObject.SetActive(false);
+			return gameObject;
+		}
+
+		// A skeleton's data read from its Spine file (placeholder art, Resources/Spine/name.json).
+		public static SkeletonDataAsset SpineFile(string name)
+		{
+			var asset = ScriptableObject.CreateInstance<SkeletonDataAsset>();
+			asset.skeletonJSON = Resources.Load<TextAsset>("Spine/" + name);
+			return asset;
+		}
+
+		// An HBDAnimation's animations of those types, each played by the skeleton's animation of the type's name.
+		public static AnimationDescriptionData[] Animations(params AnimationType[] types)
+		{
+			return types.Select(type => new AnimationDescriptionData { Type = type, Name = type.ToString() }).ToArray();
 		}
 
 		// The names of the enum's values, in its order: an array or list the code indexes by that enum.

@@ -75,10 +75,9 @@ namespace Host
 			{
 				GameObject cherub = SceneFacts.Child(renderer, "Cherub");
 				SkeletonGraphic skeleton = cherub.AddComponent<SkeletonGraphic>();
-				skeleton.skeletonDataAsset = ScriptableObject.CreateInstance<SkeletonDataAsset>();
-				skeleton.skeletonDataAsset.skeletonJSON = Resources.Load<TextAsset>("Spine/Cherub");
+				skeleton.skeletonDataAsset = SceneFacts.SpineFile("Cherub");
 				HBDAnimation animation = cherub.AddComponent<HBDAnimation>();
-				animation.Animations = new[] { new AnimationDescriptionData { Type = AnimationType.Attack, Name = "Attack" } };
+				animation.Animations = SceneFacts.Animations(AnimationType.Attack);
 				SceneFacts.Set(renderer, "_skeletonAnimation", skeleton);
 				SceneFacts.Set(renderer, "_hbdAnimation", animation);
 			})
@@ -170,7 +169,7 @@ namespace Host
 				typeof(CommandPointsCollectible), typeof(BoxCollider2D), typeof(MeshRenderer))
 			.Values<CommandPointsSpawnManager>(manager => SceneFacts.Set(manager, "_mask", (LayerMask)1))
 			// The intro screen is hidden till the intro plays.
-			.Values<CombatIntroScreen>(intro => intro.Renderer = Hidden(SceneFacts.Child(intro, "Renderer")))
+			.Values<CombatIntroScreen>(intro => intro.Renderer = SceneFacts.Hidden(SceneFacts.Child(intro, "Renderer")))
 			// The menu button opens the pause menu, whose quit goes back to the map (the game scene).
 			.Object("MenuButton", typeof(UI_OpenMenuPopup))
 			.Values<GameMenuPopup>(menu => SceneFacts.Set(menu, "_quitScene", SceneName.Game));
@@ -190,12 +189,6 @@ namespace Host
 					events = new[] { new AnimationEvent { time = 0.3f, functionName = "AnimationEnd", stringParameter = clip } } };
 			}
 			return controller;
-		}
-
-		private static GameObject Hidden(GameObject gameObject)
-		{
-			gameObject.SetActive(false);
-			return gameObject;
 		}
 
 		// Where a dice panel prefab's name ("CombatEntityStats2SlotsPrefab") tells its count of extended dice.

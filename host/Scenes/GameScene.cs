@@ -36,7 +36,7 @@ namespace Host
 				.Select(type => new UI_EuropePlaceManager.EuropePlace
 				{
 					RelocateType = type,
-					Renderer = Hidden(SceneFacts.Child(manager, type.ToString()))
+					Renderer = SceneFacts.Hidden(SceneFacts.Child(manager, type.ToString()))
 				})
 				.ToList()))
 			// A place fetches its portraits from its own object. Its animator would play clips (art) whose events end
@@ -61,7 +61,7 @@ namespace Host
 			.Field<UI_GameHeaderView>("_stampPrefab", typeof(Image))
 			.Field<UI_GameHeaderView>("StampAnimation", typeof(SkeletonGraphic), typeof(HBDAnimation))
 			// The end of the story is hidden till the story ends.
-			.Values<UI_EndGameView>(view => SceneFacts.Set(view, "Renderer", Hidden(SceneFacts.Child(view, "Renderer"))))
+			.Values<UI_EndGameView>(view => SceneFacts.Set(view, "Renderer", SceneFacts.Hidden(SceneFacts.Child(view, "Renderer"))))
 			// The story button replays the previous campaign's story, the skip button skips the cutscene.
 			.Field<UI_GameManager>("_campaignPrologButton", typeof(UI_CampaignStoryButton))
 			.Field<UI_GameManager>("_skipGameCutsceneButton", typeof(UI_SkipGameCutscene))
@@ -72,11 +72,5 @@ namespace Host
 			// board (the open that takes the scene's argument, true).
 			.Click<UI_CampaignHubManager>("_explorationMapButton", hub => () => hub.Open(true))
 			.Field<UI_MenuMonsterGuide>("_monsterButtonPrefab", typeof(ZalroTia.HereBeDragons.View.Utils.TextButton));
-
-		private static GameObject Hidden(GameObject gameObject)
-		{
-			gameObject.SetActive(false);
-			return gameObject;
-		}
 	}
 }

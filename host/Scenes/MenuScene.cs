@@ -29,8 +29,7 @@ namespace Host
 			.Object("Options", typeof(OptionsMenuScreenManager))
 			.Values<OptionsMenuScreenManager>(options =>
 			{
-				options.Renderer = SceneFacts.Child(options, "Renderer");
-				options.Renderer.SetActive(false);
+				options.Renderer = SceneFacts.Hidden(SceneFacts.Child(options, "Renderer"));
 				foreach (GameObject control in EngineLoop.GameObjects.Where(go => go.name == "OptionsCloseButton" || go.GetComponent<ResolutionSetter>() != null
 					|| go.GetComponent<LanguageSetter>() != null || go.GetComponent<UI_VolumeControl>() != null).ToList())
 				{

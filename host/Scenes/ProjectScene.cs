@@ -49,20 +49,18 @@ namespace Host
 			{
 				if (skeleton.GetComponent<UI_CombatEntity>() != null)
 				{
-					skeleton.skeletonDataAsset = ScriptableObject.CreateInstance<SkeletonDataAsset>();
-					skeleton.skeletonDataAsset.skeletonJSON = Resources.Load<TextAsset>("Spine/CombatEntity");
+					skeleton.skeletonDataAsset = SceneFacts.SpineFile("CombatEntity");
 				}
 			})
 			.Values<HBDAnimation>(animation =>
 			{
 				if (animation.GetComponent<UI_CombatEntity>() != null)
 				{
-					animation.Animations = new[] { new AnimationDescriptionData { Type = AnimationType.Attack, Name = "Attack" },
-						new AnimationDescriptionData { Type = AnimationType.Wound, Name = "Wound" } };
+					animation.Animations = SceneFacts.Animations(AnimationType.Attack, AnimationType.Wound);
 				}
 				else if (animation.GetComponent<UI_ScareSymbol>() != null)
 				{
-					animation.Animations = new[] { new AnimationDescriptionData { Type = AnimationType.ScareAttack, Name = "ScareAttack" } };
+					animation.Animations = SceneFacts.Animations(AnimationType.ScareAttack);
 				}
 			})
 			// The entities are on the "Entity" layer, where the target detectors look for their colliders. The mankind's

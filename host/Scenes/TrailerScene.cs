@@ -28,8 +28,7 @@ namespace Host
 			{
 				if (skeleton.GetComponent<UI_CombatEntity>() != null)
 				{
-					skeleton.skeletonDataAsset = ScriptableObject.CreateInstance<SkeletonDataAsset>();
-					skeleton.skeletonDataAsset.skeletonJSON = Resources.Load<TextAsset>("Spine/TrailerCombatEntity");
+					skeleton.skeletonDataAsset = SceneFacts.SpineFile("TrailerCombatEntity");
 				}
 			})
 			.Values<HBDAnimation>(animation => animation.Animations = Animations(animation))
@@ -44,14 +43,13 @@ namespace Host
 		{
 			if (animation.GetComponent<UI_Ship>() != null)
 			{
-				return new[] { AnimationType.Idle, AnimationType.AimBegin, AnimationType.AimEnd, AnimationType.MoveBegin }
-					.Select(type => new AnimationDescriptionData { Type = type, Name = type.ToString() })
+				return SceneFacts.Animations(AnimationType.Idle, AnimationType.AimBegin, AnimationType.AimEnd, AnimationType.MoveBegin)
 					.Concat(Enumerable.Range(0, 4).Select(track => new AnimationDescriptionData { Type = AnimationType.Attack, Name = "Attack", TrackID = track }))
 					.ToArray();
 			}
 			if (animation.GetComponent<UI_CombatEntity>() != null)
 			{
-				return new[] { new AnimationDescriptionData { Type = AnimationType.Attack, Name = "Attack" } };
+				return SceneFacts.Animations(AnimationType.Attack);
 			}
 			return new AnimationDescriptionData[0];
 		}
