@@ -315,7 +315,7 @@ public class BoardJobsTests : IDisposable
 	// The player clicks the board's world map button, shown on the board, and the map's animation plays.
 	private void OpenWorldMap()
 	{
-		GenericButton mapButton = _game.FindAll<GenericButton>().First(button => button.name == "_explorationMapButton");
+		GenericButton mapButton = _game.Button("_explorationMapButton");
 		Assert.True(mapButton.gameObject.activeInHierarchy);
 		GameTestHost.Click(mapButton);
 		_game.Host.RunFrames(90);

@@ -93,7 +93,7 @@ internal class CombatPlayer
 		_game.Start();
 		Assert.True(_game.RunUntilScene("scn_menu"));
 		_game.Host.RunFrames(1);
-		GameTestHost.Click(_game.FindAll<GenericButton>().First(button => button.name == "_continueButton"));
+		GameTestHost.Click(_game.Button("_continueButton"));
 		HandOver();
 		Fsm.WillSendRequestEvent += request => _pendingRequest = request;
 		Fsm.DidSendResponseEvent += request => _pendingRequest = null;

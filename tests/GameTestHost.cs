@@ -60,6 +60,12 @@ public sealed class GameTestHost : IDisposable
 			.ToList();
 	}
 
+	// The live button of that name (an object in a field is named after the field).
+	public GenericButton Button(string name)
+	{
+		return FindAll<GenericButton>().Single(button => button.name == name);
+	}
+
 	// The player clicks the view's button (the view's own, or its first) on its own Button (a child of its object), as the engine does.
 	public static void Click(Component view)
 	{

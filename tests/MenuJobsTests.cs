@@ -17,7 +17,6 @@ using ZalroTia.HereBeDragons.View.Game;
 using ZalroTia.HereBeDragons.View.Menu;
 using ZalroTia.HereBeDragons.View.ScenarioConversation;
 using ZalroTia.HereBeDragons.View.StartApp;
-using ZalroTia.HereBeDragons.View.Utils;
 
 public class MenuJobsTests
 {
@@ -71,7 +70,7 @@ public class MenuJobsTests
 			StartMenu(game);
 
 			Assert.Equal(("New game", "Options", "Credits"), (Text(game, "_tNewGame"), Text(game, "_tOptions"), Text(game, "_tCredits")));
-			Assert.Equal(hasSave, Button(game, "_continueButton").gameObject.activeSelf);
+			Assert.Equal(hasSave, game.Button("_continueButton").gameObject.activeSelf);
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 	}
@@ -86,14 +85,14 @@ public class MenuJobsTests
 			{
 				StartMenu(game);
 
-				GameTestHost.Click(Button(game, "_newGameButton"));
+				GameTestHost.Click(game.Button("_newGameButton"));
 				game.Host.RunFrames(1);
 
 				Assert.Equal("Start a new game? Your saved voyage will be lost.", Text(game, "_label"));
 				Assert.Equal("scn_menu", game.Host.SceneName);
 				Assert.True(File.Exists(Path.Combine(game.DataPath, "game.cjc")));
 
-				GameTestHost.Click(Button(game, "_acceptButton"));
+				GameTestHost.Click(game.Button("_acceptButton"));
 
 				Assert.True(game.RunUntilScene("scn_game"));
 				Assert.False(File.Exists(Path.Combine(game.DataPath, "game.cjc")));
@@ -113,7 +112,7 @@ public class MenuJobsTests
 		{
 			StartMenu(game);
 
-			GameTestHost.Click(Button(game, "_newGameButton"));
+			GameTestHost.Click(game.Button("_newGameButton"));
 			game.Host.RunFrames(1);
 
 			Assert.Equal("scn_game", game.Host.SceneName);
@@ -133,7 +132,7 @@ public class MenuJobsTests
 			{
 				StartMenu(game);
 
-				GameTestHost.Click(Button(game, "_continueButton"));
+				GameTestHost.Click(game.Button("_continueButton"));
 
 				Assert.True(game.RunUntilScene("scn_game"));
 				GameObject endScreen = game.Find<UI_EndGameView>().gameObject.GetComponentsInChildren<Transform>(true).First(child => child.name == "Renderer").gameObject;
@@ -208,7 +207,7 @@ public class MenuJobsTests
 			volumes[0].VolumeSlider.value = 0.4f;
 			GameTestHost.Click(volumes[1].MuteButton);
 			// The options screen's close hides it again.
-			GameTestHost.Click(Button(first, "OptionsCloseButton"));
+			GameTestHost.Click(first.Button("OptionsCloseButton"));
 			Assert.False(first.Find<OptionsMenuScreenManager>().Renderer.activeSelf);
 
 			using (var game = first.NextStart())
@@ -231,7 +230,7 @@ public class MenuJobsTests
 		{
 			StartMenu(game);
 
-			GameTestHost.Click(Button(game, "CreditsButton"));
+			GameTestHost.Click(game.Button("CreditsButton"));
 			game.Host.RunFrames(30);
 
 			Assert.Equal("<style=CreditsTitle\">Game design</style><br>Zalrotia<br><br>"
@@ -249,7 +248,7 @@ public class MenuJobsTests
 		{
 			StartMenu(game);
 
-			GameTestHost.Click(Button(game, "_quitButton"));
+			GameTestHost.Click(game.Button("_quitButton"));
 
 			Assert.True(EngineLoop.QuitRequested);
 		}
@@ -258,7 +257,7 @@ public class MenuJobsTests
 	// The player clicks the menu's Options button; the options screen shows its controls.
 	private static void OpenOptions(GameTestHost game)
 	{
-		GameTestHost.Click(Button(game, "OptionsButton"));
+		GameTestHost.Click(game.Button("OptionsButton"));
 		game.Host.RunFrames(1);
 		Assert.True(game.Find<OptionsMenuScreenManager>().Renderer.activeSelf);
 	}
@@ -290,10 +289,5 @@ public class MenuJobsTests
 	private static string Text(GameTestHost game, string name)
 	{
 		return game.FindAll<TMP_Text>().First(text => text.name == name).text;
-	}
-
-	private static GenericButton Button(GameTestHost game, string name)
-	{
-		return game.FindAll<GenericButton>().First(button => button.name == name);
 	}
 }

@@ -58,7 +58,7 @@ public class TrailerAndGuideJobsTests
 				game.Host.RunFrames(60);
 				UI_MenuMonsterGuide guide = game.Find<UI_MenuMonsterGuide>();
 
-				GameTestHost.Click(game.FindAll<GenericButton>().Single(button => button.name == "_monsterGuideButton"));
+				GameTestHost.Click(game.Button("_monsterGuideButton"));
 				game.Host.RunFrames(30);
 
 				Assert.True(guide.IsOpen);
