@@ -144,10 +144,15 @@ namespace Host
 			}
 		}
 
-		// Sets the target's field (of any access level) to the value.
+		// Sets the target's field (of any access level, declared by its type or a base) to the value.
 		public static void Set(object target, string fieldName, object value)
 		{
-			target.GetType().GetField(fieldName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+			Type type = target.GetType();
+			while (type.GetField(fieldName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) == null)
+			{
+				type = type.BaseType;
+			}
+			type.GetField(fieldName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
 		}
 
 		// A blank child object of the component's.

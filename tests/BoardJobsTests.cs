@@ -208,9 +208,15 @@ public class BoardJobsTests : IDisposable
 		Assert.False(Named<Transform>(Resolve<UI_EndGameView>(), "Renderer").gameObject.activeSelf);
 		TMP_Text banner = Resolve<UI_ScrollBanner>().GetComponentInChildren<TMP_Text>();
 		Assert.True(_game.Host.RunUntil(() => banner.text == "Fins in the fog", 300));
+		Assert.DoesNotContain(_game.FindAll<UI_CampaignButton>(), button => button.gameObject.activeInHierarchy);
 		OpenWorldMap();
 		Assert.Equal(new[] { "1", "2" }, _game.FindAll<UI_CampaignButton>().Select(button => button.GetComponentInChildren<TMP_Text>().text));
 		Assert.True(Resolve<CampaignManager>().IsStoryCompleted);
+
+		// Closed, the map hides its campaign buttons with it.
+		GameTestHost.Click(Named<GenericButton>(Resolve<UI_CampaignHubManager>(), "_cancelButton"));
+		_game.Host.RunFrames(30);
+		Assert.DoesNotContain(_game.FindAll<UI_CampaignButton>(), button => button.gameObject.activeInHierarchy);
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 

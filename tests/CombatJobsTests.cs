@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Evsalor.Fsm.Request;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
@@ -313,6 +314,30 @@ public class CombatJobsTests : IDisposable
 			Assert.Same(die, fit.GetDiceController());
 			Assert.Equal(assigns - 1, player.Fsm.CombatData.FreeDicePoolAssignsCount);
 		}
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
+	public void CommandPoints_ADecreaseDragShowsTheSlotsOfTheDiceAboveOne_AndLowersTheDieDroppedOn()
+	{
+		CombatPlayer player = new CombatPlayer(_game);
+		Assert.True(player.StartAndRoll("ID_BeforeCampaign1", "ID_MermaidReef"));
+		UI_FreeDicePool pool = player.Find<UI_FreeDicePool>();
+		var slots = CombatPlayer.Field<Dictionary<int, UI_DiceCommandPointSlot>>(player.Find<UI_CommandPointsView>(), "_slotfreeDicePoolIdToCommandPointslots");
+		List<UI_DiceController> dice = player.FreeDice();
+		Assert.Contains(dice, die => die.DiceValue == 1);
+		Assert.All(dice, die => Assert.False(slots[pool.GetSlotIndexForDiceController(die)].Renderer.activeInHierarchy));
+
+		// While the ability is dragged, a slot shows over each die it can lower.
+		PointerEventData pointer = player.DragCommandPoints(CommandPointsAbilityType.DecreaseDiceValue);
+		Assert.All(dice, die => Assert.Equal(die.DiceValue > 1, slots[pool.GetSlotIndexForDiceController(die)].Renderer.activeInHierarchy));
+		UI_DiceController high = dice.First(die => die.DiceValue > 1);
+		int value = high.DiceValue;
+		int dieIndex = pool.GetDiceIndexForDiceController(high);
+		player.DropCommandPoints(pointer, slots[pool.GetSlotIndexForDiceController(high)]);
+
+		Assert.True(player.WaitUntil(() => player.Fsm.CombatData.FreeDicePoolData[dieIndex].Value == value - 1 && player.HumanRequest is ChooseOperationInAssignDiceRequest));
+		Assert.Equal(value - 1, high.DiceValue);
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 

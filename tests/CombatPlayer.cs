@@ -179,7 +179,7 @@ internal class CombatPlayer
 	// Clicks at the world position (a point on the sea).
 	public void ClickOn(Vector3 worldPosition)
 	{
-		Input.MoveMouse(Camera.main.WorldToScreenPoint(worldPosition));
+		Input.MoveMouse(OnScreen(worldPosition));
 		Input.PressMouseButton(0);
 		_game.Host.RunFrames(1);
 	}
@@ -187,13 +187,28 @@ internal class CombatPlayer
 	// Drags the command points ability from the command points view onto the slot and lets it go there.
 	public void UseCommandPoints(CommandPointsAbilityType ability, UI_CommandPointsSlot slot)
 	{
+		DropCommandPoints(DragCommandPoints(ability), slot);
+	}
+
+	// Starts dragging the command points ability from the command points view.
+	public PointerEventData DragCommandPoints(CommandPointsAbilityType ability)
+	{
 		int index = ability == CommandPointsAbilityType.Reroll ? 0 : ability == CommandPointsAbilityType.IncreaseDiceValue ? 1
 			: ability == CommandPointsAbilityType.DecreaseDiceValue ? 2 : ability == CommandPointsAbilityType.ExecuteAction ? 3 : 4;
 		UI_CommandPointsTarget target = Find<UI_CommandPointsView>().UICommandPointsTargets[index];
 		var pointer = new PointerEventData(EventSystem.current) { pointerDrag = target.gameObject };
 		target.OnBeginDrag(pointer);
-		slot.OnDrop(pointer);
-		target.OnEndDrag(pointer);
+		return pointer;
+	}
+
+	// Lets the dragged ability go over the slot: the slot takes the drop only where it is shown.
+	public void DropCommandPoints(PointerEventData pointer, UI_CommandPointsSlot slot)
+	{
+		if (slot.Renderer.activeInHierarchy)
+		{
+			slot.OnDrop(pointer);
+		}
+		pointer.pointerDrag.GetComponent<UI_CommandPointsTarget>().OnEndDrag(pointer);
 		_game.Host.RunFrames(1);
 	}
 
@@ -261,8 +276,17 @@ internal class CombatPlayer
 	// Moves the mouse onto the entity (its point on the screen), and a frame shows what the game makes of it.
 	public void PointAt(string combatEntityId)
 	{
-		Input.MoveMouse(Camera.main.WorldToScreenPoint(Find<UI_CombatBoardView>().CombatEntityView(combatEntityId).transform.position));
+		Input.MoveMouse(OnScreen(Find<UI_CombatBoardView>().CombatEntityView(combatEntityId).transform.position));
 		_game.Host.RunFrames(1);
+	}
+
+	// The world position's point on the screen, where the player's mouse can reach it.
+	private static Vector3 OnScreen(Vector3 worldPosition)
+	{
+		Vector3 point = Camera.main.WorldToScreenPoint(worldPosition);
+		Assert.InRange(point.x, 0f, Screen.width);
+		Assert.InRange(point.y, 0f, Screen.height);
+		return point;
 	}
 
 	// Points at the entity and clicks: the detector takes it if it is a target.

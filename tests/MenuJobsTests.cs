@@ -229,6 +229,9 @@ public class MenuJobsTests
 		using (var game = new GameTestHost())
 		{
 			StartMenu(game);
+			UI_CreditsView credits = game.Find<UI_CreditsView>();
+			game.Host.RunFrames(30);
+			Assert.False(CombatPlayer.IsShown(credits, "_renderer"));
 
 			GameTestHost.Click(game.Button("CreditsButton"));
 			game.Host.RunFrames(30);
@@ -236,7 +239,7 @@ public class MenuJobsTests
 			Assert.Equal("<style=CreditsTitle\">Game design</style><br>Zalrotia<br><br>"
 				+ "<style=CreditsTitle\">Programming</style><br>Zalrotia<br>Evsalor<br><br>"
 				+ "<style=CreditsTitle\">Thanks</style><br>Every sailor who tried the game", Text(game, "_column1"));
-			Assert.True(game.Find<UI_CreditsView>().IsOpen);
+			Assert.True(credits.IsOpen && CombatPlayer.IsShown(credits, "_renderer"));
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 	}

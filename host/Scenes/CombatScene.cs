@@ -24,6 +24,7 @@ using ZalroTia.HereBeDragons.View.Character;
 using ZalroTia.HereBeDragons.View.Combat;
 using ZalroTia.HereBeDragons.View.Combat.Board;
 using ZalroTia.HereBeDragons.View.Combat.Cinematics;
+using ZalroTia.HereBeDragons.View.Combat.CommandPoints;
 using ZalroTia.HereBeDragons.View.Combat.DiceSystem;
 using ZalroTia.HereBeDragons.View.Map;
 using ZalroTia.HereBeDragons.View.Salvo;
@@ -55,6 +56,12 @@ namespace Host
 			// carries the shake too.
 			.Siblings<ProCamera2D>(
 				typeof(ProCamera2DTransitionsFX), typeof(ProCamera2DCinematics), typeof(ProCamera2DShake))
+			// The camera frames the whole board (20 by 20 cells of one unit, from the origin rightwards and downwards).
+			.Values<ProCamera2D>(camera =>
+			{
+				camera.transform.position = new Vector3(10f, -10f, camera.transform.position.z);
+				camera.GameCamera.orthographicSize = 10f;
+			})
 			// The shake presets are used at the fixed positions 0 to 3.
 			.Entries<ProCamera2DShake>("ShakePresets", SceneFacts.Positions(4))
 			// UI_CombatBoardView.Awake fetches its grid from its own object.
@@ -136,6 +143,8 @@ namespace Host
 			.Field<UI_CombatManager>("SplashPrefab", typeof(HBDAnimation), typeof(SkeletonAnimation))
 			// A dice slot colours the image on its own object.
 			.Siblings<UI_DiceSlot>(typeof(Image))
+			// A die's command points slot is hidden till a drag of an ability that fits the die shows it.
+			.Values<UI_DiceCommandPointSlot>(slot => slot.Renderer = SceneFacts.Hidden(SceneFacts.Child(slot, "Renderer")))
 			// The command points view fetches the renderer of each target it makes from the target prefab.
 			.Field<CombatInstaller>("UICommandPointsTarget", typeof(UI_CommandPointsRenderer))
 			// The undo button fetches its animator's events from the animator's object.

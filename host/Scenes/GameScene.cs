@@ -71,6 +71,13 @@ namespace Host
 			// The world map button's click opens the world map with the buttons of the campaigns reached, whatever the
 			// board (the open that takes the scene's argument, true).
 			.Click<UI_CampaignHubManager>("_explorationMapButton", hub => () => hub.Open(true))
+			// The world map is hidden till opened; its campaign buttons are on it.
+			.Values<UI_CampaignHubManager>(hub =>
+			{
+				GameObject renderer = SceneFacts.Hidden(SceneFacts.Child(hub, "_renderer"));
+				SceneFacts.Set(hub, "_renderer", renderer);
+				SceneFacts.Set(hub, "_campaignButtonsParent", SceneFacts.Child(renderer.transform, "_campaignButtonsParent").transform);
+			})
 			.Field<UI_MenuMonsterGuide>("_monsterButtonPrefab", typeof(ZalroTia.HereBeDragons.View.Utils.TextButton));
 	}
 }

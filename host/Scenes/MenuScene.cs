@@ -40,6 +40,8 @@ namespace Host
 			.Object("CreditsButton", typeof(GenericButton))
 			.Click<OptionsMenuScreenManager>("OptionsButton", options => options.OnShow)
 			.Click<OptionsMenuScreenManager>("OptionsCloseButton", options => options.OnHide)
+			// The credits are hidden till their button opens them.
+			.Values<UI_CreditsView>(credits => SceneFacts.Set(credits, "_renderer", SceneFacts.Hidden(SceneFacts.Child(credits, "_renderer"))))
 			.Click<UI_CreditsView>("CreditsButton", credits => credits.Open)
 			.Click<MenuUpdater>("_quitButton", menu => Application.Quit);
 	}
