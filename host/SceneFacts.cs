@@ -147,12 +147,15 @@ namespace Host
 		// Sets the target's field (of any access level, declared by its type or a base) to the value.
 		public static void Set(object target, string fieldName, object value)
 		{
-			Type type = target.GetType();
-			while (type.GetField(fieldName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) == null)
+			for (Type type = target.GetType(); ; type = type.BaseType)
 			{
-				type = type.BaseType;
+				FieldInfo field = type.GetField(fieldName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+				if (field != null)
+				{
+					field.SetValue(target, value);
+					return;
+				}
 			}
-			type.GetField(fieldName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
 		}
 
 		// A blank child object of the component's.
@@ -168,6 +171,14 @@ namespace Host
 		{
 			gameObject.SetActive(false);
 			return gameObject;
+		}
+
+		// The owner's GameObject field holds a child of the owner's, named after the field, hidden till the code shows it.
+		public static GameObject HiddenChild(Component owner, string fieldName)
+		{
+			GameObject child = Hidden(Child(owner, fieldName));
+			Set(owner, fieldName, child);
+			return child;
 		}
 
 		// A skeleton's data read from its Spine file (placeholder art, Resources/Spine/name.json).

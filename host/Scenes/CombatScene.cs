@@ -144,7 +144,7 @@ namespace Host
 			// A dice slot colours the image on its own object.
 			.Siblings<UI_DiceSlot>(typeof(Image))
 			// A die's command points slot is hidden till a drag of an ability that fits the die shows it.
-			.Values<UI_DiceCommandPointSlot>(slot => slot.Renderer = SceneFacts.Hidden(SceneFacts.Child(slot, "Renderer")))
+			.Values<UI_DiceCommandPointSlot>(slot => SceneFacts.HiddenChild(slot, "Renderer"))
 			// The command points view fetches the renderer of each target it makes from the target prefab.
 			.Field<CombatInstaller>("UICommandPointsTarget", typeof(UI_CommandPointsRenderer))
 			// The undo button fetches its animator's events from the animator's object.
@@ -178,7 +178,7 @@ namespace Host
 				typeof(CommandPointsCollectible), typeof(BoxCollider2D), typeof(MeshRenderer))
 			.Values<CommandPointsSpawnManager>(manager => SceneFacts.Set(manager, "_mask", (LayerMask)1))
 			// The intro screen is hidden till the intro plays.
-			.Values<CombatIntroScreen>(intro => intro.Renderer = SceneFacts.Hidden(SceneFacts.Child(intro, "Renderer")))
+			.Values<CombatIntroScreen>(intro => SceneFacts.HiddenChild(intro, "Renderer"))
 			// The menu button opens the pause menu, whose quit goes back to the map (the game scene).
 			.Object("MenuButton", typeof(UI_OpenMenuPopup))
 			.Values<GameMenuPopup>(menu => SceneFacts.Set(menu, "_quitScene", SceneName.Game));

@@ -61,7 +61,7 @@ namespace Host
 			.Field<UI_GameHeaderView>("_stampPrefab", typeof(Image))
 			.Field<UI_GameHeaderView>("StampAnimation", typeof(SkeletonGraphic), typeof(HBDAnimation))
 			// The end of the story is hidden till the story ends.
-			.Values<UI_EndGameView>(view => SceneFacts.Set(view, "Renderer", SceneFacts.Hidden(SceneFacts.Child(view, "Renderer"))))
+			.Values<UI_EndGameView>(view => SceneFacts.HiddenChild(view, "Renderer"))
 			// The story button replays the previous campaign's story, the skip button skips the cutscene.
 			.Field<UI_GameManager>("_campaignPrologButton", typeof(UI_CampaignStoryButton))
 			.Field<UI_GameManager>("_skipGameCutsceneButton", typeof(UI_SkipGameCutscene))
@@ -72,12 +72,8 @@ namespace Host
 			// board (the open that takes the scene's argument, true).
 			.Click<UI_CampaignHubManager>("_explorationMapButton", hub => () => hub.Open(true))
 			// The world map is hidden till opened; its campaign buttons are on it.
-			.Values<UI_CampaignHubManager>(hub =>
-			{
-				GameObject renderer = SceneFacts.Hidden(SceneFacts.Child(hub, "_renderer"));
-				SceneFacts.Set(hub, "_renderer", renderer);
-				SceneFacts.Set(hub, "_campaignButtonsParent", SceneFacts.Child(renderer.transform, "_campaignButtonsParent").transform);
-			})
+			.Values<UI_CampaignHubManager>(hub => SceneFacts.Set(hub, "_campaignButtonsParent",
+				SceneFacts.Child(SceneFacts.HiddenChild(hub, "_renderer").transform, "_campaignButtonsParent").transform))
 			.Field<UI_MenuMonsterGuide>("_monsterButtonPrefab", typeof(ZalroTia.HereBeDragons.View.Utils.TextButton));
 	}
 }

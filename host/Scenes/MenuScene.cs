@@ -29,7 +29,7 @@ namespace Host
 			.Object("Options", typeof(OptionsMenuScreenManager))
 			.Values<OptionsMenuScreenManager>(options =>
 			{
-				options.Renderer = SceneFacts.Hidden(SceneFacts.Child(options, "Renderer"));
+				SceneFacts.HiddenChild(options, "Renderer");
 				foreach (GameObject control in EngineLoop.GameObjects.Where(go => go.name == "OptionsCloseButton" || go.GetComponent<ResolutionSetter>() != null
 					|| go.GetComponent<LanguageSetter>() != null || go.GetComponent<UI_VolumeControl>() != null).ToList())
 				{
@@ -41,7 +41,7 @@ namespace Host
 			.Click<OptionsMenuScreenManager>("OptionsButton", options => options.OnShow)
 			.Click<OptionsMenuScreenManager>("OptionsCloseButton", options => options.OnHide)
 			// The credits are hidden till their button opens them.
-			.Values<UI_CreditsView>(credits => SceneFacts.Set(credits, "_renderer", SceneFacts.Hidden(SceneFacts.Child(credits, "_renderer"))))
+			.Values<UI_CreditsView>(credits => SceneFacts.HiddenChild(credits, "_renderer"))
 			.Click<UI_CreditsView>("CreditsButton", credits => credits.Open)
 			.Click<MenuUpdater>("_quitButton", menu => Application.Quit);
 	}
