@@ -186,7 +186,7 @@ namespace Evsalor.Fsm
 			if (_isDebugVerbose)
 				DebugLogStates(_currentState, newState);
 
-			if (_isLoading && _isReactivateState && Requests.Count >= _currentLoadingRequestIndex && _reactiveStates.Contains(newState.GetType()))
+			if (_isLoading && _isReactivateState && Requests.Count <= _currentLoadingRequestIndex && _reactiveStates.Contains(newState.GetType()))
 			{
 				// Next request will be reactivated
 				///
@@ -442,6 +442,7 @@ namespace Evsalor.Fsm
 			Debug.Log(_debugPrefix + "Load begin.");
 			LoadInitialize();
 			Requests.Clear();
+			_randomSeed = randomSeed;
 			_random = new System.Random(RandomSeed);
 			_isReactivateState = isReactivateState;
 			_isLoading = true;
