@@ -48,7 +48,7 @@ namespace Evsalor.Fsm
 		public virtual List<BaseRequest> Load(List<BaseRequest> requests, out int randomSeed, out bool isReactivateState)
 		{
 			BeginLoad(CurrentFilePath());
-			LoadData(requests, out randomSeed, out isReactivateState);
+			requests = LoadData(requests, out randomSeed, out isReactivateState);
 			EndLoad();
 			return requests;
 		}
