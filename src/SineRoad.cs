@@ -108,9 +108,9 @@ public class SineRoad : MonoBehaviour
             if (_animationTimeCounter < _animationDistance)
             {
                 // The counter rises by 0.1 / speed each frame, so the speed depends on frame rate.
-                // It is used as the Lerp t value, yet compared against the segment distance.
+                // It counts distance along the segment, so the Lerp t is the counter over the distance.
                 _animationTimeCounter += 0.1f / _lineDrawSpeed;
-                Vector3 nextPointPos = Vector3.Lerp(_animationStartPoint, _animatioDestinationPoint, _animationTimeCounter);
+                Vector3 nextPointPos = Vector3.Lerp(_animationStartPoint, _animatioDestinationPoint, _animationTimeCounter / _animationDistance);
                 _lineRenderer.SetPosition(_currentLinePointIndex, nextPointPos);
                 if (OnLineAnimationStep != null)
                 {
