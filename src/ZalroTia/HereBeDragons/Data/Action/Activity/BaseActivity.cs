@@ -36,13 +36,13 @@ namespace ZalroTia.HereBeDragons.Data.Action.Activity
             givenConditions.Sort(delegate (BaseActionCondition condition1, BaseActionCondition condition2)
             {
                 if (!(condition1 is ValueActionCondition))
-                    return -1;
+                    return (condition2 is ValueActionCondition) ? -1 : 0;
                 if (!(condition2 is ValueActionCondition))
                     return 1;
 
                 ValueActionCondition con1 = (condition1 as ValueActionCondition);
                 ValueActionCondition con2 = (condition2 as ValueActionCondition);
-                if (con1 == con2)
+                if (con1 == con2 || con1.Min == con2.Min)
                     return 0;
                 if (con1.Min > con2.Min)
                     return -1;
@@ -76,6 +76,9 @@ namespace ZalroTia.HereBeDragons.Data.Action.Activity
         private List<int> GetFulfilled(List<BaseActionCondition> conditions, int valueToAdd = 0)
         {
             List<int> returnValue = new List<int>();
+
+            if (conditions == null)
+                return returnValue;
 
             int endOfConditions = conditions.Count;
             for (int i = 0; i < endOfConditions; i++)
