@@ -8,7 +8,7 @@ namespace ZalroTia.HereBeDragons.Data.Action.SetupAction
 	}
 	public class ParticipateByAction : global::ZalroTia.HereBeDragons.Data.Action.CombatActionData
 	{
-		public ParticipateByAction(string newName) : base(newName, global::ZalroTia.HereBeDragons.Data.Action.ActionSetupType.HiveSetup, null)
+		public ParticipateByAction(string newName) : base(newName, global::ZalroTia.HereBeDragons.Data.Action.ActionSetupType.ParticipateByAction, null)
 		{
 		}
 	}
