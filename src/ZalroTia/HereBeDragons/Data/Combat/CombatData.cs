@@ -569,23 +569,16 @@ namespace ZalroTia.HereBeDragons.Data.Combat
             _diceAssignedInCurrentRound[kindId].Add(hbdDiceData);
         }
         /// <summary>
-        /// The comparer returns 0 for equal destinations and 1 otherwise, even with the arguments
-        /// swapped, so it is not a consistent ordering. List.Sort is unstable, and the result order
-        /// depends on the sort itself.
+        /// The comparer orders salvos by destination ID with an ordinal comparison, so salvos with
+        /// the same destination end up together. List.Sort is unstable, so the order within one
+        /// destination depends on the sort itself.
         /// </summary>
         public void SortSalvosByDestinationCombatEntity()
         {
             _salvos.Sort(
                     (InteractionCoordinate salvoCoordinate1, InteractionCoordinate salvoCoordinate2) =>
                     {
-                        if (salvoCoordinate1.DestinationCombatId == salvoCoordinate2.DestinationCombatId)
-                        {
-                            return 0;
-                        }
-                        else
-                        {
-                            return 1;
-                        }
+                        return string.CompareOrdinal(salvoCoordinate1.DestinationCombatId, salvoCoordinate2.DestinationCombatId);
                     });
         }
 
