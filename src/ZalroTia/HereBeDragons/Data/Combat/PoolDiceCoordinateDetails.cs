@@ -33,10 +33,7 @@ namespace ZalroTia.HereBeDragons.Data.Combat
             PoolDiceCoordinateDetails pc = obj as PoolDiceCoordinateDetails;
             if (pc != null)
             {
-                if (_diceIndex.CompareTo(pc.DiceIndex) == 0)
-                {
-                    return 0;
-                }
+                return _diceIndex.CompareTo(pc.DiceIndex);
             }
             else
             {
