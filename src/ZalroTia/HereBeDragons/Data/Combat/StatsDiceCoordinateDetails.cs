@@ -57,11 +57,12 @@ namespace ZalroTia.HereBeDragons.Data.Combat
 
             if (sac != null)
             {
-                if (_isAttack.CompareTo(sac.IsAttack) == 0
-                    && _extendedIndex.CompareTo(sac.ExtendedIndex) == 0)
+                int compareAttack = _isAttack.CompareTo(sac.IsAttack);
+                if (compareAttack != 0)
                 {
-                    return 0;
+                    return compareAttack;
                 }
+                return _extendedIndex.CompareTo(sac.ExtendedIndex);
             }
             else
             {
