@@ -176,7 +176,7 @@ namespace ZalroTia.HereBeDragons.Data.Game.Campaign
             if (version == "0.4" || version == "0.41")
             {
                 var currentScenario = GetCurrentScenarioData();
-                if(currentScenario.ScenarioType == ScenarioType.StoryEnd || _isStoryCompleted)
+                if((currentScenario != null && currentScenario.ScenarioType == ScenarioType.StoryEnd) || _isStoryCompleted)
                 {
                     _isStoryCompleted = false;
                     var nextCampaign = GetPreviousCampaign();
@@ -184,7 +184,7 @@ namespace ZalroTia.HereBeDragons.Data.Game.Campaign
                     nextCampaign = GetPreviousCampaign();
                     SwitchCurrentCampaign(nextCampaign.Id);
 
-                }else if(currentScenario.Id == LastScenarioNameInCampaign6)
+                }else if(currentScenario != null && currentScenario.Id == LastScenarioNameInCampaign6)
                 {
                     var nextCampaign = GetNextCampaign();
                     SwitchCurrentCampaign(nextCampaign.Id);
