@@ -180,7 +180,7 @@ namespace ZalroTia.HereBeDragons.Logic.Combat
                 Transform playerGo = PlayersFolder.transform.GetChild(i);
                 HBDPlayer hbdPlayer = playerGo.GetComponent<HBDPlayer>();
 
-                if (hbdPlayer.GetType() != typeof(HBDPlayer))
+                if (!(hbdPlayer is HBDPlayer))
                 {
                     continue;
                 }
