@@ -101,6 +101,11 @@ namespace ZalroTia.HereBeDragons.Logic.Combat.Player.Human.Handler.Kind.Mankind
         private void OnDropOnSlot(UI_DiceController uiDiceController, UI_DiceSlot destDiceSlot, bool isProperDropOnSlot)
         {
             DiceCoordinate diceCoordinateSource = _diceHelper.CreateDiceCoordinate(uiDiceController, GetCombatData().CurrentKindID);
+            if (!isProperDropOnSlot)
+            {
+                _diceHelper.GetUIDicePool(diceCoordinateSource).AssignCancel(uiDiceController);
+                return;
+            }
             DiceCoordinate diceCoordinateDestination = _diceHelper.CreateDiceCoordinate(destDiceSlot, GetCombatData().CurrentKindID);
 
             UI_DicePool diceController = _diceHelper.GetUIDicePool(diceCoordinateSource);
