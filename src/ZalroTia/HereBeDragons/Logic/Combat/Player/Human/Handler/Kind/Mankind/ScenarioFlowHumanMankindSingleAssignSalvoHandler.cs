@@ -32,6 +32,8 @@ namespace ZalroTia.HereBeDragons.Logic.Combat.Player.Human.Handler.Kind.Mankind
         
         private CombatEntityData _chosenCombatEntityTarget;
         
+        private bool _isProcessing;
+        
         public override bool CanHandleRequest(Evsalor.Fsm.Request.BaseRequest request)
         {
             return request is SingleAssignSalvoRequest;
@@ -51,6 +53,8 @@ namespace ZalroTia.HereBeDragons.Logic.Combat.Player.Human.Handler.Kind.Mankind
 
         public override void Deactivate()
         {
+            _isProcessing = false;
+            _uiAttackTargetDetector.OnTargetDetected -= OnCombatEntityTargetChoosen;
             // Hides the attack pointers shown in ProcessRequest for the same source entity; null
             // targets are passed because pointers are only being switched off.
             _uiCombatManager.ChangeCombatPointersVisibility(SingleSalvoRequest().InteractionCoordinate.SourceKindId, SingleSalvoRequest().InteractionCoordinate.SourceCombatId, 
@@ -91,6 +95,8 @@ namespace ZalroTia.HereBeDragons.Logic.Combat.Player.Human.Handler.Kind.Mankind
         /// <param name="combatEntityData"></param>
         protected void OnCombatEntityTargetApproved(CombatEntityData combatEntityData)
         {
+            if (!_isProcessing)
+                return;
             ScenarioFlowData scenarioFlowData = _campaignManager.GetCurrentScenarioFlow(GetCombatData(), GetCombatRules());
             // Only an AttackTarget step is advanced from here; a ChooseTarget step reaches this
             // through ExternalAcceptTarget without advancing it.
@@ -148,6 +154,7 @@ namespace ZalroTia.HereBeDragons.Logic.Combat.Player.Human.Handler.Kind.Mankind
             _uiCombatManager.ChangeCombatPointersVisibility(SingleSalvoRequest().InteractionCoordinate.SourceKindId, SingleSalvoRequest().InteractionCoordinate.SourceCombatId, true, s_targets, HBDSpriteID.CombatPointerAttack);                                
             
             // Show Concrete Attack
+            _isProcessing = true;
             _uiAttackTargetDetector.StartTracking(SingleSalvoRequest().InteractionCoordinate.SourceKindId, SingleSalvoRequest().InteractionCoordinate.SourceCombatId, s_targets, 
                 OnCombatEntityTargetApproved, -1);     
             
