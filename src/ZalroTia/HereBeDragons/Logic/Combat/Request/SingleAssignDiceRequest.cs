@@ -34,9 +34,12 @@ namespace ZalroTia.HereBeDragons.Logic.Combat.Request
             
             if (obj is SingleAssignDiceRequest diceRequest)
             {
-                if (_source.CompareTo(diceRequest.Source) == 0 && _destination.CompareTo(diceRequest.Destination) == 0)
+                int result = CompareCoordinates(_source, diceRequest.Source);
+                if (result == 0)
+                    result = CompareCoordinates(_destination, diceRequest.Destination);
+                if (result != 0)
                 {
-                    return 0;
+                    return result;
                 }
             }
             else
@@ -44,7 +47,14 @@ namespace ZalroTia.HereBeDragons.Logic.Combat.Request
                 throw new ArgumentException("Object is not a SingleAssignDiceRequest");
             }
             
-            return -1;
+            return 0;
+        }
+
+        private static int CompareCoordinates(DiceCoordinate a, DiceCoordinate b)
+        {
+            if (a == null) return b == null ? 0 : -1;
+            if (b == null) return 1;
+            return a.CompareTo(b);
         }
 
         public override void SaveData(Stream stream, BinaryFormatter bformatter)
