@@ -388,7 +388,7 @@ namespace ZalroTia.HereBeDragons.Logic.Combat.Rules {
 							// overwrite the DiceIndex of the entry already in the list.
 							for (int m = 0; m < activity.Activator.DiceAssigned.Count; m++) {
 								destinationDetails.DiceIndex = m;
-								if (IsAssignDiceForActionPossible(kindId, source, assignCandiadate, combatData)) {
+								if (activity.Activator.DiceAssigned[m] == null && IsAssignDiceForActionPossible(kindId, source, assignCandiadate, combatData)) {
 									possibleDiceCoordinatesToAssign.Add(assignCandiadate);
 									break;
 								}
@@ -481,7 +481,7 @@ namespace ZalroTia.HereBeDragons.Logic.Combat.Rules {
 
 			AssignDiceCore(hbdDiceData, source.SlotType, sourceDetails.DiceIndex,
 				combatEntityData, diceActivator, destinationDetails.DiceIndex,
-				kindData, combatData);
+				kindData, kindId, combatData);
 
 			// Targeting is switched on only for action destinations and never for stats.
 			TurnOnTargetingWithParticipateByAction(combatEntityData, combatEntityData.Actions[destinationDetails.ActionIndex].Activities[destinationDetails.ActivityIndex]);
@@ -504,7 +504,7 @@ namespace ZalroTia.HereBeDragons.Logic.Combat.Rules {
 
 			AssignDiceCore(hbdDiceData, source.SlotType, sourceDetails.DiceIndex,
 				combatEntityData, diceActivator, destinationDetails.DiceIndex,
-				kindData, combatData);
+				kindData, kindId, combatData);
 		}
 
 		/// <summary>
@@ -514,7 +514,7 @@ namespace ZalroTia.HereBeDragons.Logic.Combat.Rules {
 		/// </summary>
 		private void AssignDiceCore(HBDDiceData sourceHbdDiceData, DiceSlotType sourceDiceSlotType, int sourceDiceIndex,
 			CombatEntityData destCombatEntityData, DiceActivator destDiceActivator, int destDiceIndex,
-			KindData kindData, CombatData combatData) {
+			KindData kindData, KindID kindId, CombatData combatData) {
 			destDiceActivator.DiceAssigned[destDiceIndex] = sourceHbdDiceData;
 			if (sourceDiceSlotType == DiceSlotType.FreeDicePool) {
 				combatData.FreeDicePoolAssignsCount--;
@@ -522,7 +522,9 @@ namespace ZalroTia.HereBeDragons.Logic.Combat.Rules {
 				destCombatEntityData.IsActive = false;
 			}
 			else {
-				MankindData mankindData = kindData as MankindData;
+				// The chest is the acting kind's, while kindData owns the destination (an
+				// environment for an offering).
+				MankindData mankindData = combatData.KindDataForID(kindId) as MankindData;
 				mankindData.ChestDicePool.RemoveDiceAt(sourceDiceIndex);
 			}
 
