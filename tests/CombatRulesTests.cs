@@ -70,7 +70,7 @@ public class CombatRulesTests : IDisposable
 		_rules.DamageOne(attack, 4, _data);
 		_rules.ResolveHits(dead, new List<Hit>(), _data);
 		Assert.Same(_data.Hits[0], Assert.Single(dead));
-		Assert.Equal((0, 0), (shark.Health.CurrentHealth, _data.HitsDamagesResolved));
+		Assert.Equal((0, 1), (shark.Health.CurrentHealth, _data.HitsDamagesResolved));
 		Assert.False(_rules.IsCombatFinished(_data));
 
 		_rules.MoveToCementary(KindID.Second, shark.ID, _data);

@@ -111,10 +111,10 @@ namespace ZalroTia.HereBeDragons.Logic.Combat.Rules
 
                 if(targetEntityData.Health.CurrentHealth <= 0)
                 {
-                    // CurrentHealth is zero or negative here, so this adds the overkill as a
-                    // negative amount. Example: 3 health hit for 5 gives -2, which is added before
-                    // health is clamped to 0.
-                    combatData.HitsDamagesResolved += targetEntityData.Health.CurrentHealth;
+                    // CurrentHealth is zero or negative here, so adding the hit's damages gives the
+                    // health actually removed. Example: 3 health hit for 5 gives -2 + 5 = 3, which
+                    // is added before health is clamped to 0.
+                    combatData.HitsDamagesResolved += targetEntityData.Health.CurrentHealth + hit.Damages;
                     targetEntityData.Health.CurrentHealth = 0;
 
                     // A unit whose Type has a hive entry in its owner is stunned rather than
