@@ -96,7 +96,7 @@ public class CombatActionsJobsTests : IDisposable
 	[InlineData("ID_MermaidReef", "3333333", "ApplyPoisonSkillEffectState", "BoatBasic1 hp-2")]
 	[InlineData("ID_MermaidReef", "4444444", "SeduceActionCombatState", "BoatBasic1 +SeduceModifier")]
 	[InlineData("ID_MermaidReef", "4444444", "SkipSalvoEffectCombatState", "MermaidBasic2 None>Skip, MermaidBasic3 None>Skip", 2)]
-	[InlineData("ID_MermaidReef", "3333333", "LifeLinkCombatState", "MermaidBasic2 hp+4")]
+	[InlineData("ID_MermaidReef", "3333333", "LifeLinkCombatState", "MermaidBasic3 hp+3", 3)]
 	[InlineData("ID_HydraLair", "1111111", "SpawnEntityEffectCombatState", "SnotBasic10 came")]
 	[InlineData("ID_HydraLair", "3333333", "SummonActionCombatState", "pending []>[3]")]
 	[InlineData("ID_HydraLair", "6666666", "KillAllActionEffectCombatState", "SnotBasic5 sunk")]

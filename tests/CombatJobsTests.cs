@@ -349,8 +349,14 @@ public class CombatJobsTests : IDisposable
 		CombatData data = player.Fsm.CombatData;
 		var effects = new List<string>();
 		var mermaidsAfterHealthImpact = new List<int>();
+		int surgeTurn = 0;
 		player.Fsm.DidSwitchStateEvent += (previous, next) =>
 		{
+			if (previous is ZalroTia.HereBeDragons.Logic.Combat.Phase.Environment.EveryTurnImpactEnvironmentEffectState
+				&& next is ZalroTia.HereBeDragons.Logic.Combat.Phase.Action.AssignDamageEffectCombatState && surgeTurn == 0)
+			{
+				surgeTurn = data.CurrentTurn;
+			}
 			if (data.CombatPhase == CombatPhaseType.Upkeep && next is ZalroTia.HereBeDragons.Logic.Combat.Phase.Environment.EnvironmentEffectCombatState && !effects.Contains(next.GetType().Name))
 			{
 				effects.Add(next.GetType().Name);
@@ -375,6 +381,10 @@ public class CombatJobsTests : IDisposable
 		Assert.Same(resources.UISprite(data.KindDataForID(data.KindOrder[0]) is MankindData ? HBDSpriteID.MankindIcon : HBDSpriteID.MonsterKindIcon),
 			CombatPlayer.Field<Image>(info, "_sideIcon").sprite);
 		Assert.Equal(data.DiceSumInCurrentRoundForKindId(KindID.First).ToString(), CombatPlayer.Field<TMPro.TMP_Text>(info, "_mankindDiceAssigned").text);
+
+		// The every-turn one, the surge, strikes the monsters in the second turn (turns count from 0).
+		Assert.True(player.PlayUntil(() => surgeTurn > 0 || data.CurrentTurn > 3));
+		Assert.Equal(1, surgeTurn);
 		Assert.Empty(EngineLoop.Exceptions);
 	}
 

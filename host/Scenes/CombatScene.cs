@@ -177,6 +177,9 @@ namespace Host
 			.Entries<CommandPointsPropsSpawner>("PropsPrefabs", SceneFacts.Positions(1),
 				typeof(CommandPointsCollectible), typeof(BoxCollider2D), typeof(MeshRenderer))
 			.Values<CommandPointsSpawnManager>(manager => SceneFacts.Set(manager, "_mask", (LayerMask)1))
+			// Command points that no kill places are spawned in the spawn range, a child of the spawner at the
+			// board's middle, which the camera frames.
+			.Values<CommandPointsPropsSpawner>(spawner => spawner.transform.position = new Vector3(10f, -10f, 0f))
 			// The intro screen is hidden till the intro plays.
 			.Values<CombatIntroScreen>(intro => SceneFacts.HiddenChild(intro, "Renderer"))
 			// The menu button opens the pause menu, whose quit goes back to the map (the game scene).

@@ -319,7 +319,7 @@ namespace ZalroTia.HereBeDragons.Logic.Combat.Rules {
             KindData    kindData                                                     = combatData.KindDataForID(kindId);
             Data.Combat.ActionCoordinate actionCoordinate                            = new Data.Combat.ActionCoordinate();
             // The coordinate starts cleared, and an ActionIndex of 0 or more afterwards means some
-            // entity has an effect ready. Dice sums are not reset by this check.
+            // entity has an effect ready. Dice sums and every-turn counters are not reset by this check.
             actionCoordinate.Clear();
             for (var index = 0; index < kindData.CombatEntities.Count; index++) {
                 GetActionEffectsForFulfiledDiceRequirement(kindData.CombatEntities[index], actionCoordinate, combatData, false);
@@ -370,10 +370,11 @@ namespace ZalroTia.HereBeDragons.Logic.Combat.Rules {
                             }
                         }
                         // Every-turn conditions fire with no dice requirement. The turn counter is
-                        // reset as soon as they match, so the next firing needs the full interval
-                        // again.
+                        // reset as soon as they match when resetData is true, so the next firing
+                        // needs the full interval again.
                         if (activity.Conditions[conditionIndex] is EveryTurnActionCondition && activity.Conditions[conditionIndex].IsFulfil()) {
-                            ((EveryTurnActionCondition) activity.Conditions[conditionIndex]).ResetCurrentTurnIndex();
+                            if (resetData)
+                                ((EveryTurnActionCondition) activity.Conditions[conditionIndex]).ResetCurrentTurnIndex();
                             actionCoordinate.BonusIndex                                       = -1;
                             actionCoordinate.BonusEffectIndex                                 = -1;
                             actionCoordinate.ActionIndex                                      = actionIndex;
