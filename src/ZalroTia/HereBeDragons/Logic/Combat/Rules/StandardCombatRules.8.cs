@@ -211,8 +211,8 @@ namespace ZalroTia.HereBeDragons.Logic.Combat.Rules
         {
             int firstIndex = combatActionId.IndexOf("$");
             combatEntityId = combatActionId.Substring(0, firstIndex);
-            firstIndex = combatActionId.IndexOf("$", firstIndex + 1);
-            combatActionName = combatActionId.Substring(0, firstIndex);
+            int secondIndex = combatActionId.IndexOf("$", firstIndex + 1);
+            combatActionName = combatActionId.Substring(firstIndex + 1, secondIndex - firstIndex - 1);
         }
 
         public int GetSalvosCount(KindData kindData, CombatData combatData)
