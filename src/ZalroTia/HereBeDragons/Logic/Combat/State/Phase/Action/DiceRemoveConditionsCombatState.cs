@@ -75,8 +75,15 @@ namespace ZalroTia.HereBeDragons.Logic.Combat.State.Phase.Action
                 }
             }
 
-            // If no condition matches a die, or an effect gives no state, the whole walk ends here
-            // and later dice are skipped.
+            // A die that matches no condition is passed over and the walk goes on with the next die.
+            if (CurrentCondition == null)
+            {
+                _currentDiceCoordinateIndex++;
+                Execute();
+                return;
+            }
+
+            // If an effect gives no state, the whole walk ends here and later dice are skipped.
             if (CurrentCondition != null)
             {
                 BaseActionEffect effectToExecute = CurrentCondition.Effects[_currentEffectIndex];
