@@ -225,9 +225,9 @@ namespace ZalroTia.HereBeDragons.View.Animation
             // Throws if the entry was not registered through the public PlayAnimation.
             int id = s_trackEntryToId[trackEntry];
             HBDAnimationEntry entry = s_idToAnimationEntry[id];
-            entry.TrackList.Remove(trackEntry);
+            bool removed = entry.TrackList.Remove(trackEntry);
 
-            if (entry.TrackList.Count == 0)
+            if (removed && entry.TrackList.Count == 0)
             {
                 if (entry.OnCompleted != null)
                 {
