@@ -320,6 +320,9 @@ public class LTDescr
 			case TweenAction.ROTATE:
 				current = trans.eulerAngles;
 				break;
+			case TweenAction.ROTATE_LOCAL:
+				current = trans.localEulerAngles;
+				break;
 			case TweenAction.ROTATE_Z:
 				current = new Vector3(trans.eulerAngles.z, 0f, 0f);
 				break;
@@ -348,7 +351,7 @@ public class LTDescr
 		}
 
 		// Rotations take the shorter way round, as LeanTween does.
-		if (type == TweenAction.ROTATE)
+		if (type == TweenAction.ROTATE || type == TweenAction.ROTATE_LOCAL)
 		{
 			to = new Vector3(ClosestRotation(from.x, to.x), ClosestRotation(from.y, to.y), ClosestRotation(from.z, to.z));
 		}
@@ -424,6 +427,9 @@ public class LTDescr
 				break;
 			case TweenAction.ROTATE:
 				trans.eulerAngles = value;
+				break;
+			case TweenAction.ROTATE_LOCAL:
+				trans.localEulerAngles = value;
 				break;
 			case TweenAction.ROTATE_Z:
 				trans.eulerAngles = new Vector3(trans.eulerAngles.x, trans.eulerAngles.y, value.x);

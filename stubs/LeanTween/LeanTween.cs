@@ -92,6 +92,12 @@ public class LeanTween : MonoBehaviour
 		return Push(TweenAction.ROTATE, gameObject.transform, time, to);
 	}
 
+	/// <summary>Turns to the given local Euler angles, each the shorter way round.</summary>
+	public static LTDescr rotateLocal(GameObject gameObject, Vector3 to, float time)
+	{
+		return Push(TweenAction.ROTATE_LOCAL, gameObject.transform, time, to);
+	}
+
 	/// <summary>Turns by add degrees about a world axis through the object.</summary>
 	public static LTDescr rotateAround(GameObject gameObject, Vector3 axis, float add, float time)
 	{

@@ -170,8 +170,8 @@ namespace ZalroTia.HereBeDragons.View.Animation
 
         private void PlayResetShakeAnimation(TweenAnimationParams animationParams, int tweenID)
         {
-            // Rotates by the starting x angle rather than to it.
-            LeanTween.rotateAroundLocal(animationParams.AnimatedObject, Vector3.right, animationParams.StartRotation.eulerAngles.x, 1f)
+            // Rotates back to the starting rotation.
+            LeanTween.rotateLocal(animationParams.AnimatedObject, animationParams.StartRotation.eulerAngles, 1f)
                 .setEase(LeanTweenType.linear)
                 .setOnComplete(OnResetAnimationCompleted, animationParams.GetTween(tweenID));
         }
