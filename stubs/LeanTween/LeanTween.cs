@@ -54,6 +54,12 @@ public class LeanTween : MonoBehaviour
 		return Push(TweenAction.MOVE, gameObject.transform, time, to);
 	}
 
+	/// <summary>Moves the anchored position, which is the local position in this engine.</summary>
+	public static LTDescr move(RectTransform rectTrans, Vector3 to, float time)
+	{
+		return Push(TweenAction.MOVE_LOCAL, rectTrans, time, to);
+	}
+
 	public static LTDescr moveLocal(GameObject gameObject, Vector3 to, float time)
 	{
 		return Push(TweenAction.MOVE_LOCAL, gameObject.transform, time, to);

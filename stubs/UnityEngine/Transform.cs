@@ -225,6 +225,12 @@ namespace UnityEngine
 			set { _localPosition = new Vector3(value.x, value.y, _localPosition.z); }
 		}
 
+		public Vector3 anchoredPosition3D
+		{
+			get { return _localPosition; }
+			set { _localPosition = value; }
+		}
+
 		public Vector2 sizeDelta
 		{
 			get { return _sizeDelta; }

@@ -109,9 +109,8 @@ namespace ZalroTia.HereBeDragons.View.Animation
             // Only one pending callback is held, so a new move before the last one ends replaces
             // the earlier callback.
             _onAnimationEnded = onAnimationCompleted;
-            // moveLocal sets localPosition, while the snap path sets anchoredPosition. The two
-            // agree only when the anchors and pivot make them line up.
-            LeanTween.moveLocal(_rectTransform.gameObject, toVector, animationTime)
+            // The move works on anchoredPosition, the same value the snap path sets.
+            LeanTween.move(_rectTransform, new Vector3(toVector.x, toVector.y, _rectTransform.anchoredPosition3D.z), animationTime)
                 .setEase(animationTweenType)
                 .setLoopOnce()
                 .setOnComplete(OnAnimationCompleted);
