@@ -32,6 +32,7 @@ namespace ZalroTia.HereBeDragons.View.Combat
         private Vector3 _fightLogoHidePosition;
 
         private Coroutine _waitAndStopCoroutine;
+        private bool _isStopping;
 
         public float DurationTime = 7.0f;
 
@@ -67,8 +68,8 @@ namespace ZalroTia.HereBeDragons.View.Combat
             if (!Renderer.activeInHierarchy)
                 return;
 
-            // A click skips the rest of the intro; StopIntro may run more than once, and each call
-            // queues new hide tweens.
+            // A click skips the rest of the intro; StopIntro queues the hide tweens only once per
+            // intro.
             if (UnityEngine.Input.GetMouseButtonDown(0))
             {
                 StopIntro();
@@ -78,6 +79,7 @@ namespace ZalroTia.HereBeDragons.View.Combat
         public void PlayIntro()
         {
             Show();
+            _isStopping = false;
 
             AnimateShowPlayerShip();
             AnimateShowEnemy();
@@ -98,6 +100,10 @@ namespace ZalroTia.HereBeDragons.View.Combat
 
         public void StopIntro()
         {
+            if (_isStopping)
+                return;
+            _isStopping = true;
+
             if (_waitAndStopCoroutine != null)
             {
                 StopCoroutine(_waitAndStopCoroutine);
