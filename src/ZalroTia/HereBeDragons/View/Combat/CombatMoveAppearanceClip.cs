@@ -92,9 +92,9 @@ namespace ZalroTia.HereBeDragons.View.Combat {
             
             _pointCenterX = screenCenterPoint.x;
             
-            // The target is DefaultOffsetFrom world units left of the chosen edge, e.g. an edge at
-            // x = 10 gives x = -2 with the default of 12.
-            var moveVector = new Vector3(screenEdgePoint.x - DefaultOffsetFrom,
+            // The target is DefaultOffsetFrom world units beyond the chosen edge in the direction of
+            // travel, e.g. a left edge at x = 10 gives x = -2 with the default of 12.
+            var moveVector = new Vector3(screenEdgePoint.x + (_isRight ? DefaultOffsetFrom : -DefaultOffsetFrom),
                 transform.position.y, transform.position.z);
             // The duration of 0 is replaced by setSpeed, so the travel time comes from the
             // distance and the given speed.
@@ -153,16 +153,22 @@ namespace ZalroTia.HereBeDragons.View.Combat {
         }
 
         /// <summary>
-        /// Runs on every tween update, so the screen-passed callback can fire many times once the
-        /// threshold is crossed.
+        /// Runs on every tween update; the screen-passed callback fires once when the threshold
+        /// is crossed.
         /// </summary>
         private void OnMoveCenterUpdate(Vector3 val, object go) {
             if (_isRight) {
-                if (val.x > _pointCenterX) _onMoveAwayFromScreenCompleted?.Invoke(_uiCombatEntity);
+                if (val.x > _pointCenterX) InvokeMoveAwayFromScreenCompleted();
             }
             else {
-                if (val.x < _pointCenterX) _onMoveAwayFromScreenCompleted?.Invoke(_uiCombatEntity);
+                if (val.x < _pointCenterX) InvokeMoveAwayFromScreenCompleted();
             }
+        }
+
+        private void InvokeMoveAwayFromScreenCompleted() {
+            var callback = _onMoveAwayFromScreenCompleted;
+            _onMoveAwayFromScreenCompleted = null;
+            callback?.Invoke(_uiCombatEntity);
         }
 
         #endregion Methods
