@@ -112,8 +112,8 @@ namespace ZalroTia.HereBeDragons.View.Combat.DiceSystem
         }
 
         /// <summary>
-        /// For both Action and Stats, the coordinate is read as action details and the activator is
-        /// found through the action path.
+        /// For Action, the coordinate is read as action details and the activator is found through
+        /// the action path; for Stats, it is read as stats details and taken from the extended lists.
         /// </summary>
         public static DiceActivator GetDiceActivatorForDiceCoordinate(DiceCoordinate diceCoordinate, CombatData combatData)
         {
@@ -128,12 +128,17 @@ namespace ZalroTia.HereBeDragons.View.Combat.DiceSystem
             }
             else if (diceCoordinate.SlotType == DiceSlotType.Stats)
             {
-                ActionDiceCoordinateDetails actionDetails =
-                    diceCoordinate.DiceCoordinateDetails as ActionDiceCoordinateDetails;
-                KindData kind = combatData.KindDataForID(actionDetails.KindId);
-                CombatEntityData combatEntity = kind.CombatEntityForId(actionDetails.CombatEntityId);
+                StatsDiceCoordinateDetails statsDetails =
+                    diceCoordinate.DiceCoordinateDetails as StatsDiceCoordinateDetails;
+                KindData kind = combatData.KindDataForID(statsDetails.KindId);
+                CombatEntityData combatEntity = kind.CombatEntityForId(statsDetails.CombatEntityId);
 
-                return combatEntity.Actions[actionDetails.ActionIndex].Activities[actionDetails.ActivityIndex].Activator;
+                if (statsDetails.IsAttack)
+                {
+                    return combatEntity.ExtendedAttacks[statsDetails.ExtendedIndex];
+                }
+
+                return combatEntity.ExtendedDefences[statsDetails.ExtendedIndex];
             }
 
             return null;
