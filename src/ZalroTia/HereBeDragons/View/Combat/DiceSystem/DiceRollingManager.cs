@@ -76,9 +76,9 @@ namespace ZalroTia.HereBeDragons.View.Combat.DiceSystem
             _thrower.throwStrength = (MaxThrowStrength - MinThrowStrength) * power + MinThrowStrength;
             var directionX = (MaxDirectionX - MinDirectionX) * power + MinDirectionX;
 
-            // When MaxThrowStrength is about 0, the thrower keeps its current y and ignores the
+            // When newMinDirectionY is about 0, the thrower keeps its current y and ignores the
             // argument.
-            if (Mathf.Approximately(MaxThrowStrength, 0f))
+            if (Mathf.Approximately(newMinDirectionY, 0f))
                 newMinDirectionY = _thrower.direction.y;
 
             _thrower.direction = new Vector3(directionX, newMinDirectionY, _thrower.direction.z);
