@@ -54,6 +54,7 @@ namespace ZalroTia.HereBeDragons.View.Combat.DiceSystem
         private bool _isAdditionalDescription;
         private bool _isInExecuteMode;
         private List<LTDescr> _ltDescr = new List<LTDescr>();
+        private List<GameObject> _specialIcons = new List<GameObject>();
         private float _highlightAnimationMinAlpha = 0.2f;
         private float _highlightAnimationMaxAlpha = 0.6f;
 
@@ -117,7 +118,7 @@ namespace ZalroTia.HereBeDragons.View.Combat.DiceSystem
             if (isAnimating)
             {
                 // Each tween is recorded so it can be cancelled when execute mode ends; the list
-                // is never cleared, so cancelled ids stay in it.
+                // is cleared once they are cancelled.
                 _ltDescr.Add(LeanTween.scale(_effectIconParent.gameObject, new Vector3(1.1f, 1.1f, 1.1f), 1.5f)
                     .setEase(LeanTweenType.easeSpring)
                     .setLoopPingPong());
@@ -133,6 +134,8 @@ namespace ZalroTia.HereBeDragons.View.Combat.DiceSystem
                 {
                     LeanTween.cancel(_ltDescr[i].uniqueId);
                 }
+
+                _ltDescr.Clear();
 
                 // This resets the card's own scale, not the scale of the icon parent that was
                 // tweened.
@@ -221,16 +224,23 @@ namespace ZalroTia.HereBeDragons.View.Combat.DiceSystem
         public override void RefreshView(CombatActionViewData combatActionViewData)
         {
             _combatActionViewData = combatActionViewData;
-            // Containers are only hidden here, never shown again, so a reused card keeps them
-            // hidden once a refresh has turned them off.
+            // Containers are hidden when they have nothing to show and shown again otherwise.
             if (!IsAnyConditionDescriptionExists(combatActionViewData))
             {
                 _baseConditionContainer.gameObject.SetActive(false);
+            }
+            else
+            {
+                _baseConditionContainer.gameObject.SetActive(true);
             }
 
             if (!IsAnyBonusDescriptionExists(combatActionViewData) && ConditionDescriptionCount(combatActionViewData) < 2)
             {
                 _additionalConditionsContainer.gameObject.SetActive(false);
+            }
+            else
+            {
+                _additionalConditionsContainer.gameObject.SetActive(true);
             }
 
             var uiConditionIndex = 0;
@@ -278,8 +288,14 @@ namespace ZalroTia.HereBeDragons.View.Combat.DiceSystem
                 }
             }
 
-            // A new icon object is added on every refresh and old ones are not removed, so
-            // repeated refreshes add more icons.
+            // Icons from the previous refresh are removed, then one icon object is added per
+            // special effect.
+            for (int i = 0; i < _specialIcons.Count; i++)
+            {
+                Destroy(_specialIcons[i]);
+            }
+
+            _specialIcons.Clear();
             for (int i = 0; i < combatActionViewData.SpecialEffectViewData.Count; i++)
             {
                 SetConditionSpecialIcon(combatActionViewData.SpecialEffectViewData[i].Icon);
@@ -296,6 +312,7 @@ namespace ZalroTia.HereBeDragons.View.Combat.DiceSystem
         private void SetConditionSpecialIcon(Sprite icon)
         {
             var specialObject = new GameObject("SpecialIcon");
+            _specialIcons.Add(specialObject);
             specialObject.transform.SetParent(_baseConditionContainer.transform);
             specialObject.transform.localScale = Vector3.one;
             var image = specialObject.AddComponent<Image>();
