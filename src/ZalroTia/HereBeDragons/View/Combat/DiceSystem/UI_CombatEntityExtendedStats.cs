@@ -102,14 +102,13 @@ namespace ZalroTia.HereBeDragons.View.Combat.DiceSystem
 
         public void RefreshAllDiceValues(CombatEntityData combatEntityData, bool isAnimated)
         {
-            // Unlike the other methods, this checks the data lists rather than the panels, so a
-            // missing panel with data present fails here.
-            if (combatEntityData.ExtendedAttacks != null)
+            // Unlike the other methods, this checks the data lists as well as the panels.
+            if (_extendedAttacks != null && combatEntityData.ExtendedAttacks != null)
             {
                 _extendedAttacks.RefreshAllDiceValues(combatEntityData.ExtendedAttacks, isAnimated);
             }
 
-            if (combatEntityData.ExtendedDefences != null)
+            if (_extendedDefences != null && combatEntityData.ExtendedDefences != null)
             {
                 _extendedDefences.RefreshAllDiceValues(combatEntityData.ExtendedDefences, isAnimated);
             }
