@@ -200,6 +200,7 @@ namespace ZalroTia.HereBeDragons.View.Combat.DiceSystem
 			int slotIndex = GetSlotIndexForDiceController(diceController);
 			int diceIndex = _slotIndexToDiceIndex[slotIndex];
 			_diceIndexToSlotIndex.Remove(diceIndex);
+			_slotIndexToDiceIndex.Remove(slotIndex);
 
 			// false keeps the controller alive, since the receiver of OnAssignDiceCompleted takes
 			// it over.
@@ -395,6 +396,11 @@ namespace ZalroTia.HereBeDragons.View.Combat.DiceSystem
 
 						_diceIndexToSlotIndex[diceIndex] = dstSlotIdx;
 						_slotIndexToDiceIndex[dstSlotIdx] = diceIndex;
+					}
+					else
+					{
+						// An empty slot moves here, so no die stays mapped to it.
+						_slotIndexToDiceIndex.Remove(dstSlotIdx);
 					}
 
 					if (currentDiceSlot.GetDiceController() != null)
