@@ -188,12 +188,9 @@ namespace ZalroTia.HereBeDragons.View.Combat.DiceSystem
 			}
 			else
 			{
-				if (!gameObject.activeInHierarchy)
+				if (BackgroundImage != null)
 				{
-					if (BackgroundImage != null)
-					{
-						BackgroundImage.enabled = true;
-					}
+					BackgroundImage.enabled = true;
 				}
 			}
 		}
