@@ -128,7 +128,7 @@ namespace ZalroTia.HereBeDragons.View.Combat.Initiative
                 // kind.
                 if (firstPlayerIsActive)
                 {
-                    firstTotalPlayerDiceSum = kindIndexIsZero ? GetAssignedDiceSum(kindID, additionalValue) : _combatFsm.CombatData.DiceSumOnFreeDicePool() - additionalValue;
+                    firstTotalPlayerDiceSum = kindIndexIsZero ? GetAssignedDiceSum(kindID, additionalValue) : GetAssignedDiceSum(kindID) + _combatFsm.CombatData.DiceSumOnFreeDicePool() - additionalValue;
                 }
                 else
                 {
