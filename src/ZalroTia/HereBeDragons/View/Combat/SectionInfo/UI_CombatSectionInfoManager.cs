@@ -94,8 +94,9 @@ namespace ZalroTia.HereBeDragons.View.Combat.SectionInfo
             if (_phaseToCombatSectionInfo.ContainsKey(combatPhaseType) == true)
             {
                 var combatSectionInfo = _phaseToCombatSectionInfo[combatPhaseType];
-                // The handler is added on every trigger and never removed, so repeating a phase
-                // raises OnShowCompleted once more each time.
+                // The handler is removed before being added, so repeating a phase keeps a single
+                // subscription.
+                combatSectionInfo.Renderer.OnShowAnimationCompleted -= OnShowAnimationCompleted;
                 combatSectionInfo.Renderer.OnShowAnimationCompleted += OnShowAnimationCompleted;
                 combatSectionInfo.Show();
             }
@@ -108,8 +109,9 @@ namespace ZalroTia.HereBeDragons.View.Combat.SectionInfo
             _hideCount = _phaseToCombatSectionInfo.Count;
             foreach(var combatSectionInfo in _phaseToCombatSectionInfo.Values)
             {
-                // Subscribed on every Restart without unsubscribing; later restarts decrement the
-                // counter several times per panel.
+                // Unsubscribed before subscribing, so each panel decrements the counter once per
+                // restart.
+                combatSectionInfo.Renderer.OnHideAnimationCompleted -= OnHideAnimationCompleted;
                 combatSectionInfo.Renderer.OnHideAnimationCompleted += OnHideAnimationCompleted;
                 combatSectionInfo.Hide();
             }
