@@ -147,8 +147,8 @@ namespace ZalroTia.HereBeDragons.View.Combat
         {
             UI_CombatEntity uiCombatEntity = CurrentCombatEntityUI;
             CombatAppearanceClip appearanceClip = uiCombatEntity.GetComponent<CombatAppearanceClip>();
-            // Only move clips honour direction and the callback; any other clip always runs with
-            // OnShipAnimationCompleted, which opens the window even for a departing ship.
+            // Only move clips honour direction; any other clip runs with the passed callback in
+            // either direction.
             if (appearanceClip is CombatMoveAppearanceClip combatMoveClip)
             {
                 if (isMoveDefault)
@@ -163,7 +163,7 @@ namespace ZalroTia.HereBeDragons.View.Combat
             }
             else
             {
-                appearanceClip.Run(OnShipAnimationCompleted);
+                appearanceClip.Run(onAnimationCompleted ?? delegate { });
             }
         }
         
