@@ -209,10 +209,10 @@ namespace ZalroTia.HereBeDragons.View.Combat
                         }
                     }
                 }
-                // An activity with no dice requirements hides the slot manager entirely.
+                // An activity with no dice requirements hides its own slot manager entirely.
                 if(activity.Activator.DiceRequirements.Count == 0)
                 {
-                    UICombatActionView.DiceActivationSlotsManager.gameObject.SetActive(false);
+                    _diceSlotsManagersHelperList[i].gameObject.SetActive(false);
                 }
             }
 
