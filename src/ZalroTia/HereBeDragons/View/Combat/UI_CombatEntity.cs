@@ -171,7 +171,7 @@ namespace ZalroTia.HereBeDragons.View.Combat
 
         public virtual void PlayWoundSequence(Action onResolveWoundAnimationCompleted)
         {
-            // A missing wound animation means the callback is never invoked and is not stored.
+            // A missing wound animation means the callback is invoked at once and is not stored.
             var animationDescs = _hbdAnimation.FindAnimationDesc(AnimationType.Wound, 1);
             if (animationDescs.Count > 0)
             {
@@ -192,6 +192,10 @@ namespace ZalroTia.HereBeDragons.View.Combat
                     _onResolveWoundAnimationCompleted();
                     _onResolveWoundAnimationCompleted = null;
                 }
+            }
+            else if (onResolveWoundAnimationCompleted != null)
+            {
+                onResolveWoundAnimationCompleted();
             }
         }
 
