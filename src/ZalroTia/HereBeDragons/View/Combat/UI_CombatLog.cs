@@ -18,7 +18,7 @@ namespace ZalroTia.HereBeDragons.View.Combat
         public Text LogText;
         public ScrollRect ScrollRect;
         public Button ExitButton;
-        private bool _isHidden = false;
+        private bool _isHidden = true;
         private Vector2 _hiddenOffsetMin;
         private Vector2 _hiddenOffsetMax;
 
@@ -53,8 +53,8 @@ namespace ZalroTia.HereBeDragons.View.Combat
 
         public void ShowHide()
         {
-            // _isHidden starts false while the panel sits at the scene offsets, so the first call
-            // snaps to zero offsets and then marks it hidden.
+            // _isHidden starts true while the panel sits at the scene offsets, so the first call
+            // snaps to zero offsets and then marks it shown.
             if (_isHidden)
             {
                 Renderer.offsetMin = new Vector2(0.0f, 0.0f);
