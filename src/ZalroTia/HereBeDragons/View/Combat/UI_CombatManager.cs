@@ -1313,8 +1313,8 @@ namespace ZalroTia.HereBeDragons.View.Combat
         private KindID _currentKindId;
 
         /// <summary>
-        /// When the winner has no entities the cinematic is skipped and onCompleted is never
-        /// invoked.
+        /// When the winner has no entities the cinematic is skipped and onCompleted is invoked at
+        /// once.
         /// </summary>
         public void PlayWinnerCinematics(Action onCompleted)
         {
@@ -1323,6 +1323,10 @@ namespace ZalroTia.HereBeDragons.View.Combat
             KindData kindData = _combatFsm.CombatData.KindDataForID(_currentKindId);
             if (kindData.CombatEntities.Count == 0)
             {
+                if (onCompleted != null)
+                {
+                    onCompleted();
+                }
                 return;
             }
             // The last entity of the winner is used as the cinematic target.
