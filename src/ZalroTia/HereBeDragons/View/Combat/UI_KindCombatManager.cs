@@ -905,14 +905,19 @@ namespace ZalroTia.HereBeDragons.View.Combat
 
             yield return new WaitForEndOfFrame();
             RectTransform rtLastCombatActionContainer = transform as RectTransform;
+            RectTransform rtFirstCombatActionContainer = rtLastCombatActionContainer;
             
             for (int i = 0; i < combatEntityDatas.Count; i++)
             {
                 for (int j = 0; j < combatEntityDatas[i].Actions.Count; j++)
                 {
-                    // Every action is cast to CombatActionData and looked up by id here, so this
-                    // assumes all actions of every entity have a container; a non-combat action or
-                    // a missing container leaves superContainer null.
+                    // Non-combat actions have no container and are skipped; a combat action
+                    // without a container throws in the lookup.
+                    if (!(combatEntityDatas[i].Actions[j] is CombatActionData))
+                    {
+                        continue;
+                    }
+
                     CombatActionData combatActionData = combatEntityDatas[i].Actions[j] as CombatActionData;
                     var combatActionId = _combatFsm.CombatRules.CombatActionId(combatEntityDatas[i], combatActionData);
                     UI_CombatActionContainer superContainer = GetCombatActionContainerViewByActionId(combatActionId) as UI_CombatActionContainer;
@@ -932,12 +937,12 @@ namespace ZalroTia.HereBeDragons.View.Combat
                     rtCurrentCombatActionContainer.sizeDelta = uiCombatActionRT.sizeDelta;
 
                     // The first action of each entity is attached to that entity's root; every
-                    // later action is placed relative to the previously placed container of the
-                    // same entity.
+                    // later action is placed relative to the first container of the same entity.
                     if (j == 0)
                     {
                         combatEntityView.RepositionToRoot(superContainer);
                         rtLastCombatActionContainer = rtCurrentCombatActionContainer;
+                        rtFirstCombatActionContainer = rtCurrentCombatActionContainer;
                     }
                     else
                     {
@@ -951,8 +956,8 @@ namespace ZalroTia.HereBeDragons.View.Combat
                         // 80 at scale 0.4 give 40/2 + 32/2 + 7 = 43 units of shift.
                         float shiftStep = xDirectionStep * (previousActionRectWidth/2 + currentActionRectWidth/2 + actionsOffset);
                         // j / 2 is integer division before Floor, so j = 1 gives 0 and j = 2 or 3
-                        // give 1; vertical shift is counted from the previous container, not from
-                        // the first, so each step accumulates on top of the last position.
+                        // give 1; both shifts are counted from the first container of the entity,
+                        // not from the previous one.
                         float yDirectionStep = Mathf.Floor(j / 2);
                         float previousActionRectHeight = rtLastCombatActionContainer.sizeDelta.y * rtLastCombatActionContainer.localScale.y;
                         float currentActionRectHeight = rtCurrentCombatActionContainer.sizeDelta.y * rtCurrentCombatActionContainer.localScale.y;
@@ -972,7 +977,7 @@ namespace ZalroTia.HereBeDragons.View.Combat
                         }
 
                         rtCurrentCombatActionContainer.localPosition =
-                            new Vector3(rtLastCombatActionContainer.localPosition.x + shiftStep * negativeX , rtLastCombatActionContainer.localPosition.y - verticalShiftStep, 0);
+                            new Vector3(rtFirstCombatActionContainer.localPosition.x + shiftStep * negativeX , rtFirstCombatActionContainer.localPosition.y - verticalShiftStep, 0);
                         rtLastCombatActionContainer = rtCurrentCombatActionContainer;
                     }
                 }
