@@ -53,7 +53,7 @@ namespace ZalroTia.HereBeDragons.View.Combat
 
 		/// <summary>
 		/// Activity 0 always reads the first slot manager. Other activities work only when
-		/// ActionIndex is 1 and the view is a UI_CombatAction2ActivitiesView; in every other case
+		/// ActivityIndex is 1 and the view is a UI_CombatAction2ActivitiesView; in every other case
 		/// the method returns null.
 		/// </summary>
 		public UI_DiceSlot GetDiceSlotForActionCoordinate(
@@ -66,7 +66,7 @@ namespace ZalroTia.HereBeDragons.View.Combat
 				return actionView.DiceActivationSlotsManager.SlotAt(actionCoordinateDetails.DiceIndex);
 			}
 
-			if (actionCoordinateDetails.ActionIndex == 1)
+			if (activityIndex == 1)
 			{
 				// If the view is not a two-activity view, the cast yields null and the next line
 				// throws.
