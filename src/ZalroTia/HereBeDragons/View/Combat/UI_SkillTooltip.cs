@@ -37,7 +37,7 @@ namespace ZalroTia.HereBeDragons.View.Combat {
 
         public void AllowShow(bool isShowAllowed) {
             _isShowAllowed = isShowAllowed;
-            Hide();
+            ForceHide();
         }
 
         public void ForceHide() {
