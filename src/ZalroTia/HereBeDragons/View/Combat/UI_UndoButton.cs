@@ -140,6 +140,7 @@ namespace ZalroTia.HereBeDragons.View.Combat
 
         public void Update()
         {
+#if UNITY_EDITOR
             if (Input.GetKeyUp(KeyCode.A))
             {
                 Show();
@@ -148,6 +149,7 @@ namespace ZalroTia.HereBeDragons.View.Combat
             {
                 Hide();
             }
+#endif
         }
     }
 }
