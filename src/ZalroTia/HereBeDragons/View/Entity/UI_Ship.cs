@@ -147,14 +147,10 @@ namespace ZalroTia.HereBeDragons.View.Entity {
             _attackAnimationType = MapDamageActionEffectToAnimationType(damageActionEffectType);
             _animateAttackSymbolTime = AnimateAttackSymbolTime;
 
-            for (int i = 0; i < newAttackTargets.Count; i++) {
-                if (i >= GunCount) {
-                    // Targets beyond the gun count are fired at immediately, before the cannons
-                    // finish turning, and all reuse the last cannon.
-                    PlayBulletSequence();
-                } else {
-                    ShipCannonRotate(i, _attackTargets[i].transform.position, ShipCannonRotateAnimationCompleted, true);
-                }
+            // Targets beyond the gun count turn no cannon: the attack animation's range events fire
+            // at them, all from the last cannon.
+            for (int i = 0; i < _cannonRotateCount; i++) {
+                ShipCannonRotate(i, _attackTargets[i].transform.position, ShipCannonRotateAnimationCompleted, true);
             }
         }
         protected void ShipCannonRotateAnimationCompleted() {
