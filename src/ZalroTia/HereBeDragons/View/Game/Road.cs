@@ -95,10 +95,10 @@ namespace ZalroTia.HereBeDragons.View.Game
         return;
       }
 
-      if (_counter < _distance)
+      if (_counter < 1f)
       {
         // The counter grows 0.1/LineDrawSpeed per frame, so the speed depends on frame rate: at 6,
-        // a 3-unit segment takes about 180 frames.
+        // a segment of any length takes at most 60 frames.
         _counter += .1f / LineDrawSpeed;
 
         // Lerp clamps the counter to 0..1, so x never exceeds _distance and reaches it when the
@@ -122,7 +122,7 @@ namespace ZalroTia.HereBeDragons.View.Game
         // frame.
         if (distance < 0.2f)
         {
-          _counter = _distance;
+          _counter = 1f;
         }
         
       }
