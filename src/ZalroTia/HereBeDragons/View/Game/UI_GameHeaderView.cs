@@ -95,6 +95,7 @@ namespace ZalroTia.HereBeDragons.View.Game
       _characterIndex = 0;
       MainText.maxVisibleCharacters = 0;
       RefreshLabels();
+      MainText.ForceMeshUpdate();
       PlaySingleMainAnimation(_characterIndex);
     }
 
