@@ -89,16 +89,15 @@ namespace ZalroTia.HereBeDragons.View.Game
         route.Add(new UnityEngine.Vector2(wayPoints[activeButtonCount].x, wayPoints[activeButtonCount].y));
         hubButton.RefreshView(campaignData.Id, scenarioData.Id);
 
-        // Only the last reached scenario is the current one; if it is an interlude, no button is
-        // marked and _lastScenarioData keeps its previous value.
-        if (i + 1 == scenarioCount)
-        {
-          _lastScenarioData = scenarioData;
-          _lastScenarioNumber = i;
-          hubButton.SetCurrentState();
-        }
+        // The last reached non-interlude scenario is the current one; its button is marked after
+        // the loop.
+        _lastScenarioData = scenarioData;
+        _lastScenarioNumber = i;
         activeButtonCount++;
       }
+
+      if (hubButton != null)
+        hubButton.SetCurrentState();
 
       for (var i = activeButtonCount; i < _hubButtons.Count; i ++)
       {
