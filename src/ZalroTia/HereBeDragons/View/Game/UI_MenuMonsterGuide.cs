@@ -42,7 +42,7 @@ namespace ZalroTia.HereBeDragons.View.Game
         /// <summary>
         /// Buttons are created only for entries beyond those already built, so reopening the guide
         /// reuses buttons and only refreshes their text. Extra buttons from a longer earlier list
-        /// stay as they are.
+        /// are hidden.
         /// </summary>
         private void SetMonsterButtons()
         {
@@ -64,7 +64,12 @@ namespace ZalroTia.HereBeDragons.View.Game
                 }
 
                 var combatEntity = _combatEntityDataFactory.GetConcreteData(campaignMonsters[i].CombatEntityId);
+                _monsterButtons[i].gameObject.SetActive(true);
                 _monsterButtons[i].SetText(ConvertToRomanDigital(campaignMonsters[i].ChapterNumber) + ". " + _hbdLocaleManager.GetString(combatEntity.Name));
+            }
+            for (int i = campaignMonsters.Count; i < _monsterButtons.Count; i++)
+            {
+                _monsterButtons[i].gameObject.SetActive(false);
             }
         }
 
