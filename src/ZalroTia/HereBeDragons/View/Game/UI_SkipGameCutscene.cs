@@ -49,8 +49,11 @@ namespace ZalroTia.HereBeDragons.View.Game
             // the next campaign.
             if (campaign.Id == _campaignManager.CampaignProgressId)
             {
-                // Assumes a following campaign exists; on the last campaign the index runs past
-                // the list.
+                // On the last campaign there is no following campaign, so nothing is skipped.
+                if (campaignIndex + 1 >= _campaignManager.AllCampaigns.Count)
+                {
+                    return;
+                }
                 campaignIndex++;
                 campaign = _campaignManager.AllCampaigns[campaignIndex];
                 scenarioId = campaign.ScenarioDatas[0].Id;
