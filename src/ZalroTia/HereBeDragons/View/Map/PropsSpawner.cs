@@ -14,9 +14,9 @@ namespace ZalroTia.HereBeDragons.View.Map
 
         public void CreateProp(bool isTop)
         {
-            // The exclusive int bound here also skips the last prefab, so with 3 prefabs only
-            // indices 0 and 1 are chosen.
-            int propertyIndex = Random.Range(0, PropsPrefabs.Length - 1);
+            // The int upper bound is exclusive, so with 3 prefabs indices 0, 1 and 2 are
+            // chosen.
+            int propertyIndex = Random.Range(0, PropsPrefabs.Length);
             BoxCollider2D propBoxCollider = PropsPrefabs[propertyIndex].GetComponent<BoxCollider2D>();
 
             TrySpawn(PropsPrefabs[propertyIndex], propBoxCollider.size, isTop);
@@ -28,7 +28,7 @@ namespace ZalroTia.HereBeDragons.View.Map
         /// </summary>
         public virtual GameObject ForceSpawn()
         {
-            int propertyIndex = Random.Range(0, PropsPrefabs.Length - 1);
+            int propertyIndex = Random.Range(0, PropsPrefabs.Length);
             BoxCollider2D propBoxCollider = PropsPrefabs[propertyIndex].GetComponent<BoxCollider2D>();
             GameObject prop = propBoxCollider.gameObject;
             Vector2 propSize = propBoxCollider.size;
