@@ -170,18 +170,29 @@ namespace UnityEngine.UI
 			set { m_OnValueChanged = value; }
 		}
 
-		// As Unity: ignored when unchanged or without options; else clamped to the options, shown and notified.
+		// As Unity: ignored when unchanged or without options; else clamped to the options, shown and, but for
+		// SetValueWithoutNotify, notified. ClearOptions goes back to the first option.
 		public int value
 		{
 			get { return m_Value; }
-			set
+			set { Set(value, true); }
+		}
+
+		public void SetValueWithoutNotify(int input)
+		{
+			Set(input, false);
+		}
+
+		private void Set(int value, bool sendCallback)
+		{
+			if (value == m_Value || m_Options.Count == 0)
 			{
-				if (value == m_Value || m_Options.Count == 0)
-				{
-					return;
-				}
-				m_Value = Mathf.Clamp(value, 0, m_Options.Count - 1);
-				RefreshShownValue();
+				return;
+			}
+			m_Value = Mathf.Clamp(value, 0, m_Options.Count - 1);
+			RefreshShownValue();
+			if (sendCallback)
+			{
 				m_OnValueChanged.Invoke(m_Value);
 			}
 		}
@@ -195,6 +206,7 @@ namespace UnityEngine.UI
 		public void ClearOptions()
 		{
 			m_Options.Clear();
+			m_Value = 0;
 			RefreshShownValue();
 		}
 

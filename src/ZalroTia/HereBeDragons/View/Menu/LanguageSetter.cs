@@ -59,7 +59,7 @@ namespace ZalroTia.HereBeDragons.View.Menu
         {
             // Dropdown index equals the enum value, so LanguageCode must stay zero-based and
             // contiguous in declaration order.
-            Dropdown.value = (int)languageCode;
+            Dropdown.SetValueWithoutNotify((int)languageCode);
         }
 
         private void SetCurrentLanguage()
