@@ -96,11 +96,14 @@ namespace ZalroTia.HereBeDragons.View.Menu
                 FireAdditionalVolumeBehaviour(_volumeValue);
             }
 
-            _volumeValue = value;
+            if (!IsFloatEqual(value, 0.0f))
+            {
+                _volumeValue = value;
+            }
             // Dragging to zero mutes and dragging above zero unmutes, so the icon always follows
             // the slider.
-            if ((IsFloatEqual(_volumeValue, 0.0f) && !_isMuted)
-                || (_volumeValue > 0.0f && _isMuted))
+            if ((IsFloatEqual(value, 0.0f) && !_isMuted)
+                || (value > 0.0f && _isMuted))
             {
                 ToggleMute();
             }
