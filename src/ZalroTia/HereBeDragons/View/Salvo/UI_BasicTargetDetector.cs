@@ -55,6 +55,7 @@ namespace ZalroTia.HereBeDragons.View.Salvo
         {
             _isTargetTracking = false;
             _alowedCombatEntityTargets = null;
+            _destinationCombatEntity = null;
             _effectValue = -1;
         }
 
