@@ -70,7 +70,7 @@ namespace ZalroTia.HereBeDragons.View.World
                     reader.ReadToFollowing("ShipsStartPosiotions");
                     data.ShipsStartPosiotions = new List<MapCoordinates>();
                     
-                    reader.ReadToFollowing("Coordinates");
+                    if (reader.ReadToDescendant("Coordinates"))
                     do
                     {
                         MapCoordinates mapCoordinates = new MapCoordinates();
@@ -113,6 +113,10 @@ namespace ZalroTia.HereBeDragons.View.World
 
                         data.EntitiesInitalData.Add(entityData);
                     }
+                }
+                else
+                {
+                    success = false;
                 }
             }
             catch (XmlException xe)
@@ -158,30 +162,30 @@ namespace ZalroTia.HereBeDragons.View.World
 
                 //AreaSize
                 writer.WriteStartElement("AreaSize");
-                writer.WriteAttributeString("x", data.AreaSize.X.ToString());
-                writer.WriteAttributeString("y", data.AreaSize.Y.ToString());
-                writer.WriteAttributeString("z", data.AreaSize.Z.ToString());
+                writer.WriteAttributeString("x", data.AreaSize.X.ToString(CultureInfo.InvariantCulture));
+                writer.WriteAttributeString("y", data.AreaSize.Y.ToString(CultureInfo.InvariantCulture));
+                writer.WriteAttributeString("z", data.AreaSize.Z.ToString(CultureInfo.InvariantCulture));
                 writer.WriteEndElement();
 
                 //AreaOffset
                 writer.WriteStartElement("AreaOffset");
-                writer.WriteAttributeString("x", data.AreaOffset.X.ToString());
-                writer.WriteAttributeString("y", data.AreaOffset.Y.ToString());
-                writer.WriteAttributeString("z", data.AreaOffset.Z.ToString());
+                writer.WriteAttributeString("x", data.AreaOffset.X.ToString(CultureInfo.InvariantCulture));
+                writer.WriteAttributeString("y", data.AreaOffset.Y.ToString(CultureInfo.InvariantCulture));
+                writer.WriteAttributeString("z", data.AreaOffset.Z.ToString(CultureInfo.InvariantCulture));
                 writer.WriteEndElement();
 
                 //AreaCenterPosition
                 writer.WriteStartElement("AreaCenterPosition");
-                writer.WriteAttributeString("x", data.AreaCenterPosition.X.ToString());
-                writer.WriteAttributeString("y", data.AreaCenterPosition.Y.ToString());
-                writer.WriteAttributeString("z", data.AreaCenterPosition.Z.ToString());
+                writer.WriteAttributeString("x", data.AreaCenterPosition.X.ToString(CultureInfo.InvariantCulture));
+                writer.WriteAttributeString("y", data.AreaCenterPosition.Y.ToString(CultureInfo.InvariantCulture));
+                writer.WriteAttributeString("z", data.AreaCenterPosition.Z.ToString(CultureInfo.InvariantCulture));
                 writer.WriteEndElement();
 
                 //GridUnitSize
                 writer.WriteStartElement("GridUnitSize");
-                writer.WriteAttributeString("x", data.GridUnitSize.X.ToString());
-                writer.WriteAttributeString("y", data.GridUnitSize.Y.ToString());
-                writer.WriteAttributeString("z", data.GridUnitSize.Z.ToString());
+                writer.WriteAttributeString("x", data.GridUnitSize.X.ToString(CultureInfo.InvariantCulture));
+                writer.WriteAttributeString("y", data.GridUnitSize.Y.ToString(CultureInfo.InvariantCulture));
+                writer.WriteAttributeString("z", data.GridUnitSize.Z.ToString(CultureInfo.InvariantCulture));
                 writer.WriteEndElement();
 
                 //ShipsStartPosiotions
@@ -189,9 +193,9 @@ namespace ZalroTia.HereBeDragons.View.World
                 for (int i = 0; i < data.ShipsStartPosiotions.Count; i++)
                 {
                     writer.WriteStartElement("Coordinates");
-                    writer.WriteAttributeString("x", data.ShipsStartPosiotions[i].X.ToString());
-                    writer.WriteAttributeString("y", data.ShipsStartPosiotions[i].Y.ToString());
-                    writer.WriteAttributeString("z", data.ShipsStartPosiotions[i].Z.ToString());
+                    writer.WriteAttributeString("x", data.ShipsStartPosiotions[i].X.ToString(CultureInfo.InvariantCulture));
+                    writer.WriteAttributeString("y", data.ShipsStartPosiotions[i].Y.ToString(CultureInfo.InvariantCulture));
+                    writer.WriteAttributeString("z", data.ShipsStartPosiotions[i].Z.ToString(CultureInfo.InvariantCulture));
                     writer.WriteEndElement();
                 }
                 writer.WriteEndElement();
@@ -204,23 +208,23 @@ namespace ZalroTia.HereBeDragons.View.World
 
                     //Origin
                     writer.WriteStartElement("Origin");
-                    writer.WriteAttributeString("x", data.EntitiesInitalData[i].Origin.X.ToString());
-                    writer.WriteAttributeString("y", data.EntitiesInitalData[i].Origin.Y.ToString());
-                    writer.WriteAttributeString("z", data.EntitiesInitalData[i].Origin.Z.ToString());
+                    writer.WriteAttributeString("x", data.EntitiesInitalData[i].Origin.X.ToString(CultureInfo.InvariantCulture));
+                    writer.WriteAttributeString("y", data.EntitiesInitalData[i].Origin.Y.ToString(CultureInfo.InvariantCulture));
+                    writer.WriteAttributeString("z", data.EntitiesInitalData[i].Origin.Z.ToString(CultureInfo.InvariantCulture));
                     writer.WriteEndElement();
 
                     //Rotation
                     writer.WriteStartElement("Rotation");
-                    writer.WriteAttributeString("x", data.EntitiesInitalData[i].Rotation.X.ToString());
-                    writer.WriteAttributeString("y", data.EntitiesInitalData[i].Rotation.Y.ToString());
-                    writer.WriteAttributeString("z", data.EntitiesInitalData[i].Rotation.Z.ToString());
+                    writer.WriteAttributeString("x", data.EntitiesInitalData[i].Rotation.X.ToString(CultureInfo.InvariantCulture));
+                    writer.WriteAttributeString("y", data.EntitiesInitalData[i].Rotation.Y.ToString(CultureInfo.InvariantCulture));
+                    writer.WriteAttributeString("z", data.EntitiesInitalData[i].Rotation.Z.ToString(CultureInfo.InvariantCulture));
                     writer.WriteEndElement();
 
                     //Scale
                     writer.WriteStartElement("Scale");
-                    writer.WriteAttributeString("x", data.EntitiesInitalData[i].Scale.X.ToString());
-                    writer.WriteAttributeString("y", data.EntitiesInitalData[i].Scale.Y.ToString());
-                    writer.WriteAttributeString("z", data.EntitiesInitalData[i].Scale.Z.ToString());
+                    writer.WriteAttributeString("x", data.EntitiesInitalData[i].Scale.X.ToString(CultureInfo.InvariantCulture));
+                    writer.WriteAttributeString("y", data.EntitiesInitalData[i].Scale.Y.ToString(CultureInfo.InvariantCulture));
+                    writer.WriteAttributeString("z", data.EntitiesInitalData[i].Scale.Z.ToString(CultureInfo.InvariantCulture));
                     writer.WriteEndElement();
 
                     writer.WriteEndElement();
