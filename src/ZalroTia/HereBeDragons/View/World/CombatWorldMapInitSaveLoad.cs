@@ -46,6 +46,10 @@ namespace ZalroTia.HereBeDragons.View.World
                     data.BeginPosition.X = float.Parse(reader.GetAttribute("x"), CultureInfo.InvariantCulture);
                     data.BeginPosition.Y = float.Parse(reader.GetAttribute("y"), CultureInfo.InvariantCulture);
                 }
+                else
+                {
+                    success = false;
+                }
             }
             catch (XmlException xe)
             {
@@ -87,18 +91,18 @@ namespace ZalroTia.HereBeDragons.View.World
                 writer.WriteAttributeString("Name", data.WorldCombatName);
 
                 writer.WriteStartElement("Size");
-                writer.WriteAttributeString("x", data.Size.X.ToString());
-                writer.WriteAttributeString("y", data.Size.Y.ToString());
+                writer.WriteAttributeString("x", data.Size.X.ToString(CultureInfo.InvariantCulture));
+                writer.WriteAttributeString("y", data.Size.Y.ToString(CultureInfo.InvariantCulture));
                 writer.WriteEndElement();
 
                 writer.WriteStartElement("TileSize");
-                writer.WriteAttributeString("x", data.TileSize.X.ToString());
-                writer.WriteAttributeString("y", data.TileSize.Y.ToString());
+                writer.WriteAttributeString("x", data.TileSize.X.ToString(CultureInfo.InvariantCulture));
+                writer.WriteAttributeString("y", data.TileSize.Y.ToString(CultureInfo.InvariantCulture));
                 writer.WriteEndElement();
 
                 writer.WriteStartElement("BeginPosition");
-                writer.WriteAttributeString("x", data.BeginPosition.X.ToString());
-                writer.WriteAttributeString("y", data.BeginPosition.Y.ToString());
+                writer.WriteAttributeString("x", data.BeginPosition.X.ToString(CultureInfo.InvariantCulture));
+                writer.WriteAttributeString("y", data.BeginPosition.Y.ToString(CultureInfo.InvariantCulture));
                 writer.WriteEndElement();
 
                 // End the document
