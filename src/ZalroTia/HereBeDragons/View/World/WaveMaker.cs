@@ -58,6 +58,8 @@ namespace ZalroTia.HereBeDragons.View.World {
     }
 
     public void Clear() {
+      _waveObjects.Clear();
+      _waveInstances.Clear();
       if (WaveParent == null || WaveParent.transform == null || WaveParent.transform.childCount == 0) {
         return;
       }
