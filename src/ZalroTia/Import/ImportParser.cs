@@ -906,9 +906,7 @@ namespace ZalroTia.Import
                 return null;
             }
 
-            // float.Parse follows the current culture, so whether "0.5" parses depends on the
-            // machine's locale.
-            return new WaitScenarioFlowData(float.Parse(text));
+            return new WaitScenarioFlowData(float.Parse(text, System.Globalization.CultureInfo.InvariantCulture));
         }
 
         private CreateAndMoveScenarioFlowData ParseCreateAndMoveScenarioFlow(string text)
@@ -929,11 +927,10 @@ namespace ZalroTia.Import
             int posY = int.Parse(parameter);
 
             ParseParameter(text, ScenarioFlowContentParameterSeparator, out parameter, out text);
-            // The "." is changed to "," before float.Parse. This only parses as intended under a
-            // culture that uses a comma decimal separator, because float.Parse follows the current
-            // culture.
-            parameter = parameter.Replace(".", ",");
-            float duration = float.Parse(parameter);
+            // Any "," is changed to "." and the value is parsed with the invariant culture, so the
+            // result does not depend on the machine's locale.
+            parameter = parameter.Replace(",", ".");
+            float duration = float.Parse(parameter, System.Globalization.CultureInfo.InvariantCulture);
 
             bool doRight = true;
             ParseParameter(text, ScenarioFlowContentParameterSeparator, out parameter, out text);
@@ -987,9 +984,9 @@ namespace ZalroTia.Import
                 ParseParameter(text, ScenarioFlowContentParameterSeparator, out parameter, out text);
                 int beginIndice = parameter.IndexOf(ValueBeginSeparator);
                 int endIndice = parameter.IndexOf(ValueEndSeparator);
-                // The check uses "||", so a token that has only one of the two brackets still
-                // reaches Substring with -1 and throws.
-                if (beginIndice >= 0 || endIndice >= 0)
+                // Only a token with an opening bracket followed by a closing one is read as a
+                // gear. Any other token is treated as plain text.
+                if (beginIndice >= 0 && endIndice > beginIndice)
                 {
                     string gearType = parameter.Substring(0, beginIndice);
                     string positionValue = parameter.Substring(beginIndice + 1, endIndice - (beginIndice + 1));
