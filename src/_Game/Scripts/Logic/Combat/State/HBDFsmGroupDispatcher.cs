@@ -168,8 +168,8 @@ namespace _Game.Scripts.Logic.Combat.State
 
         /// <summary>
         /// Finds the range to rewind: from the newest request that is not ignored back to the
-        /// nearest earlier request of an allowed target type. An empty list throws on the
-        /// startIndex lookup. If every request is ignored, startIndex stays on the last one.
+        /// nearest earlier request of an allowed target type. An empty list returns false.
+        /// If every request is ignored, startIndex stays on the last one.
         /// </summary>
         protected virtual bool FindUndoRequestIndex(List<BaseRequest> requests, out int fromIndex, out int toIndex)
         {
@@ -177,6 +177,8 @@ namespace _Game.Scripts.Logic.Combat.State
             toIndex = -1;
 
             int startIndex = requests.Count - 1;
+            if (startIndex < 0)
+                return false;
 
             // Get start index.
             for (int i = requests.Count - 1; i >= 0; i--)
