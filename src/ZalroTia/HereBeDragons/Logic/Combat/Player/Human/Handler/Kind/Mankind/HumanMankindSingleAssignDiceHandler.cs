@@ -193,9 +193,9 @@ namespace ZalroTia.HereBeDragons.Logic.Combat.Player.Human.Handler.Kind.Mankind
 
             UI_DicePool uiDicePool = _diceHelper.GetUIDicePool(source);
             
-            // On an illegal drop the die is returned to its pool and the paused request stays
-            // unanswered.
-            if (!GetCombatRules().IsAssignDicePossible(GetCombatData().CurrentKindID, source, destination, GetCombatData()))
+            // On an illegal drop, or one on a taken slot, the die is returned to its pool and the
+            // paused request stays unanswered.
+            if (!isProperDropOnSlot || !GetCombatRules().IsAssignDicePossible(GetCombatData().CurrentKindID, source, destination, GetCombatData()))
             {
                 uiDicePool.AssignCancel(uiDiceController);
                 return;
