@@ -40,9 +40,7 @@ namespace ZalroTia.HereBeDragons.View.Map
 
         public GameObject InstantiateObject(ScreenUtils screenUtils, GameObject[] segments, int objectIndex, int objectsCount)
         {
-            // The excluded max means the last segment is never picked first; it is only reached
-            // through the fallback below.
-            int segmentIndex = Random.Range(0, _segmentsCount-1);
+            int segmentIndex = Random.Range(0, _segmentsCount);
             if (segments[segmentIndex] != null)
                 segmentIndex = Array.IndexOf(segments, null);
 
