@@ -377,6 +377,10 @@ namespace Evsalor.Fsm
 
 		protected virtual int FindUndoRequestIndex()
 		{
+			if (Requests.Count == 0)
+			{
+				return -1;
+			}
 			Type fromType = Requests[Requests.Count - 1].GetType();
 			if (!_undoMap.ContainsKey(fromType))
 			{
