@@ -124,11 +124,11 @@ namespace ZalroTia.HereBeDragons.Data.Booty
 	{
 		private int _minPrizeValue;
 		private int _maxPrizeValue;
-		public MaxHealthBootyPrize(int mixnPrizeValue, int maxPrizeValue) : base(maxPrizeValue)
+		public MaxHealthBootyPrize(int minPrizeValue, int maxPrizeValue) : base(maxPrizeValue)
 		{
-			_minPrizeValue = mixnPrizeValue;
+			_minPrizeValue = minPrizeValue;
 			_maxPrizeValue = maxPrizeValue;
-			int randomValue = global::UnityEngine.Random.Range(mixnPrizeValue, maxPrizeValue);
+			int randomValue = global::UnityEngine.Random.Range(minPrizeValue, maxPrizeValue);
 			_prizeValue = randomValue;
 		}
 		public int MinPrizeValue
