@@ -166,8 +166,7 @@ namespace ZalroTia.HereBeDragons.Logic.Combat.Rules {
 
 			// Whatever the source, the die value must meet the requirement of the particular dice
 			// index.
-			bool k7 = diceActivator.DiceRequirements[destinationCoordinateDetails.DiceIndex].IsFulfil(hbdDiceData.Value);
-			return k7;
+			return diceActivator.DiceRequirements[destinationCoordinateDetails.DiceIndex].IsFulfil(hbdDiceData.Value);
 		}
 
 		public bool IsAssignDiceForStatsPossible(KindID kindId, DiceCoordinate source, DiceCoordinate destination, CombatData combatData) {
@@ -207,8 +206,7 @@ namespace ZalroTia.HereBeDragons.Logic.Combat.Rules {
 			}
 
 			// Both the ordering prerequisite and the value requirement must hold.
-			bool k7 = (IsAssignDiceForStatsPossible(destinationCoordinateDetails, destinationCoordinateDetails.KindId, combatData) && diceActivator.DiceRequirements[destinationCoordinateDetails.DiceIndex].IsFulfil(hbdDiceData.Value));
-			return k7;
+			return (IsAssignDiceForStatsPossible(destinationCoordinateDetails, destinationCoordinateDetails.KindId, combatData) && diceActivator.DiceRequirements[destinationCoordinateDetails.DiceIndex].IsFulfil(hbdDiceData.Value));
 		}
 
 		/// <summary>
@@ -228,8 +226,7 @@ namespace ZalroTia.HereBeDragons.Logic.Combat.Rules {
 				}
 			}
 
-			bool k7 = diceActivator == null || diceActivator.IsAllDiceAssigned();
-			return k7;
+			return diceActivator == null || diceActivator.IsAllDiceAssigned();
 		}
 
 		/// <summary>
@@ -242,9 +239,9 @@ namespace ZalroTia.HereBeDragons.Logic.Combat.Rules {
 				return true;
 			}
 
-			bool k1 = IsAssignDiceForPoolPossible(kindId, DiceSlotType.FreeDicePool, combatData);
-			k1 = k1 || KindIdForAssignDiceForOffering(kindId, combatData) != KindID.None;
-			return !k1;
+			bool isAssignStillPossible = IsAssignDiceForPoolPossible(kindId, DiceSlotType.FreeDicePool, combatData);
+			isAssignStillPossible = isAssignStillPossible || KindIdForAssignDiceForOffering(kindId, combatData) != KindID.None;
+			return !isAssignStillPossible;
 		}
 
 		public List<DiceSlotType> PossibleDiceSlotTypeSourcesToAssign(KindID kindId, CombatData combatData) {
@@ -327,20 +324,20 @@ namespace ZalroTia.HereBeDragons.Logic.Combat.Rules {
 				}
 
 				if (combatEntityData.ExtendedDefences != null) {
-					for (int num = 0; num < combatEntityData.ExtendedDefences.Count; num++) {
-						if (combatEntityData.ExtendedDefences[num].IsFulfillRequiments(-1, -1)) {
+					for (int index = 0; index < combatEntityData.ExtendedDefences.Count; index++) {
+						if (combatEntityData.ExtendedDefences[index].IsFulfillRequiments(-1, -1)) {
 							continue;
 						}
 
-						for (int num2 = 0; num2 < combatEntityData.ExtendedDefences[num].DiceRequirements.Count; num2++) {
-							if (combatEntityData.ExtendedDefences[num].DiceAssigned[num2] == null) {
+						for (int index2 = 0; index2 < combatEntityData.ExtendedDefences[index].DiceRequirements.Count; index2++) {
+							if (combatEntityData.ExtendedDefences[index].DiceAssigned[index2] == null) {
 								DiceCoordinate assignCandiadate = new DiceCoordinate(DiceSlotType.Stats, kindId);
 								StatsDiceCoordinateDetails destinationDetails = assignCandiadate.DiceCoordinateDetails as StatsDiceCoordinateDetails;
 								destinationDetails.KindId = kindData.KindID;
 								destinationDetails.CombatEntityId = combatEntityData.ID;
 								destinationDetails.IsAttack = false;
-								destinationDetails.ExtendedIndex = num;
-								destinationDetails.DiceIndex = num2;
+								destinationDetails.ExtendedIndex = index;
+								destinationDetails.DiceIndex = index2;
 								if (IsAssignDiceForStatsPossible(kindId, source, assignCandiadate, combatData)) {
 									possibleDiceCoordinatesToAssign.Add(assignCandiadate);
 								}
