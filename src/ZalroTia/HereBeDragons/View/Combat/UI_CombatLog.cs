@@ -151,11 +151,11 @@ namespace ZalroTia.HereBeDragons.View.Combat
                 if (combatData.CombatLogInfos[i] is BurnCombatLogInfo)
                 {
                     BurnCombatLogInfo targetLog = (BurnCombatLogInfo)combatData.CombatLogInfos[i];
-                    ActionCoordinate interactionCoordinate = targetLog.Coordinate;
+                    ActionCoordinate actionCoordinate = targetLog.Coordinate;
 
-                    KindData targetKindData = combatData.KindDataForID(interactionCoordinate.KindId);
+                    KindData targetKindData = combatData.KindDataForID(actionCoordinate.KindId);
 
-                    CombatEntityData targetData = targetKindData.CombatEntityForId(interactionCoordinate.CombatEntityId);
+                    CombatEntityData targetData = targetKindData.CombatEntityForId(actionCoordinate.CombatEntityId);
 
 
                     tempStrLog += $"[Burn] {targetData.Name} affected by {targetLog.Damages} points\n";

@@ -845,9 +845,9 @@ namespace ZalroTia.HereBeDragons.View.Combat
             {
                 if (diceCoordinate.DiceCoordinateDetails is global::Data.Combat.CombatEntityDiceCoordinateDetails)
                 {
-                    global::Data.Combat.CombatEntityDiceCoordinateDetails siti = diceCoordinate.DiceCoordinateDetails as global::Data.Combat.CombatEntityDiceCoordinateDetails;
-                    IKindCombatManager i = GetKindCombatManagerForKindId(siti.KindId);
-                    i.ChangeExtendedStatsVisibility(true);
+                    global::Data.Combat.CombatEntityDiceCoordinateDetails details = diceCoordinate.DiceCoordinateDetails as global::Data.Combat.CombatEntityDiceCoordinateDetails;
+                    IKindCombatManager kindCombatManager = GetKindCombatManagerForKindId(details.KindId);
+                    kindCombatManager.ChangeExtendedStatsVisibility(true);
                 }
 
                 StartCoroutine(DisplayingDiceRemove(uiDiceSlot));

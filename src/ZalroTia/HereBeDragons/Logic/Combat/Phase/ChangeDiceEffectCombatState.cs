@@ -14,8 +14,8 @@ namespace ZalroTia.HereBeDragons.Logic.Combat.Phase
         private int _diceValue;
 
         public ChangeDiceEffectCombatState(FsmDispatcher newFsmDispatcher, int newDiceValue,
-            ActionCoordinate newActionCoordinate, DiceSpecialActionEffect newStatsActionEffect) : base(
-            newFsmDispatcher, newActionCoordinate, newStatsActionEffect)
+            ActionCoordinate newActionCoordinate, DiceSpecialActionEffect newDiceSpecialActionEffect) : base(
+            newFsmDispatcher, newActionCoordinate, newDiceSpecialActionEffect)
         {
             _diceValue = newDiceValue;
         }

@@ -15,7 +15,7 @@ namespace ZalroTia.HereBeDragons.Logic.Combat.Phase
         /// </summary>
         private static List<KindID> _targetKindIds;
         
-        public SkipSalvoEffectCombatState(FsmDispatcher newFsmDispatcher, ActionCoordinate newActionCoordinate, SkipSalvoActionEffect newStatsActionEffect) : base(newFsmDispatcher, newActionCoordinate, newStatsActionEffect)
+        public SkipSalvoEffectCombatState(FsmDispatcher newFsmDispatcher, ActionCoordinate newActionCoordinate, SkipSalvoActionEffect newSkipSalvoActionEffect) : base(newFsmDispatcher, newActionCoordinate, newSkipSalvoActionEffect)
         {
         }
         
