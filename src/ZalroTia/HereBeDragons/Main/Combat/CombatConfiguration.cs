@@ -27,7 +27,7 @@ namespace ZalroTia.HereBeDragons.Main.Combat
 
         public void SaveData(Stream stream, BinaryFormatter bformatter)
         {
-            bformatter.Serialize(stream, ((int)Setup.Length));
+            bformatter.Serialize(stream, Setup.Length);
             for(int i = 0; i < Setup.Length; i++)
             {
                 bformatter.Serialize(stream, ((int)Setup[i]));

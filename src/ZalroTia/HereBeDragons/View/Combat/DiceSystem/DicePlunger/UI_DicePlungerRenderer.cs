@@ -106,13 +106,13 @@ namespace ZalroTia.HereBeDragons.View.Combat.DiceSystem.DicePlunger
         {
             // Hide mirrors Show: it tilts the other way, and OnHide rotates back by the same
             // amount, so the net rotation is zero.
-            LeanTween.rotateAroundLocal(_skeletonAnimation.gameObject, Vector3.back, RotateLevel, 0.5f).setEaseOutCirc().setOnComplete(OnHide);
-            LeanTween.move(_skeletonAnimation.gameObject, _sourcePosition, 0.5f).setEaseInCirc();
+            LeanTween.rotateAroundLocal(_skeletonAnimation.gameObject, Vector3.back, RotateLevel, HideTime).setEaseOutCirc().setOnComplete(OnHide);
+            LeanTween.move(_skeletonAnimation.gameObject, _sourcePosition, HideTime).setEaseInCirc();
         }
 
         public void OnHide()
         {
-            LeanTween.rotateAroundLocal(_skeletonAnimation.gameObject, Vector3.forward, RotateLevel, 0.5f).setEaseOutElastic();
+            LeanTween.rotateAroundLocal(_skeletonAnimation.gameObject, Vector3.forward, RotateLevel, HideTime).setEaseOutElastic();
         }
 
         public Vector3 PlungerSourcePosition()
