@@ -384,7 +384,7 @@ internal class CombatPlayer
 	}
 
 	// Reads the story's popups and clicks on the highlighted actions (nothing else) until the condition holds.
-	public bool WaitUntil(Func<bool> condition, int maxFrames = 60 * 60)
+	public bool WaitUntil(Func<bool> condition, int maxFrames = GameTestHost.DefaultMaxFrames)
 	{
 		return Until(condition, maxFrames, false);
 	}

@@ -27,7 +27,7 @@ public class TrailerAndGuideJobsTests
 			BattleOne battle = game.Find<BattleOne>();
 
 			// The cherub idles once it has blown in the title at its flight's end, the last of the trailer.
-			Assert.True(game.Host.RunUntil(() => camera.Cherub.AnimationState.GetCurrent(0)?.Animation.Name == "idle", 60 * 60));
+			Assert.True(game.Host.RunUntil(() => camera.Cherub.AnimationState.GetCurrent(0)?.Animation.Name == "idle", GameTestHost.DefaultMaxFrames));
 			Assert.Equal((100f, 30f), (ship.transform.position.x, ship.transform.position.y));
 
 			// The battles fight on: the ship and the tritons keep playing new animations.
