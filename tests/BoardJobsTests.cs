@@ -1,4 +1,4 @@
-// The campaign board's jobs as a player meets them (issue 10): from a new or a continued game the host runs the game
+// The campaign board's jobs as a player meets them: from a new or a continued game the host runs the game
 // scene, and the tests act through the views (buttons, clicks, keys) and check what they show.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// The booty, undo and saved games' jobs as a player meets them (issue 12): from the host, the player wins and picks a
+// The booty, undo and saved games' jobs as a player meets them: from the host, the player wins and picks a
 // prize, takes moves back, quits in mid-combat and continues, through the views; the tests read what the game shows.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// The combat's actions as a player meets them (issue 11): dice dropped on the ships' actions run their effects on the
+// The combat's actions as a player meets them: dice dropped on the ships' actions run their effects on the
 // targets clicked; the monsters' and the environment's actions, run by the AI, hit, heal, poison, seduce, spawn and stun.
 using System;
 using System.Collections.Generic;

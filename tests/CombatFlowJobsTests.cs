@@ -1,4 +1,4 @@
-// The combat's scenario flow as a player meets it (issue 12): the first blood's tutorial, handed over by the board and
+// The combat's scenario flow as a player meets it: the first blood's tutorial, handed over by the board and
 // played through the combat's views; its hints come at their turn and phase and hold the player's hand.
 using System;
 using System.Linq;

@@ -1,4 +1,4 @@
-// The combat job (issue 5): a combat that CombatDataFactory builds from a shipped scenario, played by CombatFsm, its
+// The combat job: a combat that CombatDataFactory builds from a shipped scenario, played by CombatFsm, its
 // states and StandardCombatRules, both sides answered the way the AI handlers answer (AIDecision and the rules, dice
 // rolled by the FSM's random), steps through its phases in order until one side is gone.
 using System;

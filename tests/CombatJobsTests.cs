@@ -1,4 +1,4 @@
-// The combat's jobs as a player meets them (issue 11): from a combat scenario handed over by the board, the host runs
+// The combat's jobs as a player meets them: from a combat scenario handed over by the board, the host runs
 // the combat scene; the player rolls, drags dice, clicks and aims through the views, the AI side plays by itself.
 using System;
 using System.Collections.Generic;

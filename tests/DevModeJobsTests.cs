@@ -1,4 +1,4 @@
-// The dev mode's jobs as a developer meets them (issue 13): the host runs the game scene, the dev mode's toggle shows
+// The dev mode's jobs as a developer meets them: the host runs the game scene, the dev mode's toggle shows
 // its panel, and the tests act through its views (dropdown, buttons, the talk-head tester's inspector buttons); the
 // combat scene's log lists the combat and its exit button leaves for the dev hub.
 using System;

@@ -1,4 +1,4 @@
-// The host's job (issue 8): it runs the project context and the intro, and reaches the menu with the shipped tables.
+// The host's job: it runs the project context and the intro, and reaches the menu with the shipped tables.
 using UnityEngine;
 using Xunit;
 using ZalroTia.HereBeDragons.Data.Game.Campaign;

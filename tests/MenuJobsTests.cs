@@ -1,4 +1,4 @@
-// The start, the intro and the main menu's jobs (issue 9): from the host's start with the shipped tables, the player
+// The start, the intro and the main menu's jobs: from the host's start with the shipped tables, the player
 // taps, clicks and picks through the views; the tests read what the game shows or saves.
 using System.IO;
 using System.Linq;

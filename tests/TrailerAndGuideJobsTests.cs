@@ -1,4 +1,4 @@
-// The trailer's and the monster guide's jobs (issue 13): the trailer started by its name from the host plays through to
+// The trailer's and the monster guide's jobs: the trailer started by its name from the host plays through to
 // its end; the guide, browsed from the campaign board's button, lists the entries up to the campaign's progress, and in
 // combat opens on the entry the scenario flow names.
 using System.Linq;
