@@ -101,18 +101,13 @@ namespace ZalroTia.HereBeDragons.Logic.Combat.Player.Human.Handler.Kind.Mankind
         private void OnDropOnSlot(UI_DiceController uiDiceController, UI_DiceSlot destDiceSlot, bool isProperDropOnSlot)
         {
             DiceCoordinate diceCoordinateSource = _diceHelper.CreateDiceCoordinate(uiDiceController, GetCombatData().CurrentKindID);
-            if (!isProperDropOnSlot)
-            {
-                _diceHelper.GetUIDicePool(diceCoordinateSource).AssignCancel(uiDiceController);
-                return;
-            }
             DiceCoordinate diceCoordinateDestination = _diceHelper.CreateDiceCoordinate(destDiceSlot, GetCombatData().CurrentKindID);
 
             UI_DicePool diceController = _diceHelper.GetUIDicePool(diceCoordinateSource);
 
-            // A rejected drop only returns the die to its pool; the FSM stays paused and no
-            // response is sent.
-            if (!GetCombatRules().IsAddDiceToChestPossible(diceCoordinateSource, diceCoordinateDestination, GetCombatData()))
+            // A rejected drop, or one on a taken slot, only returns the die to its pool; the FSM
+            // stays paused and no response is sent.
+            if (!isProperDropOnSlot || !GetCombatRules().IsAddDiceToChestPossible(diceCoordinateSource, diceCoordinateDestination, GetCombatData()))
             {
                 diceController.AssignCancel(uiDiceController);
                 return;
