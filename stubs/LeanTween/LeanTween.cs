@@ -57,7 +57,7 @@ public class LeanTween : MonoBehaviour
 	/// <summary>Moves the anchored position, which is the local position in this engine.</summary>
 	public static LTDescr move(RectTransform rectTrans, Vector3 to, float time)
 	{
-		return Push(TweenAction.MOVE_LOCAL, rectTrans, time, to);
+		return moveLocal(rectTrans.gameObject, to, time);
 	}
 
 	public static LTDescr moveLocal(GameObject gameObject, Vector3 to, float time)
