@@ -122,7 +122,7 @@ public class CombatActionsJobsTests : IDisposable
 	[Fact]
 	public void DiceRemoval_TheMermaidsLureTakesTheDieOffTheCaravelsGuns()
 	{
-		CombatPlayer player = Start("ID_MermaidReef", "5555555", 5);
+		CombatPlayer player = Start("ID_MermaidReef", "5555555", 4);
 		player.Roll();
 		Assert.True(player.WaitUntil(() => player.HumanRequest is ChooseOperationInAssignDiceRequest));
 		CombatEntityData caravel = player.Fsm.CombatData.KindDatas[0].CombatEntities[0];
