@@ -148,6 +148,20 @@ public class BoardJobsTests : IDisposable
 	}
 
 	[Fact]
+	public void ContinuedGame_InTheFirstCampaign_TheStoryReplaysItsOwnProlog()
+	{
+		// No campaign lies before the first one, so its story is its own prolog.
+		Continue(campaigns => campaigns.ScenarioBegin("ID_MermaidReef"));
+		TMP_Text banner = Resolve<UI_ScrollBanner>().GetComponentInChildren<TMP_Text>();
+		UI_CampaignStoryButton story = _game.Find<UI_CampaignStoryButton>();
+		Assert.True(_game.Host.RunUntil(() => Resolve<UI_GameplayConversation>().Renderer.Popup.IsShow, 300));
+		Assert.True(story.gameObject.activeInHierarchy);
+		GameTestHost.Click(story);
+		Assert.True(_game.Host.RunUntil(() => banner.text == "Lisbon, in the year of our Lord 1492", 200));
+		Assert.Empty(EngineLoop.Exceptions);
+	}
+
+	[Fact]
 	public void NewGame_AfterTheProlog_TheLoadingScreenHandsTheSavedGameOverToCombat_WhichPlayStarts()
 	{
 		_game.Start("scn_game");

@@ -4,6 +4,7 @@ using ZalroTia.HereBeDragons.Data.Player;
 using ZalroTia.HereBeDragons.Locale;
 using ZalroTia.HereBeDragons.Logic.Player.Game;
 using ZalroTia.HereBeDragons.View.Utils;
+using UnityEngine;
 
 using Zenject;
 namespace ZalroTia.HereBeDragons.View.Game
@@ -24,15 +25,15 @@ namespace ZalroTia.HereBeDragons.View.Game
 		}
 
 		/// <summary>
-		/// Restarts play at the first scenario of the campaign just before the current one. If the
-		/// current campaign is first in the list, the index becomes -1 and the lookup throws.
+		/// Restarts play at the first scenario of the campaign just before the current one. The first
+		/// campaign in the list has none before it, so it restarts at its own first scenario.
 		/// </summary>
 		public override void OnButtonPressed()
 		{
 			base.OnButtonPressed();
 			CampaignData campaignData = _campaignManager.GetCurrentCampaignData();
 			int campaignIndex = _campaignManager.AllCampaigns.FindIndex(x => x.Id == campaignData.Id);
-			campaignIndex -= 1;
+			campaignIndex = Mathf.Max(campaignIndex - 1, 0);
 			campaignData = _campaignManager.AllCampaigns[campaignIndex];
 			_gameUpdater.ChangeCameraTransitionsAvailability(true);
             _campaignManager.CampaignBegin(campaignData.Id);
