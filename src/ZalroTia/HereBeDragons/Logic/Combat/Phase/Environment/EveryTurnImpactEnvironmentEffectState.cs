@@ -83,16 +83,13 @@ namespace ZalroTia.HereBeDragons.Logic.Combat.Phase.Environment
                 {
                     for (int activityIndex = 0; activityIndex < data.Actions[actionIndex].Activities.Count; activityIndex++)
                     {
-                        for (int conditionIndex = 0; conditionIndex < data.Actions[actionIndex].Activities[activityIndex].Conditions.Count; conditionIndex++)
+                        for (int requirementIndex = 0; requirementIndex < data.Actions[actionIndex].Activities[activityIndex].Activator.DiceRequirements.Count; requirementIndex++)
                         {
-                            for (int requirementIndex = 0; requirementIndex < data.Actions[actionIndex].Activities[activityIndex].Activator.DiceRequirements.Count; requirementIndex++)
-                            {
-                                // Only sum requirements are reset, and other requirement types
-                                // keep their state.
-                                if (data.Actions[actionIndex].Activities[activityIndex].Activator.DiceRequirements[requirementIndex] is SumDiceActivatorRequirement)
-                                { 
-                                    (data.Actions[actionIndex].Activities[activityIndex].Activator.DiceRequirements[requirementIndex] as SumDiceActivatorRequirement).CurrentSumValue = 0;
-                                }
+                            // Only sum requirements are reset, and other requirement types
+                            // keep their state.
+                            if (data.Actions[actionIndex].Activities[activityIndex].Activator.DiceRequirements[requirementIndex] is SumDiceActivatorRequirement)
+                            { 
+                                (data.Actions[actionIndex].Activities[activityIndex].Activator.DiceRequirements[requirementIndex] as SumDiceActivatorRequirement).CurrentSumValue = 0;
                             }
                         }
                     }
